@@ -1,0 +1,10 @@
+using System;
+
+[Serializable]
+public class LevelData
+{
+    public string levelName;
+    public bool isCompleted;
+    public int score;
+    public float completionTime;
+}

@@ -1,0 +1,18 @@
+/*
+ * Copies the Photon player name into this object's Text every time the object is enabled.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+#nullable disable
+public class PlayerNameText : MonoBehaviour
+{
+  private Text _myText;
+
+  private void OnEnable()
+  {
+    // Needs a Text component on the same object.
+    this._myText = this.GetComponent<Text>();
+    this._myText.text = PhotonNetwork.playerName;
+  }
+}
