@@ -30,7 +30,7 @@ public class CharacterSkinEntry : MonoBehaviour {
             CharacterSkinManager.instance.LoadDefaultSkinClass();
         }
 
-        if (thisCharacterType == CharacterType.Player1)
+        if (thisCharacterType == CharacterType.FireBoy)
         {
             _myCharacterSkinClassData = CharacterSkinManager.instance.currentBoySkinClass;
         }

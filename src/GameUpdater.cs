@@ -5,7 +5,6 @@ using System;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using System.Collections;
-using UnityEngine.Networking;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 

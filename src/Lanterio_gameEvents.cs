@@ -1,7 +1,10 @@
+global using static Lanterio_gameEvents;
 using MoreMountains.Tools;
 using UnityEngine;
 
 public class Lanterio_gameEvents : MonoBehaviour {
+
+    public enum levelEndType { noWinner, localPlayerWonGame, localPlayerLostGame, multiplayerWonGame, multiplayerLostGame }
 
     
     #region INPUT EVENTS

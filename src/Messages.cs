@@ -4,6 +4,8 @@ using System;
 
 [Serializable]
 public class PeerMessage {
+    public enum PeerMessageType : byte { PlayerMotion = 1, ObjectMotion = 2, Action = 3, Level = 4, RotObject = 5 }
+
     public byte messageType;
     public Vector3 peerPosition;
     public Vector2 peerSpeed;
@@ -43,7 +45,7 @@ public class PeerMessage {
 
         if(messageType == 5) {
             length = 14;
-            n = System.Text.Encoding.UTF8.GetBytes(objectMessage.Name);
+            n = System.Text.Encoding.UTF8.GetBytes(rotObjectMessage.Name);
             length += n.Length;
         }
 
@@ -185,6 +187,8 @@ public class RotatingObjectMessage {
 
 [Serializable]
 public class ActionMessage {
+    public enum ActionMessageType : byte { ActivateObjectsWithColor, DeactivateObjectsWithColor, GateOpened, GateClosed, CollectedDiamond }
+
     public byte messagetype;
     public string message = "";
 
@@ -197,6 +201,8 @@ public class ActionMessage {
 
 [Serializable]
 public class LevelMessage {
+    public enum LevelMessageType : byte { ChangePlayer, DetermineCharacter, ReadyToStart, PlayerDead, LevelFinished, Vote, Disconnected }
+
     public byte messagetype;
     public byte message;
 
@@ -204,4 +210,8 @@ public class LevelMessage {
         this.messagetype = type;
         this.message = value;
     }
+}
+
+public static class SystemMessageIntergerType {
+    public const byte PeerMessage = (byte)global::PeerMessage.PeerMessageType.PlayerMotion;
 }

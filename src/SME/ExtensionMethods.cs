@@ -24,7 +24,7 @@ namespace SME
         }
 
         // Extension method for Instantiate to force the instance to have the same name as the object
-        public static GameObject Instantiate(GameObject obj, Vector3 postion, Quaternion rotation)
+        public static GameObject Instantiate(this GameObject obj, Vector3 postion, Quaternion rotation)
         {
             GameObject newObject = GameObject.Instantiate(obj, postion, rotation);
             newObject.name = obj.name;
@@ -33,7 +33,7 @@ namespace SME
         }
 
         // Additional Instantiate method to use a Vector3 rotation instead of a quaternion rotation
-        public static GameObject Instantiate(GameObject obj, Vector3 postion, Vector3 rotation)
+        public static GameObject Instantiate(this GameObject obj, Vector3 postion, Vector3 rotation)
         {
             Quaternion newRotation = Quaternion.Euler(rotation);
             GameObject newObject = GameObject.Instantiate(obj, postion, newRotation);
@@ -43,7 +43,7 @@ namespace SME
         }
 
         // Checks if an object fits in a cube with a set dimensions
-        public static bool FitsInCube(Collider collider, Vector3 cubeCenterPosition, Vector3 cubeDimensions)
+        public static bool FitsInCube(this Collider collider, Vector3 cubeCenterPosition, Vector3 cubeDimensions)
         {
             // Modify the cube dimensions by the collide dimensions since we are basing the cube dimensions on the center of the object's collider
             cubeDimensions.x = Mathf.Abs(cubeDimensions.x) - collider.bounds.size.x;
@@ -65,7 +65,7 @@ namespace SME
         }
 
         // Checks if an object fits in a cube with a set dimensions
-        public static bool FitsInCube(Collider2D collider, Vector3 cubeCenterPosition, Vector3 cubeDimensions)
+        public static bool FitsInCube(this Collider2D collider, Vector3 cubeCenterPosition, Vector3 cubeDimensions)
         {
             // Modify the cube dimensions by the collide dimensions since we are basing the cube dimensions on the center of the object's collider
             cubeDimensions.x = Mathf.Abs(cubeDimensions.x) - collider.bounds.size.x;

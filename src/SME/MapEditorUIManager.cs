@@ -307,31 +307,31 @@ namespace SME{
         protected virtual void HandleViewModeEvent(InputManager.ButtonStatus status) {
             // The mode handlers react only to the down status, so each press changes the mode
             // once.
-            if (status == InputManager.ButtonStatus.down) {
+            if (status == InputManager.ButtonStatus.Down) {
                 ViewMode();
             }
         }
 
         protected virtual void HandleEditModeEvent(InputManager.ButtonStatus status) {
-            if(status == InputManager.ButtonStatus.down) {
+            if(status == InputManager.ButtonStatus.Down) {
                 EditMode();
             }
         }
 
         protected virtual void HandleDeleteModeEvent(InputManager.ButtonStatus status) {
-            if(status == InputManager.ButtonStatus.down) {
+            if(status == InputManager.ButtonStatus.Down) {
                 DeleteMode();
             }
         }
 
         protected virtual void HandleMoveModeEvent(InputManager.ButtonStatus status) {
-            if(status == InputManager.ButtonStatus.down) {
+            if(status == InputManager.ButtonStatus.Down) {
                 MoveMode();
             }
         }
 
         protected virtual void HandleRotateModeEvent(InputManager.ButtonStatus status) {
-            if(status == InputManager.ButtonStatus.down) {
+            if(status == InputManager.ButtonStatus.Down) {
                 RotateMode();
             }
         }
@@ -600,7 +600,7 @@ namespace SME{
             // The preview capture is disarmed on every call, before the status is checked.
             isTakingMapPreview = false;
 
-            if(status == InputManager.ButtonStatus.down) {
+            if(status == InputManager.ButtonStatus.Down) {
                 // A press closes the settings panel and restores the defaults if it is open;
                 // otherwise it switches to viewing and shows settings alone.
                 if(settingsPanel.activeInHierarchy) {

@@ -39,7 +39,7 @@ namespace SME {
             int colNumber = 1;
             int rowNumber = 0;
 
-            List<GameObject> prefabsInCurrentPrefabGroup = Singleton<SnappyMapEditor>.Instance.prefabManager.GetPrefabsInPrefabGroup(Singleton<SnappyMapEditor>.Instance.currentPrefabGroup.name);
+            GameObject[] prefabsInCurrentPrefabGroup = Singleton<SnappyMapEditor>.Instance.prefabManager.GetPrefabsInPrefabGroup(Singleton<SnappyMapEditor>.Instance.currentPrefabGroup.name);
             foreach(GameObject p in prefabsInCurrentPrefabGroup) {
                 ObjectIcon newIcon = Instantiate(prefabButton);
                 Texture2D iconTex = Singleton<SnappyMapEditor>.Instance.prefabManager.GetPrefabIcon(Singleton<SnappyMapEditor>.Instance.currentPrefabGroup.name, p.name);

@@ -31,7 +31,7 @@ namespace SME
 
 		protected override void HandleRotateLeft(InputManager.ButtonStatus status)
 		{
-			if(status == InputManager.ButtonStatus.Pressed)
+			if(status == InputManager.ButtonStatus.Down)
 			{
 				if(currentState == State.placing)
 				{
@@ -49,7 +49,7 @@ namespace SME
 
 		protected override void HandleRotateRight(InputManager.ButtonStatus status)
 		{
-			if(status == InputManager.ButtonStatus.Pressed)
+			if(status == InputManager.ButtonStatus.Down)
 			{
 				if(currentState == State.placing)
 				{
