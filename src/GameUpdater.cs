@@ -147,6 +147,7 @@ public class GameUpdater : MonoBehaviour {
                     );
             }
         }
+        userGameData.Sort((a, b) => new ns.NumericComparer().Compare(a.levelName, b.levelName));
         MultiplayerHandler.instance.UserGameData = userGameData;
 
         FileStream file2 = File.Create(UserGameDataFilePath);

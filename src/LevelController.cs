@@ -169,7 +169,7 @@ public class LevelController : PersistentSingleton<LevelController>
     {
         int currentLevelId = MultiplayerHandler.instance.currentLevel;
 
-        if (MultiplayerHandler.instance.UserGameData.Count - 1 > currentLevelId)
+        if (MultiplayerHandler.instance.UserGameData.Count > currentLevelId)
         {
             ContinueSplash.SetActive(true);
             MultiplayerHandler.instance.waitingForNextLevel = true;

@@ -17,10 +17,14 @@ namespace UnityEngine
         public const float StepSeconds = 0.02f;
         internal static bool loading;
         internal static bool buildingAsset;
+        static bool tearingDown;
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<(Object obj, float due)> destroys = new List<(Object, float)>();
         static string pendingScene;
+        static readonly Queue<Action> inputQueue = new Queue<Action>();
+        /// <summary>Host: runs an input action (a tap) in the next frame's event-system turn, after physics and before Update.</summary>
+        public static void QueueInput(Action action) => inputQueue.Enqueue(action);
         /// <summary>Scene builders by name, registered by the host.</summary>
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
         /// <summary>Debug.Log lines: (type, text).</summary>
@@ -43,9 +47,11 @@ namespace UnityEngine
         /// <summary>Clears every object, service state and hook: a fresh player.</summary>
         public static void Reset()
         {
-            foreach (var go in objects.Where(g => g.transform.parent == null && !g.isAsset).ToList()) DestroyNow(go);
+            tearingDown = true;
+            try { foreach (var go in objects.Where(g => g.transform.parent == null && !g.isAsset).ToList()) DestroyNow(go); }
+            finally { tearingDown = false; }
             objects.Clear(); behaviours.Clear(); destroys.Clear(); Coroutines.all.Clear();
-            pendingScene = null; loading = false; buildingAsset = false; frame = 0;
+            pendingScene = null; inputQueue.Clear(); loading = false; buildingAsset = false; frame = 0;
             Logs.Clear(); LogWritten = null; QuitRequested = null; UrlOpened = null; SceneLoading = null; AfterUpdate = null;
             QuitWasRequested = false;
             Time.Reset(); Input.Reset(); PlayerPrefs.Reset(); Resources.catalog.Clear(); LayerMask.ResetNames();
@@ -128,6 +134,8 @@ namespace UnityEngine
                 foreach (var t in tree)
                     foreach (var c in t.gameObject.components.ToList())
                         if (c is MonoBehaviour b && b.awoken && !b.destroyed) Messages.Call(b, "OnDestroy", Array.Empty<object>());
+                foreach (var t in tree)
+                    foreach (var c in t.gameObject.components.OfType<Collider2D>().ToList()) if (!tearingDown) Physics2D.Removing(c);
                 go.transform.parent?.children.Remove(go.transform);
                 foreach (var t in tree)
                 {
@@ -145,6 +153,7 @@ namespace UnityEngine
                     if (b.awoken) Messages.Call(b, "OnDestroy", Array.Empty<object>());
                     behaviours.Remove(b);
                 }
+                if (c is Collider2D col && !tearingDown) Physics2D.Removing(col);
                 c.destroyed = true;
                 c.gameObject?.components.Remove(c);
             }
@@ -173,6 +182,7 @@ namespace UnityEngine
                 Time.inFixed = false;
                 RunStarts();
             }
+            while (inputQueue.Count > 0) inputQueue.Dequeue()();
             Broadcast("Update");
             Coroutines.Resume(false);
             AfterUpdate?.Invoke();
@@ -218,7 +228,9 @@ namespace UnityEngine
         public static void LoadSceneNow(string name)
         {
             if (!Scenes.TryGetValue(name, out var build)) { Debug.LogError($"Scene '{name}' couldn't be loaded: it is not in the build."); return; }
-            foreach (var go in objects.Where(g => !g.isAsset && !g.destroyed && g.transform.parent == null && !g.dontDestroy).ToList()) DestroyNow(go);
+            tearingDown = true;
+            try { foreach (var go in objects.Where(g => !g.isAsset && !g.destroyed && g.transform.parent == null && !g.dontDestroy).ToList()) DestroyNow(go); }
+            finally { tearingDown = false; }
             foreach (var d in destroys.Where(d => !d.obj).ToList()) destroys.Remove(d);
             SceneManager.SetActive(name);
             Time.levelLoadTime = Time.time;

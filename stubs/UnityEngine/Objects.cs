@@ -95,7 +95,7 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] components) : this(name, false)
+        public GameObject(string name, params Type[] components) : this(name, components.Contains(typeof(RectTransform)))
         {
             foreach (var t in components) AddComponent(t);
         }
@@ -133,7 +133,22 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
-            if (type == typeof(RectTransform) && transform is RectTransform) return transform;
+            if (type == typeof(RectTransform))
+            {
+                if (transform is RectTransform) return transform;
+                // the Transform becomes a RectTransform, as in Unity
+                var rt = new RectTransform();
+                rt.Attach(this);
+                ((ICloneState)transform).CopyStateTo(rt, null);
+                var parent = transform.parent;
+                int index = transform.GetSiblingIndex();
+                foreach (var ch in transform.children.ToList()) ch.SetParent(rt, false);
+                transform.SetParent(null, false);
+                components[components.IndexOf(transform)] = rt;
+                transform = rt;
+                if (parent != null) { rt.SetParent(parent, false); rt.SetSiblingIndex(index); }
+                return rt;
+            }
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             Serializer.ApplyDefaults(c);
@@ -574,6 +589,7 @@ namespace UnityEngine
                 nc.Attach(dst);
                 dst.components.Add(nc);
                 map[c] = nc;
+                Engine.ComponentAdded(nc);
             }
             pairs.Add((src, dst));
             foreach (var ch in src.transform.children.ToList())

@@ -147,7 +147,21 @@ namespace UnityEngine
         static HashSet<(Collider2D, Collider2D)> triggerPairs = new HashSet<(Collider2D, Collider2D)>();
         static HashSet<(Collider2D, Collider2D)> contactPairs = new HashSet<(Collider2D, Collider2D)>();
         const float ContactSlop = 0.01f;
-        internal static void Reset() { triggerPairs.Clear(); contactPairs.Clear(); gravity = new Vector2(0, -9.81f); queriesHitTriggers = true; }
+        static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+        internal static void Reset() { triggerPairs.Clear(); contactPairs.Clear(); ignoredLayers.Clear(); gravity = new Vector2(0, -9.81f); queriesHitTriggers = true; }
+        /// <summary>The layer collision matrix of the project's physics settings.</summary>
+        public static void IgnoreLayerCollision(int a, int b, bool ignore = true)
+        {
+            if (ignore) { ignoredLayers.Add((a, b)); ignoredLayers.Add((b, a)); } else { ignoredLayers.Remove((a, b)); ignoredLayers.Remove((b, a)); }
+        }
+        public static bool GetIgnoreLayerCollision(int a, int b) => ignoredLayers.Contains((a, b));
+        static bool Ignored(Collider2D a, Collider2D b) => ignoredLayers.Contains((a.gameObject.layer, b.gameObject.layer));
+        /// <summary>A collider leaves play (destroyed): its trigger and contact pairs end now, while both sides can still be read.</summary>
+        internal static void Removing(Collider2D c)
+        {
+            foreach (var p in triggerPairs.Where(p => p.Item1 == c || p.Item2 == c).ToList()) { triggerPairs.Remove(p); Trigger(p, "OnTriggerExit2D"); }
+            foreach (var p in contactPairs.Where(p => p.Item1 == c || p.Item2 == c).ToList()) { contactPairs.Remove(p); Contact(p, "OnCollisionExit2D"); }
+        }
         internal static Vector2 Rotate(Vector2 v, float a) { float c = (float)Math.Cos(a), s = (float)Math.Sin(a); return new Vector2(v.x * c - v.y * s, v.x * s + v.y * c); }
 
         static List<Collider2D> Colliders() => Engine.AllSceneObjects().SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.Active).ToList();
@@ -181,7 +195,7 @@ namespace UnityEngine
                     {
                         if (b == a || b.isTrigger) continue;
                         var rbB = b.attachedRigidbody;
-                        if (rbB == ra) continue;
+                        if (rbB == ra || Ignored(a, b)) continue;
                         if (!Penetration(a, b, out Vector2 push)) continue;
                         bool split = IsDynamic(rbB);
                         Vector2 pa = split ? push * 0.5f : push;
@@ -209,7 +223,7 @@ namespace UnityEngine
                     var a = cols[i]; var b = cols[j];
                     var ra = a.attachedRigidbody; var rbB = b.attachedRigidbody;
                     if (ra == null && rbB == null) continue;
-                    if (ra != null && ra == rbB) continue;
+                    if ((ra != null && ra == rbB) || Ignored(a, b)) continue;
                     var key = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
                     if (a.isTrigger || b.isTrigger)
                     {
@@ -217,11 +231,12 @@ namespace UnityEngine
                     }
                     else if ((IsDynamic(ra) || IsDynamic(rbB)) && Overlap(a, b, ContactSlop)) newContacts.Add(key);
                 }
-            foreach (var p in newTriggers.ToList()) Trigger(p, triggerPairs.Contains(p) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
-            foreach (var p in triggerPairs.Where(p => !newTriggers.Contains(p)).ToList()) Trigger(p, "OnTriggerExit2D");
-            foreach (var p in newContacts.ToList()) Contact(p, contactPairs.Contains(p) ? "OnCollisionStay2D" : "OnCollisionEnter2D");
-            foreach (var p in contactPairs.Where(p => !newContacts.Contains(p)).ToList()) Contact(p, "OnCollisionExit2D");
+            var oldTriggers = triggerPairs; var oldContacts = contactPairs;
             triggerPairs = newTriggers; contactPairs = newContacts;
+            foreach (var p in oldTriggers.Where(p => !newTriggers.Contains(p)).ToList()) Trigger(p, "OnTriggerExit2D");
+            foreach (var p in oldContacts.Where(p => !newContacts.Contains(p)).ToList()) Contact(p, "OnCollisionExit2D");
+            foreach (var p in newTriggers.ToList()) Trigger(p, oldTriggers.Contains(p) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
+            foreach (var p in newContacts.ToList()) Contact(p, oldContacts.Contains(p) ? "OnCollisionStay2D" : "OnCollisionEnter2D");
         }
         static void Deliver(Collider2D self, string msg, object arg)
         {

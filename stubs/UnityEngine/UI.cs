@@ -123,7 +123,9 @@ namespace UnityEngine.Events
             {
                 if (!p.target) continue;
                 object[] a = p.args != null && p.args.Length > 0 ? p.args : eventArgs;
-                var m = p.target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(x => x.Name == p.method && x.GetParameters().Length == a.Length);
+                var ms = p.target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(x => x.Name == p.method).ToList();
+                var m = ms.FirstOrDefault(x => x.GetParameters().Length == a.Length) ?? ms.FirstOrDefault(x => x.GetParameters().Length == 0);
+                if (m != null && m.GetParameters().Length == 0) a = Array.Empty<object>();
                 if (m == null) throw new MissingMethodException(p.target.GetType().Name, p.method);
                 try { m.Invoke(p.target, a); }
                 catch (TargetInvocationException e) { Engine.ReportException(e.InnerException); }

@@ -1,0 +1,156 @@
+// The host: does what the Unity player does around the game's scripts. It registers the scenes,
+// runs the frame loop, turns typed commands into taps, keys and mouse moves, and prints the logs
+// and what the game asks of it (quit, open a URL, load a scene).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class Host
+{
+    public static readonly List<string> SceneNames = new List<string> { "Splash", "Game", "SME_MainMenu2D", "SME_MapEditor2D", "SME_PlayScene2D", "SME_MainMenu", "SME_MapEditor" };
+    readonly Action<string> output;
+    public bool Quit { get; private set; }
+    public readonly List<string> Lines = new List<string>();
+
+    /// <summary>A fresh player. The data folder is Application.persistentDataPath (kept if set before).</summary>
+    public Host(Action<string> output = null)
+    {
+        this.output = output;
+        Engine.Reset();
+        foreach (var name in SceneNames) Engine.Scenes[name] = () => Scenes.Build(name);
+        Engine.LogWritten += Print;
+        Engine.QuitRequested += () => { Quit = true; Print("host: quit"); };
+        Engine.UrlOpened += url => Print("host: open url " + url);
+        Engine.SceneLoading += name => Print("host: load scene " + name);
+        ProjectSettings.Apply();
+    }
+
+    void Print(string s) { Lines.Add(s); output?.Invoke(s); }
+
+    public void Start(string scene) => Engine.LoadSceneNow(scene);
+    public void End() => PlayerPrefs.Save();
+
+    /// <summary>Runs one command line.</summary>
+    public void Do(string line)
+    {
+        int hash = line.IndexOf('#');
+        if (hash >= 0) line = line.Substring(0, hash);
+        line = line.Trim();
+        if (line.Length == 0) return;
+        string cmd = line.Split(' ')[0].ToLowerInvariant();
+        string rest = line.Substring(cmd.Length).Trim();
+        switch (cmd)
+        {
+            case "wait": Engine.Run(F(rest)); break;
+            case "click": Click(rest); break;
+            case "press": { var target = Find(rest); Engine.QueueInput(() => Report(target, rest, EventSystem.PointerDown(Centre(target)))); Engine.Step(); break; }
+            case "release": { var target = Find(rest); Engine.QueueInput(() => EventSystem.PointerUp(Centre(target))); Engine.Step(); break; }
+            case "key": Input.PressKey(Key(rest)); Engine.Step(); Input.ReleaseKey(Key(rest)); Engine.Step(); break;
+            case "keydown": Input.PressKey(Key(rest)); Engine.Step(); break;
+            case "keyup": Input.ReleaseKey(Key(rest)); Engine.Step(); break;
+            case "mouse": { var p = rest.Split(' '); Input.SetMousePosition(new Vector3(F(p[0]), F(p[1]), 0)); Engine.Step(); break; }
+            case "mousedown": Input.SetMouseButton(int.Parse(rest), true); Engine.Step(); break;
+            case "mouseup": Input.SetMouseButton(int.Parse(rest), false); Engine.Step(); break;
+            case "scroll": Input.Scroll(F(rest)); Engine.Step(); break;
+            case "type": { var (go, text) = Named(rest); go.GetComponent<InputField>().Type(text); Engine.Step(); break; }
+            case "slide": { var (go, v) = Named(rest); go.GetComponent<Slider>().value = F(v); Engine.Step(); break; }
+            case "gui": GUILayout.Click(rest); Engine.Step(); break;
+            case "show": Print(Show()); break;
+            default: throw new ArgumentException("unknown command: " + cmd);
+        }
+    }
+
+    static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+    static KeyCode Key(string s) => (KeyCode)Enum.Parse(typeof(KeyCode), s, true);
+
+    // "NAME VALUE": the longest prefix that names an active object.
+    (GameObject, string) Named(string rest)
+    {
+        var words = rest.Split(' ');
+        for (int n = words.Length - 1; n >= 1; n--)
+        {
+            var go = FindOrNull(string.Join(" ", words.Take(n)));
+            if (go != null) return (go, string.Join(" ", words.Skip(n)));
+        }
+        throw new ArgumentException("no active object named in: " + rest);
+    }
+
+    /// <summary>The active UI object with this name, or the active button whose label reads it.</summary>
+    public static GameObject FindOrNull(string name)
+    {
+        var active = Engine.AllSceneObjects().Where(g => g.activeInHierarchy).ToList();
+        var byName = active.Where(g => g.name == name).ToList();
+        var sel = byName.FirstOrDefault(g => g.GetComponent<Selectable>() != null) ?? byName.FirstOrDefault();
+        if (sel != null) return sel;
+        return active.FirstOrDefault(g => g.GetComponent<Selectable>() != null && g.GetComponentsInChildren<Text>().Any(t => t.text == name));
+    }
+    public static GameObject Find(string name) => FindOrNull(name) ?? throw new ArgumentException("no active object named " + name);
+    static Vector2 Centre(GameObject go)
+    {
+        if (!(go.transform is RectTransform rt)) return Camera.main.WorldToScreenPoint(go.transform.position);
+        var c = new Vector3[4];
+        rt.GetWorldCorners(c);
+        return (c[0] + c[2]) / 2;
+    }
+
+    void Click(string name)
+    {
+        var target = Find(name);
+        Engine.QueueInput(() => Report(target, name, EventSystem.Tap(Centre(target))));
+        Engine.Step();
+    }
+    void Report(GameObject target, string name, GameObject hit)
+    {
+        if (hit == null) Print("host: the tap on " + name + " reached nothing");
+        else if (hit != target && !hit.transform.IsChildOf(target.transform)) Print("host: the tap on " + name + " went to " + hit.name);
+    }
+
+    /// <summary>What the screen shows: active panels, texts and buttons, IMGUI labels, characters and level objects.</summary>
+    public static string Show()
+    {
+        var sb = new StringBuilder();
+        sb.AppendLine($"scene {UnityEngine.SceneManagement.SceneManager.GetActiveScene().name}, time {Time.time:F2}");
+        foreach (var canvas in Engine.AllSceneObjects().Where(g => g.activeInHierarchy && g.GetComponent<Canvas>() != null && g.transform.parent == null))
+            foreach (Transform panel in canvas.transform)
+                ShowUi(panel, 0, sb);
+        foreach (var l in GUILayout.Screen) sb.AppendLine("gui " + l);
+        foreach (var p in Engine.AllSceneObjects().Where(g => g.activeInHierarchy && g.tag == "Player" && g.transform.parent == null))
+            sb.AppendLine($"character {p.name} at {P(p.transform.position)}");
+        var root = GameObject.Find("MapRoot");
+        if (root != null)
+            foreach (Transform t in root.transform)
+                if (t.gameObject.activeSelf) sb.AppendLine($"level {t.name} at {P(t.position)}");
+        return sb.ToString().TrimEnd();
+    }
+    static string P(Vector3 v) => $"({v.x:F2}, {v.y:F2})";
+    static void ShowUi(Transform t, int depth, StringBuilder sb)
+    {
+        var go = t.gameObject;
+        if (!go.activeSelf) return;
+        var cg = go.GetComponent<CanvasGroup>();
+        if (cg != null && cg.alpha <= 0) return;
+        string pad = new string(' ', depth * 2);
+        var sel = go.GetComponent<Selectable>();
+        var text = go.GetComponent<Text>();
+        if (sel is Button b)
+        {
+            var label = go.GetComponentInChildren<Text>()?.text;
+            var top = EventSystem.RaycastTop(Centre(go));
+            string state = !b.IsInteractable() ? " (locked)" : top != null && !top.transform.IsChildOf(t) ? " (covered by " + top.name + ")" : "";
+            sb.AppendLine($"{pad}button {go.name}{(label != null && label != go.name ? " \"" + label + "\"" : "")}{state}");
+            return;
+        }
+        else if (sel is Toggle tg) sb.AppendLine($"{pad}toggle {go.name} {(tg.isOn ? "on" : "off")}");
+        else if (sel is Slider sl) sb.AppendLine($"{pad}slider {go.name} {sl.value:F2}");
+        else if (sel is InputField f) sb.AppendLine($"{pad}input {go.name} \"{f.text}\"");
+        else if (text != null) { if (text.text.Length > 0) sb.AppendLine($"{pad}text {go.name}: {text.text}"); return; }
+        else if (t.childCount > 0 && depth == 0) sb.AppendLine($"{pad}panel {go.name}");
+        foreach (Transform c in t) ShowUi(c, depth + (sel != null || depth == 0 ? 1 : 0), sb);
+    }
+}
