@@ -1,0 +1,156 @@
+using System.IO;
+using System.Linq;
+using MoreMountains.CorgiEngine;
+using SME;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class PlayTests
+{
+    static LevelButton Button(int n) => LevelController.Instance.levelButtonsLst.First(b => b.levelId == n);
+
+    [Fact]
+    public void LevelMenuShowsNaturalOrderAndLocksWhatIsNotOpen()
+    {
+        using var p = new Play(before: () => { });
+        var folder = SnappyMapEditor.Instance.GetmapDirectoryBuild();
+        Directory.CreateDirectory(folder);
+        File.Copy(Path.Combine(Application.streamingAssetsPath, "Level 2.xml"), Path.Combine(folder, "Level 10.xml"));
+        p.Do("wait 2.5", "click Play Single");
+        Assert.Equal(new[] { 1, 2, 10 }, LevelController.Instance.levelButtonsLst.Select(b => b.levelId));
+        Assert.Equal("1", Button(1).Text.text);
+        Assert.Contains("0", Button(1).ScoreText.text);
+        Assert.False(Button(1).isButtonLocked);
+        Assert.True(Button(2).isButtonLocked && Button(10).isButtonLocked);
+        p.Do("click 2");
+        Assert.NotNull(Play.Active("Close Levels")); // a locked button does nothing
+        p.Do("click Close Levels");
+        Assert.False(PlayerPrefs.HasKey("UnlockAllLevelsUpgrade")); // some were locked
+
+        LevelController.Instance.isDebugMode = true;
+        p.Do("click Play Single");
+        Assert.DoesNotContain(LevelController.Instance.levelButtonsLst, b => b.isButtonLocked);
+        p.Do("click Close Levels");
+        Assert.True(PlayerPrefs.HasKey("UnlockAllLevelsUpgrade"));
+    }
+
+    [Fact]
+    public void PlayingALevelLoadsItPlacesBothCharactersAndCountsTheScoreDown()
+    {
+        using var p = Play.Level(1);
+        Assert.Equal(32, GameObject.Find("MapRoot").transform.childCount);
+        Assert.Equal(new Vector3(-8, -2.9f, 0), Play.Player);
+        Assert.Equal(new Vector3(-6, -2.9f, 0), Play.Handler.PeerCorgiMpCntrl.transform.position);
+        Assert.Null(GameObject.Find("Levelstart_Fireboy"));
+        Assert.Equal("Level 1", GameObject.Find("Level Title").GetComponent<Text>().text);
+        Assert.Null(Play.Active("MainMenu"));
+        int score = Play.Handler.currentScore;
+        p.Do("wait 4.1");
+        Assert.Equal(score - 2, Play.Handler.currentScore); // one point every 2 s
+    }
+
+    [Fact]
+    public void HoldingRunsAlongTheFloorAndJumpLiftsOnlyFromTheGround()
+    {
+        using var p = Play.Level(1);
+        var move = Play.Handler.ThisPlayer.GetComponent<PlayerMovementController>();
+        var anim = Play.Handler.ThisPlayer.GetComponent<Animator>();
+        p.Do("press Right", "wait 0.5");
+        Assert.True(Play.Player.x > -7.5f);
+        Assert.Equal(-2.9f, Play.Player.y, 2);
+        Assert.True(anim.GetBool("Running"));
+        Assert.False(move.characterFlipableSpriteArr[0].flipX);
+        p.Do("release Right", "keydown LeftArrow", "wait 0.5", "keyup LeftArrow");
+        Assert.True(move.characterFlipableSpriteArr[0].flipX);
+        p.Do("wait 0.2");
+        Assert.False(anim.GetBool("Running"));
+
+        float ground = Play.Player.y, peak = ground;
+        p.Do("keydown Space");
+        for (int i = 0; i < 40; i++) { Engine.Step(); peak = Mathf.Max(peak, Play.Player.y); }
+        p.Do("keyup Space");
+        Assert.False(move.canJump); // the climb reached maxJumpHeight
+        Assert.True(peak - ground >= move.maxJumpHeight);
+        Assert.True(peak - ground <= move.maxJumpHeight + move.maxJumpSpeed * move.maxJumpSpeed / (2 * 9.81f) + 0.2f);
+        p.Do("wait 0.4");
+        float falling = Play.Player.y;
+        p.Do("press Jump", "wait 0.1");
+        Assert.True(Play.Player.y < falling); // no lift in the air
+        p.Do("release Jump", "wait 1.5");
+        Assert.Equal(ground, Play.Player.y, 2);
+    }
+
+    [Fact]
+    public void SwitchingMakesTheOtherCharacterTheOneYouMove()
+    {
+        using var p = Play.Level(1);
+        p.WalkTo(-7);
+        var before = Play.Player;
+        p.Do("click Switch Character", "wait 0.1");
+        Assert.Equal(CharacterType.WaterGirl, Play.Handler.ThisPlayer.GetComponent<Lanterio_characterType>().thisCharacterType);
+        Assert.Equal(-6f, Play.Player.x, 2);
+        Assert.Equal(before.x, Play.Handler.PeerCorgiMpCntrl.transform.position.x, 2);
+        Assert.Same(Play.Handler.ThisPlayer.GetComponent<CharacterBehavior>(), GameManager.Instance.Player);
+        p.WalkTo(-4);
+        Assert.True(Play.Player.x >= -4);
+    }
+
+    [Fact]
+    public void OnlyTheMatchingCharacterCollectsADiamond()
+    {
+        using var p = Play.Level(1);
+        int score = Play.Handler.currentScore;
+        p.WalkTo(-2.2f).Do("wait 0.3"); // over the red diamond, stopping before the blue one
+        score += 100;
+        Assert.InRange(Play.Handler.currentScore, score - 2, score);
+        Assert.True(p.Logged("playVfx Triggered"));
+        var red = GameObject.Find("MapRoot").GetComponentsInChildren<Diamond>().First(d => d._myCharPickerType == CharacterType.FireBoy);
+        Assert.Contains("Diamond", red.GetComponent<AudioSource>().Played);
+        p.WalkTo(0).Do("wait 0.3"); // through the blue one: it stays
+        Assert.InRange(Play.Handler.currentScore, score - 3, score);
+        p.Do("wait 3");
+        Assert.Single(GameObject.Find("MapRoot").GetComponentsInChildren<Diamond>());
+    }
+
+    [Fact]
+    public void TheWrongCharacterInThePoolFailsTheLevelRestartReloadsMenuLeaves()
+    {
+        using var p = Play.Level(1);
+        p.WalkTo(3.5f).Do("wait 0.2");
+        Assert.NotNull(Play.Active("Restart"));
+        Assert.Contains("Dead", Play.Handler.GetComponent<AudioSource>().Played);
+        p.Do("wait 1.1");
+        Assert.Contains("LevelFailed", Play.Handler.GetComponent<AudioSource>().Played);
+        p.Do("click Restart", "wait 1.2");
+        Assert.Null(Play.Active("Restart"));
+        Assert.Equal(-8f, Play.Player.x, 2);
+        Assert.Equal(32, GameObject.Find("MapRoot").transform.childCount);
+        p.WalkTo(3.5f).Do("wait 0.2", "click Restart Menu");
+        Assert.NotNull(Play.Active("Play Single"));
+        Assert.Null(GameObject.Find("MapRoot"));
+    }
+
+    [Fact]
+    public void BothGatesOpenFinishTheLevelSaveItAndContinueToTheNext()
+    {
+        using var p = Play.Level(1);
+        p.WalkTo(0.5f).Do("wait 0.2", "click Switch Character", "wait 0.2").WalkTo(8).Do("wait 0.3");
+        Assert.NotNull(Play.Active("Continue"));
+        Assert.Null(Play.Active("Complete Menu"));
+        var saved = Play.Handler.UserGameData[0];
+        Assert.True(saved.isCompleted);
+        Assert.True(saved.score > 200); // diamond + finish, less time
+        Assert.Equal(saved.score.ToString(), GameObject.Find("Level Score").GetComponent<Text>().text);
+        p.Do("click Continue", "wait 3.2");
+        Assert.Equal("Level 2", GameObject.Find("Level Title").GetComponent<Text>().text);
+        Assert.Equal(2, Play.Handler.currentLevel);
+
+        using var next = new Play(data: p.Data);
+        next.Do("wait 2.5");
+        Assert.True(Play.Handler.UserGameData[0].isCompleted);
+        Assert.Equal(saved.score, Play.Handler.UserGameData[0].score);
+        next.Do("click Play Single", "click 2", "wait 0.2").WalkTo(0.5f).Do("wait 0.2", "click Switch Character", "wait 0.2").WalkTo(8).Do("wait 0.3");
+        Assert.NotNull(Play.Active("Complete Menu")); // the last level
+    }
+}
