@@ -154,3 +154,65 @@ public class PlayTests
         Assert.NotNull(Play.Active("Complete Menu")); // the last level
     }
 }
+
+public class MenuTests
+{
+    [Fact]
+    public void SkinButtonSwitchesBothSkinsSavesItAndPaidOnesAreCovered()
+    {
+        using var p = new Play();
+        p.Do("wait 2.5");
+        Assert.Null(Play.Active("Skin Fire Water")); // the skin in use
+        p.Do("click Skin Retro");
+        Assert.Equal(SkinType.fireBoyWaterGirl, CharacterSkinManager.instance.currentSelectedSkinType);
+        Assert.Contains("covered by Shop SkinRetroUpgrade", Host.Show());
+
+        CharacterSkinManager.instance.ChangeSkinAndRecord(SkinType.earthBoyAirGirl);
+        p.Do("wait 0.1");
+        Assert.NotNull(Play.Active("Skin Fire Water"));
+        p.Do("click Skin Fire Water", "wait 0.1");
+        Assert.Equal(SkinType.fireBoyWaterGirl, CharacterSkinManager.instance.currentSelectedSkinType);
+        Assert.Null(Play.Active("Skin Fire Water"));
+
+        CharacterSkinManager.instance.ChangeSkinAndRecord(SkinType.lightBoyDarknessGirl);
+        using var next = new Play(data: p.Data);
+        next.Do("wait 2.5", "click Play Single", "click 1", "wait 0.2");
+        Assert.Equal(SkinType.lightBoyDarknessGirl, CharacterSkinManager.instance.currentSelectedSkinType);
+        var light = CharacterSkinManager.instance.boySkinDataArray[2];
+        Assert.Same(light.charRootAnimator, Play.Handler.ThisPlayer.GetComponent<Animator>().runtimeAnimatorController);
+        Assert.Equal(light.characterMainColor.r, Play.Handler.ThisPlayer.transform.Find("Light").GetComponent<SpriteRenderer>().color.r);
+        var dark = CharacterSkinManager.instance.girlSkinDataArray[2].characterMainColor;
+        Assert.Equal(dark.g, Play.Handler.PeerCorgiMpCntrl.transform.Find("Head").GetComponent<SpriteRenderer>().color.g);
+    }
+
+    [Fact]
+    public void PopupFadesInWithItsTextsAndCloseFadesItOut()
+    {
+        using var p = new Play();
+        p.Do("wait 2.5");
+        GlobalPopup.SimplePopupInstance("Hello", "A message");
+        p.Do("wait 0.4");
+        var cg = GameObject.Find("Popup").GetComponent<CanvasGroup>();
+        Assert.Equal(1f, cg.alpha);
+        Assert.Equal("A message", GameObject.Find("Popup Description").GetComponent<Text>().text);
+        p.Do("click Close Popup", "wait 0.4");
+        Assert.Equal(0f, cg.alpha);
+        Assert.False(cg.blocksRaycasts);
+        Assert.NotNull(Play.Active("Play Single"));
+    }
+
+    [Fact]
+    public void EscapeQuitsAndTheBundleIdIsChecked()
+    {
+        using var p = new Play();
+        p.Do("wait 0.1");
+        Assert.True(p.Logged("Bundle Identifier for IOS is wrong"));
+        p.Do("key Escape");
+        Assert.True(Engine.QuitWasRequested);
+
+        var expected = (string)typeof(PlatformBasedDataManager).GetField("ANDROID_appBundleId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Object.FindObjectOfType<PlatformBasedDataManager>());
+        using var right = new Play(before: () => Application.identifier = expected);
+        right.Do("wait 0.1");
+        Assert.True(right.Logged("Bundle Identifier is all good"));
+    }
+}

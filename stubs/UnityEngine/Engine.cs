@@ -416,7 +416,7 @@ namespace UnityEngine
         public static void LoadLevel(string name) => SceneManager.LoadScene(name);
         public static int loadedLevel => SceneManager.GetActiveScene().buildIndex;
         public static string loadedLevelName => SceneManager.GetActiveScene().name;
-        internal static void Reset() { targetFrameRate = -1; platform = RuntimePlatform.LinuxPlayer; }
+        internal static void Reset() { targetFrameRate = -1; platform = RuntimePlatform.LinuxPlayer; identifier = "com.example.game"; version = "1.0"; }
     }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
