@@ -93,11 +93,12 @@ public static class Build
 /// <summary>The project's settings a Unity project keeps outside its scenes: layers and the collision matrix.</summary>
 public static class ProjectSettings
 {
-    public static int Ground, Player;
+    public static int Ground, Player, Light;
     public static void Apply()
     {
         Ground = LayerMask.NameToLayer("Ground");
         Player = LayerMask.NameToLayer("Player");
+        Light = LayerMask.NameToLayer("Light");
         Physics2D.IgnoreLayerCollision(Player, Player);
     }
 }

@@ -1,11 +1,12 @@
 // The level pieces: the prefabs that the level files place, in the Resources catalog under the
 // prefab groups SnappyMapEditor lists. Blank placeholder art.
+using MoreMountains.CorgiEngine;
 using UnityEngine;
 using static Build;
 
 public static partial class Scenes
 {
-    static readonly string[] PrefabGroups = { "Blocks", "Special Blocks", "Items", "Fluids", "Gates" };
+    static readonly string[] PrefabGroups = { "Blocks", "Special Blocks", "Items", "Fluids", "Gates", "Door", "Lever", "Button", "Mechanisms", "Light", "Hazards" };
 
     static void Piece(string group, GameObject prefab) => Resources.Register(group + "/" + prefab.name, prefab);
 
@@ -13,8 +14,33 @@ public static partial class Scenes
     {
         var stone = new GameObject("Stone") { tag = "StoneBlock", layer = ProjectSettings.Ground };
         Box(stone, 1, 1);
-        stone.AddComponent<SpriteRenderer>().sprite = Sprite.Blank("Stone");
+        var smart = stone.AddComponent<Lanterio_SmartSprite>();
+        smart._mySpriteRenderer = stone.AddComponent<SpriteRenderer>();
+        smart._mySpriteRenderer.sprite = Sprite.Blank("Stone");
+        // one tile sprite per set of open sides (l, u, r, d, in that order), "n" when closed all round
+        var tiles = new System.Collections.Generic.List<Sprite> { Sprite.Blank("n") };
+        string[] sides = { "l", "u", "r", "d" };
+        for (int mask = 1; mask < 16; mask++)
+        {
+            string n = "";
+            for (int i = 0; i < 4; i++) if ((mask & (1 << i)) != 0) n += sides[i];
+            tiles.Add(Sprite.Blank(n));
+        }
+        smart.allSpritesArr = tiles.ToArray();
         Piece("Blocks", stone);
+
+        var box = new GameObject("PhysicsBox") { tag = "Untagged", layer = ProjectSettings.Ground };
+        Box(box, 1, 1);
+        box.AddComponent<Rigidbody2D>().freezeRotation = true;
+        box.AddComponent<Lanterio_physicsBlocks>();
+        box.AddComponent<Lanterio_PhysicBlockMovementManager>().GoSpeed = 40;
+        box.AddComponent<MovableObject>();
+        box.AddComponent<SpriteRenderer>().sprite = Sprite.Blank("PhysicsBox");
+        Piece("Blocks", box);
+        Resources.Register("Physics Box", box);
+
+        var ringMarker = new GameObject("DarkLevelRing");
+        Piece("Special Blocks", ringMarker);
 
         foreach (var (prefab, marker) in new[] { ("StartFireboy", "Levelstart_Fireboy"), ("StartWatergirl", "Levelstart_Watergirl") })
         {
@@ -56,5 +82,94 @@ public static partial class Scenes
             g.AddComponent<SpriteRenderer>().sprite = Sprite.Blank(prefab);
             Piece("Gates", g);
         }
+    
+        Mechanisms();
+    }
+
+    // Doors ("Door_N", moved to "Door_N_Active"), the levers and buttons that number them, wind,
+    // light and mirrors, hazards.
+    static void Mechanisms()
+    {
+        foreach (var (n, w, h, platform) in new[] { ("1", 1f, 3f, false), ("2", 1f, 3f, false), ("3", 2f, 0.4f, true) })
+        {
+            var door = new GameObject(n) { layer = ProjectSettings.Ground, tag = platform ? "MovingPlatform" : "Untagged" };
+            Box(door, w, h);
+            var block = door.AddComponent<TriggerableBlockController>();
+            block.activeSprite = Sprite.Blank("DoorOpen");
+            block.passiveSprite = Sprite.Blank("DoorClosed");
+            SpriteChild("Sprite", door.transform);
+            Piece("Door", door);
+            Piece("Door", new GameObject(n + "_Active"));
+        }
+
+        foreach (var n in new[] { "1", "3" })
+        {
+            var lever = new GameObject(n);
+            var controller = lever.AddComponent<LeverController>();
+            Animation(lever, "Lever_PassiveToActive", "Lever_ActiveToPassive");
+            var on = Go("Activator", lever.transform, 0.3f, 0);
+            Box(on, 0.6f, 1, true);
+            on.AddComponent<LeverActive>().leverController = controller;
+            var off = Go("Deactivator", lever.transform, -0.3f, 0);
+            Box(off, 0.6f, 1, true);
+            off.AddComponent<LeverPassive>().leverController = controller;
+            controller.activator = on;
+            controller.deactivator = off;
+            Piece("Lever", lever);
+        }
+
+        var button = new GameObject("2");
+        Box(button, 1, 0.3f, true);
+        Animation(button, "Pushed", "UnPushed");
+        button.AddComponent<PushoverController>();
+        Piece("Button", button);
+
+        var wind = new GameObject("Wind");
+        Box(wind, 1.5f, 4, true);
+        wind.AddComponent<WindController>().windForce = 25;
+        Piece("Mechanisms", wind);
+
+        int light = ProjectSettings.Light;
+        var ray = new GameObject("LightRay");
+        var line = ray.AddComponent<LineRenderer>();
+        var lightRay = ray.AddComponent<LightRay>();
+        lightRay.startPointShine = Go("StartShine", ray.transform).transform;
+        lightRay.endPointShine = Go("EndShine", ray.transform).transform;
+        lightRay._colliderLayers = (1 << ProjectSettings.Ground) | (1 << light);
+        var generator = new GameObject("Generator");
+        generator.AddComponent<LightRayGeneratorController>().lightRayPrefab = ray;
+        Piece("Light", generator);
+
+        var mirror = new GameObject("MirrorRed");
+        var mirrorController = mirror.AddComponent<SliderMirrorController>();
+        mirrorController._thisSliderMirrorColor = SliderColor.Red;
+        var glass = Go("Glass", mirror.transform);
+        glass.tag = "Mirror";
+        glass.layer = light;
+        Box(glass, 0.2f, 1.5f, true);
+        glass.AddComponent<RotatableObject>();
+        mirrorController.rotatableMirrorTrns = glass.transform;
+        Piece("Light", mirror);
+
+        var slider = new GameObject("SliderRed");
+        var sliderController = slider.AddComponent<SliderController>();
+        sliderController._thisSliderColor = SliderColor.Red;
+        var handle = Go("Handle", slider.transform);
+        handle.AddComponent<HandleManager>();
+        Box(handle, 0.5f, 0.5f, true);
+        sliderController.sliderHandleTrns = handle.transform;
+        Piece("Light", slider);
+
+        var spike = new GameObject("Spike");
+        Box(spike, 1, 0.4f, true);
+        spike.AddComponent<KillPlayerOnTouch>();
+        Piece("Hazards", spike);
+        var saw = new GameObject("Saw");
+        saw.AddComponent<AutoRotate>().rotationSpeed = 90;
+        Piece("Hazards", saw);
+        var impact = new GameObject("Impact");
+        var projectile = new GameObject("Projectile");
+        projectile.AddComponent<PathedProjectile>().DestroyEffect = impact;
+        Piece("Hazards", projectile);
     }
 }

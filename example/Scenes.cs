@@ -52,13 +52,17 @@ public static partial class Scenes
         skins.boySkinDataArray = new[] { Skin("Fire", 1, 0.3f, 0), Skin("Earth", 0.5f, 0.35f, 0.1f), Skin("Light", 1, 1, 0.7f), Skin("RetroFire", 0.9f, 0.1f, 0.1f) };
         skins.girlSkinDataArray = new[] { Skin("Water", 0, 0.5f, 1), Skin("Air", 0.7f, 0.9f, 1), Skin("Darkness", 0.2f, 0.1f, 0.3f), Skin("RetroWater", 0.1f, 0.1f, 0.9f) };
         Go("GameManager").AddComponent<GameManager>();
-        Go("LevelManager").AddComponent<LevelManager>();
+        Go("LevelManager").AddComponent<LevelManager>().LevelBounds = new Bounds(new Vector3(0, 1, 0), new Vector3(24, 14, 0));
 
         var camera = Go("Main Camera", null, 0, 0);
         camera.transform.position = new Vector3(0, 0, -10);
         camera.tag = "MainCamera";
         var cam = camera.AddComponent<Camera>();
         cam.orthographicSize = 6;
+        var cameraController = camera.AddComponent<CameraController>();
+        cameraController.staticCameraZoom = 8;
+        camera.AddComponent<Lanterio_cameraZoomController>();
+        Go("Background").AddComponent<CameraSmoothFollow2D>().target = camera.transform;
 
         Go("LevelStart0", null, -8, -2.9f);
         Go("LevelStart1", null, -6, -2.9f);
@@ -113,6 +117,7 @@ public static partial class Scenes
         Hold("Right", arrows.transform, -420, -280, ButtonInputType.RightButton);
         Hold("Jump", jumpGroup.transform, 560, -280, ButtonInputType.JumpButton);
         var switchButton = Button("Switch Character", switchHolder.transform, 0, 0, 160, 80, null, Call(mh, "SwitchCharacterPressed"));
+        Button("Zoom", hud, 560, 100, 160, 60, null, Call(cameraController, "EnterZoomMode"));
 
         // main menu
         var menu = Panel("MainMenu", canvas).transform;

@@ -75,7 +75,7 @@ public class PushoverController : MonoBehaviour {
     {
         if (activated == true)
         {
-            GameManager.Instance.LeverActivated(gameObject.name, false);
+            GameManager.Instance.LeverDeactivated(gameObject.name, false);
 
             basicAnimation.clip = basicAnimation.GetClip("UnPushed");
             basicAnimation.Play(PlayMode.StopAll);

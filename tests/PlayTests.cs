@@ -150,7 +150,7 @@ public class PlayTests
         next.Do("wait 2.5");
         Assert.True(Play.Handler.UserGameData[0].isCompleted);
         Assert.Equal(saved.score, Play.Handler.UserGameData[0].score);
-        next.Do("click Play Single", "click 2", "wait 0.2").WalkTo(0.5f).Do("wait 0.2", "click Switch Character", "wait 0.2").WalkTo(8).Do("wait 0.3");
+        next.Do("click Play Single", "click 2", "wait 0.2").WalkTo(-10).Do("wait 0.2", "click Switch Character", "wait 0.2").WalkTo(-7).Do("wait 0.3");
         Assert.NotNull(Play.Active("Complete Menu")); // the last level
     }
 }

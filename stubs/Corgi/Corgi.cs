@@ -95,18 +95,18 @@ namespace MoreMountains.CorgiEngine
         }
     }
 
-    /// <summary>The character's life: Kill takes it out of play.</summary>
+    /// <summary>The character's life: Kill marks it dead and stops its controls.</summary>
     public class CharacterBehavior : MonoBehaviour
     {
         public bool IsDead { get; private set; }
         public virtual void Kill()
         {
             IsDead = true;
-            gameObject.SetActive(false);
+            foreach (var b in GetComponents<MonoBehaviour>()) if (b != this) b.enabled = false;
         }
     }
 
-    /// <summary>The level's bounds and the death of the player character.</summary>
+    /// <summary>The level's bounds and the death of the player character: the game's level fails, as for any death.</summary>
     public class LevelManager : MoreMountains.Tools.Singleton<LevelManager>
     {
         public Bounds LevelBounds = new Bounds(Vector3.zero, new Vector3(40, 24, 0));
@@ -114,7 +114,9 @@ namespace MoreMountains.CorgiEngine
         public virtual void KillPlayer()
         {
             CharacterBehavior player = GameManager.Instance.Player;
-            if (player != null) player.Kill();
+            if (player == null || player.IsDead) return;
+            player.Kill();
+            MultiplayerHandler.instance.IAmDead();
         }
     }
 
