@@ -23,7 +23,9 @@ public sealed class Play : IDisposable
     public Play Do(params string[] lines) { foreach (var l in lines) Host.Do(l); return this; }
 
     /// <summary>The Game scene once its levels are ready, with level N started in single-player.</summary>
-    public static Play Level(int n, string data = null) => new Play(data: data).Do("wait 2.5", "click Play Single", "click " + n, "wait 0.2");
+    /// <summary>Level N counts as played before, so its button is open.</summary>
+    public static Play Level(int n, string data = null) =>
+        new Play(data: data, before: () => PlayerPrefs.SetInt("Level " + n + ".xml", 1)).Do("wait 2.5", "click Play Single", "click " + n, "wait 0.2");
 
     public string Show() => Host.Show();
     public bool Logged(string part) => Host.Lines.Any(l => l.Contains(part));

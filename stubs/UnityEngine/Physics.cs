@@ -214,7 +214,8 @@ namespace UnityEngine
                 }
                 if (!moved) break;
             }
-            // trigger and collision messages
+            // trigger and collision messages (a child's colliders report before its parent's)
+            cols = cols.OrderByDescending(c => Depth(c.transform)).ToList();
             var newTriggers = new HashSet<(Collider2D, Collider2D)>();
             var newContacts = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < cols.Count; i++)
@@ -238,6 +239,7 @@ namespace UnityEngine
             foreach (var p in newTriggers.ToList()) Trigger(p, oldTriggers.Contains(p) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
             foreach (var p in newContacts.ToList()) Contact(p, oldContacts.Contains(p) ? "OnCollisionStay2D" : "OnCollisionEnter2D");
         }
+        static int Depth(Transform t) { int d = 0; for (; t.parent != null; t = t.parent) d++; return d; }
         static void Deliver(Collider2D self, string msg, object arg)
         {
             if (self.destroyed || self.gameObject == null || self.gameObject.destroyed) return;
