@@ -143,12 +143,13 @@ public static partial class Scenes
         var mirror = new GameObject("MirrorRed");
         var mirrorController = mirror.AddComponent<SliderMirrorController>();
         mirrorController._thisSliderMirrorColor = SliderColor.Red;
-        var glass = Go("Glass", mirror.transform);
+        var pivot = Go("Pivot", mirror.transform, 0, 1);
+        pivot.AddComponent<RotatableObject>();
+        var glass = Go("Glass", pivot.transform, 0, -1);
         glass.tag = "Mirror";
         glass.layer = light;
-        Box(glass, 0.2f, 1.5f, true);
-        glass.AddComponent<RotatableObject>();
-        mirrorController.rotatableMirrorTrns = glass.transform;
+        Box(glass, 0.2f, 1f, true);
+        mirrorController.rotatableMirrorTrns = pivot.transform;
         Piece("Light", mirror);
 
         var slider = new GameObject("SliderRed");

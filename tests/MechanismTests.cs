@@ -77,16 +77,17 @@ public class MechanismTests
         var slider = Piece("Light_SliderRed");
         slider.transform.Find("Handle").localPosition = new Vector3(2, 0, 0); // 2 of 6 units: 45 degrees
         p.Do("wait 0.2");
-        var glass = Piece("Light_MirrorRed").GetComponentInChildren<RotatableObject>().transform;
-        Assert.Equal(45f, glass.eulerAngles.z, 1);
+        var pivot = Piece("Light_MirrorRed").GetComponentInChildren<RotatableObject>().transform;
+        Assert.Equal(45f, pivot.eulerAngles.z, 1);
         var rays = generator.GetComponentsInChildren<LightRay>();
         Assert.Equal(2, rays.Length);
         var second = rays[1].GetComponent<LineRenderer>();
-        Assert.Equal(-0.5f, second.GetPosition(1).y, 1); // reflected down onto the door below
+        Assert.Equal(-3.5f, second.GetPosition(1).y, 1); // reflected straight down onto the floor
         Assert.Equal(second.GetPosition(0).x, second.GetPosition(1).x, 2);
-        slider.transform.Find("Handle").localPosition = new Vector3(0, 0, 0);
+        slider.transform.Find("Handle").localPosition = new Vector3(4, 0, 0); // 90 degrees: the glass turns out of the light
         p.Do("wait 0.2");
-        Assert.Single(generator.GetComponentsInChildren<LightRay>()); // turned away: the second ray goes
+        Assert.Single(generator.GetComponentsInChildren<LightRay>());
+        Assert.Equal(10.5f, ray.GetComponent<LineRenderer>().GetPosition(1).x, 2); // on to the wall
     }
 
     [Fact]
