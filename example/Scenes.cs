@@ -62,7 +62,6 @@ public static partial class Scenes
         var cameraController = camera.AddComponent<CameraController>();
         cameraController.staticCameraZoom = 8;
         camera.AddComponent<Lanterio_cameraZoomController>();
-        Go("Background").AddComponent<CameraSmoothFollow2D>().target = camera.transform;
 
         Go("LevelStart0", null, -8, -2.9f);
         Go("LevelStart1", null, -6, -2.9f);

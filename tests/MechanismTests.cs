@@ -106,6 +106,11 @@ public class MechanismTests
     [Fact]
     public void PhysicsBlocksWaitForTheLevelStartAndThePlayerPushesThem()
     {
+        using (var menu = new Play())
+        {
+            var waiting = (GameObject)Object.Instantiate(Resources.Load("Blocks/PhysicsBox"));
+            Assert.False(waiting.GetComponent<Rigidbody2D>().simulated || waiting.GetComponent<Collider2D>().enabled);
+        }
         using var p = Play.Level(2);
         var box = GameObject.Find("MapRoot").GetComponentInChildren<Lanterio_physicsBlocks>().GetComponent<Rigidbody2D>();
         Assert.True(box.simulated);
@@ -114,5 +119,132 @@ public class MechanismTests
         p.WalkTo(9f);
         p.Do("press Right", "wait 1", "release Right");
         Assert.True(box.position.x > x);
+    }
+
+    [Fact]
+    public void StoneTilesPickTheirSpriteFromTheirStoneNeighbours()
+    {
+        using var p = Play.Level(2);
+        p.Do("wait 0.1");
+        var tiles = GameObject.Find("MapRoot").GetComponentsInChildren<Lanterio_SmartSprite>();
+        Lanterio_SmartSprite At(float x, float y) => tiles.First(t => t.transform.position == new Vector3(x, y, 0));
+        Assert.Equal("ud", At(0, -4)._mySpriteRenderer.sprite.name);   // stone left and right, a door above
+        Assert.Equal("ld", At(-11, -4)._mySpriteRenderer.sprite.name); // stone above and right
+        Assert.Equal("lur", At(11, -1)._mySpriteRenderer.sprite.name); // the top of a wall
+    }
+
+    [Fact]
+    public void SpriteFramesStepThroughTheirFrames()
+    {
+        using var p = new Play();
+        GameObject prefab;
+        using (Engine.AssetScope())
+        {
+            prefab = new GameObject("Flame");
+            prefab.AddComponent<SpriteRenderer>();
+            var frames = prefab.AddComponent<Lanterio_SpriteAnimator>();
+            frames.isLoop = false;
+            frames.spriteArr = new[] { Sprite.Blank("f0"), Sprite.Blank("f1"), Sprite.Blank("f2") };
+        }
+        var sr = Object.Instantiate(prefab).GetComponent<SpriteRenderer>();
+        Assert.Equal("f0", sr.sprite.name);
+        p.Do("wait 0.06");
+        Assert.Equal("f1", sr.sprite.name);
+        p.Do("wait 0.5");
+        Assert.Equal("f2", sr.sprite.name); // not looping: stays on the last frame
+    }
+
+    [Fact]
+    public void ADarkLevelTurnsTheRingOnAndItFollowsThePlayer()
+    {
+        using var p = Play.Level(2);
+        var ring = Play.Handler.darknessRingTrns;
+        Assert.True(ring.gameObject.activeSelf);
+        p.WalkTo(-5.6f);
+        Assert.Equal(Play.Player, ring.position);
+        p.Do("click Switch Character");
+        Assert.Equal(Play.Handler.ThisPlayer.transform, ring.parent);
+
+        using var lit = Play.Level(1);
+        Assert.False(Play.Handler.darknessRingTrns.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ASpikeKillsThePlayerASawSpinsAProjectileHitsItsTarget()
+    {
+        using var p = Play.Level(2);
+        var saw = Piece("Hazards_Saw").transform;
+        float angle = saw.eulerAngles.z;
+        p.Do("wait 1");
+        Assert.Equal(angle + 90f, saw.eulerAngles.z, 0);
+        Put(new Vector3(10.2f, -2.9f, 0));
+        p.Do("wait 0.2");
+        Assert.NotNull(Play.Active("Restart"));
+
+        var target = new GameObject("Target").transform;
+        target.position = new Vector3(3, 0, 0);
+        var shot = (GameObject)Object.Instantiate(Resources.Load("Hazards/Projectile"), Vector3.zero, Quaternion.identity);
+        shot.GetComponent<PathedProjectile>().Initialize(target, 6);
+        p.Do("wait 0.25");
+        Assert.InRange(shot.transform.position.x, 1.3f, 1.6f);
+        p.Do("wait 0.35");
+        Assert.True(shot == null);
+        Assert.Equal(3f, GameObject.Find("Impact(Clone)").transform.position.x, 2);
+    }
+
+    [Fact]
+    public void TheCameraFramesBothCharactersAndZoomShowsTheWholeLevel()
+    {
+        using var p = Play.Level(2);
+        var cam = Camera.main;
+        p.Do("wait 2");
+        Assert.Equal(30, Application.targetFrameRate);
+        float near = cam.orthographicSize;
+        Put(new Vector3(-1, -2.9f, 0));
+        p.Do("wait 3");
+        Assert.True(cam.orthographicSize > near); // the characters are far apart
+        foreach (var c in new[] { Play.Player, Play.Handler.PeerCorgiMpCntrl.transform.position })
+        {
+            var v = cam.WorldToViewportPoint(c);
+            Assert.InRange(v.x, 0f, 1f);
+            Assert.InRange(v.y, 0f, 1f);
+        }
+        p.Do("click Zoom", "wait 0.1");
+        Assert.Equal(8f, cam.orthographicSize);
+        Assert.Equal(0f, cam.transform.position.x);
+        p.Do("click Zoom", "wait 3");
+        Assert.NotEqual(8f, cam.orthographicSize);
+
+        // a smooth follower keeps its target in the middle of the view
+        cam.GetComponent<CameraController>().enabled = false;
+        cam.gameObject.AddComponent<CameraSmoothFollow2D>().target = Play.Handler.ThisPlayer.transform;
+        p.Do("wait 2");
+        Assert.Equal(Play.Player.x, cam.transform.position.x, 1);
+        Assert.Equal(Play.Player.y, cam.transform.position.y, 1);
+    }
+
+    [Fact]
+    public void MovingAndTurningObjectsAreSentOnceOnline()
+    {
+        using var p = Play.Level(2);
+        var slider = Piece("Light_SliderRed").transform.Find("Handle");
+        slider.localPosition = new Vector3(2, 0, 0);
+        p.Do("wait 0.5");
+        Assert.Empty(PhotonNetwork.Remote.Received);
+        PhotonNetwork.ConnectToRegion(CloudRegionCode.eu, "test");
+        p.Do("wait 0.1");
+        PhotonNetwork.CreateRoom("r", new RoomOptions { MaxPlayers = 2 }, TypedLobby.Default);
+        p.Do("wait 0.1");
+        Play.Handler.isConnected = true;
+        slider.localPosition = new Vector3(-2, 0, 0);
+        Put(new Vector3(8.4f, -2.9f, 0));
+        p.Do("press Right", "wait 1", "release Right", "wait 0.3");
+        var sent = PhotonNetwork.Remote.Received.Select(e => PeerMessage.Deserialize((byte[])e.content)).ToList();
+        var rotation = sent.Last(m => m.messageType == (byte)PeerMessage.PeerMessageType.RotObject);
+        Assert.Equal(315f, rotation.rotObjectMessage.zRotation, 1);
+        var box = GameObject.Find("MapRoot").GetComponentInChildren<MovableObject>();
+        var motion = sent.Last(m => m.messageType == (byte)PeerMessage.PeerMessageType.ObjectMotion);
+        Assert.Equal(box.name, motion.objectMessage.Name);
+        Assert.Equal(box.transform.position.x, motion.objectMessage.Position.x, 2);
     }
 }
