@@ -120,6 +120,7 @@ public class Host
             foreach (Transform panel in canvas.transform)
                 ShowUi(panel, 0, sb);
         foreach (var l in GUILayout.Screen) sb.AppendLine("gui " + l);
+        if (Camera.main != null) sb.AppendLine($"camera at {P(Camera.main.transform.position)} size {Camera.main.orthographicSize:F2}");
         foreach (var p in Engine.AllSceneObjects().Where(g => g.activeInHierarchy && g.tag == "Player" && g.transform.parent == null))
             sb.AppendLine($"character {p.name} at {P(p.transform.position)}");
         var root = GameObject.Find("MapRoot");
