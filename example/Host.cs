@@ -43,6 +43,12 @@ public class Host
         if (hash >= 0) line = line.Substring(0, hash);
         line = line.Trim();
         if (line.Length == 0) return;
+        try { Command(line); }
+        finally { ReportSent(); }
+    }
+
+    void Command(string line)
+    {
         string cmd = line.Split(' ')[0].ToLowerInvariant();
         string rest = line.Substring(cmd.Length).Trim();
         switch (cmd)
@@ -62,9 +68,70 @@ public class Host
             case "slide": { var (go, v) = Named(rest); go.GetComponent<Slider>().value = F(v); Engine.Step(); break; }
             case "gui": GUILayout.Click(rest); Engine.Step(); break;
             case "show": Print(Show()); break;
+            case "peer": Peer(rest); break;
             default: throw new ArgumentException("unknown command: " + cmd);
         }
     }
+
+    int reported;
+    /// <summary>The simulated remote player: open LEVEL [NAME [PASSWORD]], full LEVEL, join, leave, send ..., chat MESSAGE.</summary>
+    void Peer(string rest)
+    {
+        var a = rest.Split(' ');
+        switch (a[0])
+        {
+            case "open": PhotonNetwork.Remote.OpenRoom(int.Parse(a[1]), a.Length > 2 ? a[2] : null, a.Length > 3 ? a[3] : null); break;
+            case "full": PhotonNetwork.Remote.OpenFullRoom(int.Parse(a[1])); break;
+            case "join": PhotonNetwork.Remote.JoinLocalRoom(); break;
+            case "leave": PhotonNetwork.Remote.Leave(); break;
+            case "chat": PhotonNetwork.Remote.Rpc("ShowMessage", (int)Enum.Parse(typeof(BubbleMessageType), a[1], true)); break;
+            case "send": PhotonNetwork.Remote.RaiseEvent(0, Message(a.Skip(1).ToArray()).Serialize()); break;
+            default: throw new ArgumentException("peer open|full|join|leave|send|chat");
+        }
+        Engine.Step();
+    }
+
+    /// <summary>A PeerMessage: motion X Y [VX VY [SCALEX]], object NAME X Y, rot NAME Z, action TYPE NAME, level TYPE [VALUE].</summary>
+    public static PeerMessage Message(string[] a)
+    {
+        switch (a[0])
+        {
+            case "motion":
+                return new PeerMessage((byte)PeerMessage.PeerMessageType.PlayerMotion)
+                {
+                    peerPosition = new Vector3(F(a[1]), F(a[2]), 0), peerSpeed = a.Length > 4 ? new Vector2(F(a[3]), F(a[4])) : Vector2.zero,
+                    peerScaleX = a.Length > 5 ? F(a[5]) : 1, isPeerGrounded = true, Time = Time.time
+                };
+            case "object": return new PeerMessage((byte)PeerMessage.PeerMessageType.ObjectMotion) { objectMessage = new MovingObjectMessage(a[1], new Vector3(F(a[2]), F(a[3]), 0)) };
+            case "rot": return new PeerMessage((byte)PeerMessage.PeerMessageType.RotObject) { rotObjectMessage = new RotatingObjectMessage(a[1], F(a[2])) };
+            case "action": return new PeerMessage((byte)PeerMessage.PeerMessageType.Action) { actionMessage = new ActionMessage((byte)Enum.Parse(typeof(ActionMessage.ActionMessageType), a[1], true), a[2]) };
+            case "level": return new PeerMessage((byte)PeerMessage.PeerMessageType.Level) { levelMessage = new LevelMessage((byte)Enum.Parse(typeof(LevelMessage.LevelMessageType), a[1], true), a.Length > 2 ? byte.Parse(a[2]) : (byte)0) };
+            default: throw new ArgumentException("motion|object|rot|action|level");
+        }
+    }
+
+    // What the local player sent the remote one since the last command (motion is counted, not listed).
+    void ReportSent()
+    {
+        var sent = PhotonNetwork.Remote.Received;
+        int motion = 0;
+        for (; reported < sent.Count; reported++)
+        {
+            var m = PeerMessage.Deserialize(sent[reported].content as byte[]);
+            switch (m.messageType)
+            {
+                case 1: motion++; break;
+                case 3: Print($"sent: action {(ActionMessage.ActionMessageType)m.actionMessage.messagetype} {m.actionMessage.message}"); break;
+                case 4: Print($"sent: level {(LevelMessage.LevelMessageType)m.levelMessage.messagetype} {m.levelMessage.message}"); break;
+                case 2: Print($"sent: object {m.objectMessage.Name} {P(m.objectMessage.Position)}"); break;
+                case 5: Print($"sent: rot {m.rotObjectMessage.Name} {m.rotObjectMessage.zRotation:F1}"); break;
+            }
+        }
+        if (motion > 0) Print($"sent: {motion} motion messages");
+        foreach (var r in PhotonNetwork.Remote.Rpcs.Skip(rpcsReported)) Print($"sent: rpc {r.method} {string.Join(" ", r.args)}");
+        rpcsReported = PhotonNetwork.Remote.Rpcs.Count;
+    }
+    int rpcsReported;
 
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
     static KeyCode Key(string s) => (KeyCode)Enum.Parse(typeof(KeyCode), s, true);
@@ -84,11 +151,16 @@ public class Host
     /// <summary>The active UI object with this name, or the active button whose label reads it.</summary>
     public static GameObject FindOrNull(string name)
     {
-        var active = Engine.AllSceneObjects().Where(g => g.activeInHierarchy).ToList();
+        var active = Engine.AllSceneObjects().Where(g => g.activeInHierarchy && Visible(g.transform)).ToList();
         var byName = active.Where(g => g.name == name).ToList();
         var sel = byName.FirstOrDefault(g => g.GetComponent<Selectable>() != null) ?? byName.FirstOrDefault();
         if (sel != null) return sel;
         return active.FirstOrDefault(g => g.GetComponent<Selectable>() != null && g.GetComponentsInChildren<Text>().Any(t => t.text == name));
+    }
+    static bool Visible(Transform t)
+    {
+        for (; t != null; t = t.parent) { var cg = t.GetComponent<CanvasGroup>(); if (cg != null && cg.alpha <= 0) return false; }
+        return true;
     }
     public static GameObject Find(string name) => FindOrNull(name) ?? throw new ArgumentException("no active object named " + name);
     static Vector2 Centre(GameObject go)

@@ -291,6 +291,7 @@ public static partial class Scenes
         levels.GameCompleteSplash = complete.gameObject;
         levels.CompleteScore = completeScore;
         levels.CompleteTotalScore = completeTotal;
+        Online(canvas, mh, levels, connecting, chatManager);
     }
 
     static CharacterSkinClass Skin(string name, float r, float g, float b) => new CharacterSkinClass

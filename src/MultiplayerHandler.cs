@@ -1270,7 +1270,7 @@ public class MultiplayerHandler : Photon.MonoBehaviour
                         }
                         break;
                     case (byte)PeerMessage.PeerMessageType.RotObject:
-                        GameManager.Instance.PeerObjectMoved(message.objectMessage);
+                        GameManager.Instance.PeerObjectMoved(message.rotObjectMessage);
                         break;
                 }
             }

@@ -138,7 +138,8 @@ public class SupportLogging : UnityEngine.MonoBehaviour
 public static class PhotonNetwork
 {
     public delegate void EventCallback(byte eventCode, object content, int senderId);
-    public static event EventCallback OnEventCall;
+    static EventCallback onEventCall;
+    public static event EventCallback OnEventCall { add { Check(); onEventCall += value; } remove { Check(); onEventCall -= value; } }
 
     static int generation = -1;
     static PhotonPlayer localPlayer;
@@ -155,7 +156,7 @@ public static class PhotonNetwork
         generation = UnityEngine.Engine.Generation;
         localPlayer = new PhotonPlayer(true, 1, "");
         currentRoom = null; connected = inLobby = false; region = CloudRegionCode.none;
-        cloudRooms.Clear(); pending.Clear(); OnEventCall = null; serverTimeOffset = 0;
+        cloudRooms.Clear(); pending.Clear(); onEventCall = null; serverTimeOffset = 0;
         Remote.Reset();
     }
     // Callbacks arrive on later frames, as from a server, through a hidden dispatcher object.
@@ -193,8 +194,11 @@ public static class PhotonNetwork
     public static CloudRegionCode CloudRegion { get { Check(); return connected ? region : CloudRegionCode.none; } }
     public static ConnectionState connectionState { get { Check(); return connected ? ConnectionState.Connected : ConnectionState.Disconnected; } }
     public static ClientState connectionStateDetailed { get { Check(); return !connected ? ClientState.PeerCreated : currentRoom != null ? ClientState.Joined : inLobby ? ClientState.JoinedLobby : ClientState.ConnectedToMaster; } }
-    public static int ServerTimestamp => (int)(UnityEngine.Time.realtimeSinceStartup * 1000) + serverTimeOffset;
-    public static void FetchServerTimestamp() { Check(); }
+    /// <summary>The server's clock: this machine's tick count plus the offset learnt at connect or fetch.</summary>
+    public static int ServerTimestamp { get { Check(); return Environment.TickCount + serverTimeOffset; } }
+    /// <summary>The cloud's clock runs this far ahead of the machine's (ms).</summary>
+    public const int CloudClockOffset = 1500;
+    public static void FetchServerTimestamp() { Check(); if (connected) serverTimeOffset = CloudClockOffset; }
     /// <summary>The rooms the lobby lists (visible ones).</summary>
     public static RoomInfo[] GetRoomList() { Check(); return inLobby ? cloudRooms.Where(r => r.IsVisible).Cast<RoomInfo>().ToArray() : new RoomInfo[0]; }
 
@@ -211,7 +215,7 @@ public static class PhotonNetwork
         if (connected) return false;
         Later(() =>
         {
-            connected = true; region = code;
+            connected = true; region = code; serverTimeOffset = CloudClockOffset;
             Callback("OnConnectedToPhoton");
             Callback("OnConnectedToMaster");
             if (autoJoinLobby) { inLobby = true; Callback("OnJoinedLobby"); Callback("OnReceivedRoomListUpdate"); }
@@ -368,7 +372,7 @@ public static class PhotonNetwork
         {
             Check();
             if (currentRoom == null || !currentRoom.players.Contains(me)) return;
-            Later(() => OnEventCall?.Invoke(code, content, me.ID));
+            Later(() => onEventCall?.Invoke(code, content, me.ID));
         }
         /// <summary>The remote player sends an RPC to every view.</summary>
         public static void Rpc(string method, params object[] args)

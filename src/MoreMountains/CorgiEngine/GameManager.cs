@@ -171,6 +171,15 @@ namespace MoreMountains.CorgiEngine
 			}
 		}
 
+		public virtual void PeerObjectMoved(RotatingObjectMessage message)
+		{
+			RotatableObject rotatable = Named<RotatableObject>(message.Name);
+			if (rotatable != null)
+			{
+				rotatable.PeerUpdate(message);
+			}
+		}
+
 		protected virtual T Named<T>(string name) where T : Component
 		{
 			GameObject found = GameObject.Find(name);

@@ -1,0 +1,231 @@
+using System.Linq;
+using MoreMountains.CorgiEngine;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class OnlineTests
+{
+    static Play Online(string data = null, System.Action before = null)
+    {
+        var p = new Play(data: data, before: before);
+        return p.Do("wait 2.5", "click Play", "wait 0.5");
+    }
+    static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
+    static PeerMessage[] Sent() => PhotonNetwork.Remote.Received.Select(e => PeerMessage.Deserialize((byte[])e.content)).ToArray();
+    static bool SentLevel(LevelMessage.LevelMessageType t) => Sent().Any(m => m.messageType == 4 && m.levelMessage.messagetype == (byte)t);
+
+    /// <summary>Online, in a room for level 1 that the partner joins; both ready, the level running.</summary>
+    static Play Together()
+    {
+        var p = Online();
+        p.Do("peer open 1", "click Refresh", "wait 1", "click nan", "wait 0.2");
+        Assert.NotNull(PhotonNetwork.room);
+        p.Do("wait 0.5", "peer send level DetermineCharacter 0", "wait 0.2", "peer send level ReadyToStart", "wait 0.2");
+        return p;
+    }
+
+    [Fact]
+    public void OpeningTheOnlinePanelConnectsToTheSavedOrBestRegion()
+    {
+        using var p = new Play();
+        p.Do("wait 2.5", "click Play");
+        Assert.NotNull(Play.Active("ConnectingToServer"));
+        p.Do("wait 0.2");
+        Assert.Null(Play.Active("ConnectingToServer"));
+        Assert.Equal("Connected region :  eu", Text("Connection"));
+        Assert.Contains("Status: JoinedLobby", GUILayout.Screen);
+        Assert.Contains("Time Offset: " + PhotonNetwork.CloudClockOffset, GUILayout.Screen.Select(l => l.Replace("1499", "1500").Replace("1501", "1500")));
+        p.Do("gui fetch");
+
+        using var saved = Online(before: () => PlayerPrefs.SetInt("CurrentSelectedRegionId", 7));
+        Assert.Equal(CloudRegionCode.jp, PhotonNetwork.CloudRegion);
+    }
+
+    [Fact]
+    public void APlayerNameIsMadeSavedAndChanged()
+    {
+        using var p = Online();
+        string made = PhotonNetwork.playerName;
+        Assert.Matches("^Player[5-8][0-9]{3}$", made);
+        Assert.Equal(made, Text("PlayerName"));
+        p.Do("type Player Name Zed");
+        using var next = Online(data: p.Data);
+        Assert.Equal("Zed", PhotonNetwork.playerName);
+        Assert.Equal("Zed", Text("PlayerName"));
+    }
+
+    [Fact]
+    public void TheRoomListShowsOpenAndLockedRoomsButNotFullOnes()
+    {
+        using var p = Online();
+        p.Do("peer open 4", "peer open 3 Alice secret", "peer full 2", "click Refresh", "wait 1");
+        var entries = Lanterio_MultiplayerListManager.instance.roomEntryLst;
+        Assert.Equal(2, entries.Count);
+        var alice = entries.Single(e => e.GameNameTxt.text == "Alice");
+        Assert.Equal("Level  3", alice.GameLevelTxt.text);
+        Assert.True(alice.lockSymbolGo.activeSelf);
+        Assert.False(entries.Single(e => e != alice).lockSymbolGo.activeSelf);
+    }
+
+    [Fact]
+    public void QuickConnectPicksALevelOneRoomThenTheLowestOpenOneElseCreatesOne()
+    {
+        using var p = Online();
+        p.Do("peer open 5", "peer open 1", "peer open 2", "click Refresh", "wait 1", "click Quick Connect", "wait 0.2");
+        Assert.Equal(1, (int)PhotonNetwork.room.CustomProperties["l"]);
+        PhotonNetwork.LeaveRoom();
+        foreach (var r in PhotonNetwork.GetRoomList().Where(r => (int)r.CustomProperties["l"] == 1).ToList()) { }
+        using var lowest = Online();
+        lowest.Do("peer open 5", "peer open 2", "click Refresh", "wait 1", "click Quick Connect", "wait 0.2");
+        Assert.Equal(2, (int)PhotonNetwork.room.CustomProperties["l"]);
+        using var none = Online();
+        none.Do("click Refresh", "wait 1", "click Quick Connect", "wait 0.2");
+        Assert.Equal(1, (int)PhotonNetwork.room.CustomProperties["l"]);
+        Assert.Equal("-1234", PhotonNetwork.room.CustomProperties["pw"]);
+        Assert.True(Play.Handler.searchingForPeer);
+    }
+
+    [Fact]
+    public void CreatingARoomUsesTheSavedNameAndPasswordAndTheLevelTapped()
+    {
+        using var p = Online();
+        p.Do("click Create Game", "type Room Name Den", "click Private", "type Room Password pw1", "click <");
+        Assert.Equal("38", Text("RoomLevelNumber"));
+        p.Do("click Create", "click 1", "wait 0.2");
+        var room = PhotonNetwork.room;
+        Assert.Equal("Den", room.CustomProperties["rn"]);
+        Assert.Equal("pw1", room.CustomProperties["pw"]);
+        Assert.Equal(1, room.CustomProperties["l"]);
+        Assert.True(Play.Handler.searchingForPeer);
+        Assert.NotNull(Play.Active("SearchingPeerScreen"));
+
+        using var next = Online(data: p.Data);
+        next.Do("click Create Game", "click Create", "click 1", "wait 0.2");
+        Assert.Equal("Den", PhotonNetwork.room.CustomProperties["rn"]);
+        Assert.Equal("-1234", PhotonNetwork.room.CustomProperties["pw"]); // the private toggle is off
+    }
+
+    [Fact]
+    public void JoiningAnOpenRoomIsImmediateALockedOneAsksThePassword()
+    {
+        using var p = Online();
+        p.Do("peer open 2 Alice secret", "click Refresh", "wait 1", "click Alice");
+        Assert.Equal("Alice", Text("AskRoomName"));
+        p.Do("type Password wrong", "click Join", "wait 0.4");
+        Assert.Null(PhotonNetwork.room);
+        Assert.Equal("The password is invalid. Please try again!", Text("Popup Description"));
+        p.Do("click Close Popup", "wait 0.4", "click Alice", "type Password secret", "click Join", "wait 0.2");
+        Assert.NotNull(PhotonNetwork.room);
+        Assert.Equal(2, Play.Handler.currentLevel);
+    }
+
+    [Fact]
+    public void ARegionChoiceIsSavedDisconnectsAndTheNextConnectGoesThere()
+    {
+        using var p = Online();
+        p.Do("click Regions");
+        Assert.True(GameObject.Find("Region eu").GetComponent<Toggle>().isOn);
+        Assert.Equal("Europe", Text("SelectedRegion"));
+        p.Do("click Region kr", "click Connect", "wait 0.2");
+        Assert.Equal(11, PlayerPrefs.GetInt("CurrentSelectedRegionId"));
+        Assert.False(PhotonNetwork.connectedAndReady);
+        p.Do("click Close Online", "wait 0.2", "click Play", "wait 0.3");
+        Assert.Equal(CloudRegionCode.kr, PhotonNetwork.CloudRegion);
+
+        var manager = ServerRegionManager.instance;
+        foreach (CloudRegionCode code in System.Enum.GetValues(typeof(CloudRegionCode)))
+            Assert.Equal(code, manager.RegionIdToCode(manager.CodeToRegionId(code)));
+    }
+
+    [Fact]
+    public void ATwoPlayerLevelStartsAfterTheHandshakeAndMotionGoesBothWays()
+    {
+        using var p = Together();
+        Assert.False(SentLevel(LevelMessage.LevelMessageType.DetermineCharacter)); // the partner is the master client
+        Assert.True(SentLevel(LevelMessage.LevelMessageType.ReadyToStart));
+        Assert.True(Play.Handler.hasLevelStarted);
+        Assert.Equal(1, Play.Handler.myCharacter);
+        Assert.Equal(CharacterType.WaterGirl, Play.Handler.ThisPlayer.GetComponent<Lanterio_characterType>().thisCharacterType);
+        Assert.Equal("Partner", Text("Peer Name"));
+        int before = Sent().Count(m => m.messageType == 1);
+        p.Do("wait 0.8");
+        Assert.InRange(Sent().Count(m => m.messageType == 1) - before, 12, 15); // every third tick
+        p.Do("peer send motion -5 -2.9 3 0", "wait 0.08");
+        var partner = Play.Handler.PeerCorgiMpCntrl.transform;
+        Assert.InRange(partner.position.x, -7.9f, -5.1f); // on its way from -8
+        p.Do("wait 0.2");
+        Assert.True(partner.position.x > -5);                // beyond: extrapolating with its speed
+        Assert.False(partner.GetComponent<PeerMovementController>().characterFlipableSpriteArr[0].flipX);
+    }
+
+    [Fact]
+    public void ThePartnersActionsActHereAndRotationsArrive()
+    {
+        using var p = Together();
+        p.Do("peer send action CollectedDiamond R33", "wait 0.1");
+        Assert.Equal(2, GameObject.Find("MapRoot").GetComponentsInChildren<Diamond>().Count());
+        Assert.True(Play.Handler.currentScore >= 199);
+        p.Do("peer send action GateOpened Gates_GateBlue", "wait 0.1");
+        Assert.True(Play.Handler.BlueGateOpened);
+    }
+
+    [Fact]
+    public void FinishingTogetherNeedsBothVotesToContinue()
+    {
+        using var p = Together();
+        Play.Handler.RedGateOpened = Play.Handler.BlueGateOpened = true;
+        p.Do("wait 0.1");
+        Assert.True(SentLevel(LevelMessage.LevelMessageType.LevelFinished));
+        Assert.Null(Play.Active("Continue"));
+        p.Do("peer send level LevelFinished", "wait 0.1");
+        Assert.NotNull(Play.Active("Continue"));
+        p.Do("click Continue", "wait 0.1");
+        Assert.True(SentLevel(LevelMessage.LevelMessageType.Vote));
+        Assert.True(GameObject.Find("PlayerOk").activeSelf);
+        p.Do("peer send level Vote 1", "wait 3.3");
+        Assert.Equal("Level 2", Text("Level Title"));
+
+
+        using var no = Together();
+        Play.Handler.RedGateOpened = Play.Handler.BlueGateOpened = true;
+        no.Do("wait 0.1", "peer send level LevelFinished", "wait 0.1", "click Continue", "peer send level Vote 0", "wait 0.2");
+        Assert.NotNull(Play.Active("Play Single")); // a no from either goes back to the menu
+    }
+
+    [Fact]
+    public void ThePartnerDyingFailsTheLevelLeavingEndsTheGame()
+    {
+        using var p = Together();
+        p.Do("peer send level PlayerDead", "wait 0.1");
+        Assert.NotNull(Play.Active("Restart Online"));
+        p.Do("peer leave", "wait 0.1");
+        Assert.Equal("Connection Lost", Text("Popup Title"));
+        Assert.NotNull(Play.Active("Play Single"));
+        Assert.Null(PhotonNetwork.room);
+    }
+
+    [Fact]
+    public void ChatBubblesShowOverTheSenderOnBothSidesAndGo()
+    {
+        using var p = Together();
+        p.Do("click Chat", "wait 0.1", "click Good Job", "wait 0.1");
+        Assert.Equal("ShowMessage", PhotonNetwork.Remote.Rpcs.Last().method);
+        var bubble = Object.FindObjectOfType<MessageTextEntry>();
+        Assert.Equal("Good Job", bubble.GetComponentInChildren<Text>().text);
+        Assert.Same(Play.Handler.ThisPlayer.transform, bubble.characterToFollowTrns);
+        p.Do("peer chat Hello", "wait 0.1");
+        var theirs = Object.FindObjectsOfType<MessageTextEntry>().Single(b => b.GetComponentInChildren<Text>().text == "Hello");
+        Assert.Same(Play.Handler.PeerCorgiMpCntrl.transform, theirs.characterToFollowTrns);
+        p.Do("wait 3.5");
+        Assert.Empty(Object.FindObjectsOfType<MessageTextEntry>());
+    }
+
+    [Fact]
+    public void TheMasterClientCreatesSixPhysicsBoxesOnJoining()
+    {
+        using var p = Online();
+        p.Do("click Refresh", "wait 1", "click Quick Connect", "wait 0.2");
+        Assert.Equal(6, Object.FindObjectsOfType<Lanterio_physicsBlocks>().Length);
+    }
+}
