@@ -16,10 +16,10 @@ public class OnlineTests
     static bool SentLevel(LevelMessage.LevelMessageType t) => Sent().Any(m => m.messageType == 4 && m.levelMessage.messagetype == (byte)t);
 
     /// <summary>Online, in a room for level 1 that the partner joins; both ready, the level running.</summary>
-    static Play Together()
+    static Play Together(int level = 1)
     {
         var p = Online();
-        p.Do("peer open 1", "click Refresh", "wait 1", "click nan", "wait 0.2");
+        p.Do("peer open " + level, "click Refresh", "wait 1", "click nan", "wait 0.2");
         Assert.NotNull(PhotonNetwork.room);
         p.Do("wait 0.5", "peer send level DetermineCharacter 0", "wait 0.2", "peer send level ReadyToStart", "wait 0.2");
         return p;
@@ -145,6 +145,7 @@ public class OnlineTests
         Assert.False(SentLevel(LevelMessage.LevelMessageType.DetermineCharacter)); // the partner is the master client
         Assert.True(SentLevel(LevelMessage.LevelMessageType.ReadyToStart));
         Assert.True(Play.Handler.hasLevelStarted);
+        Assert.DoesNotContain(GUILayout.Screen, l => l.StartsWith("Connecting")); // in a room: no more status
         Assert.Equal(1, Play.Handler.myCharacter);
         Assert.Equal(CharacterType.WaterGirl, Play.Handler.ThisPlayer.GetComponent<Lanterio_characterType>().thisCharacterType);
         Assert.Equal("Partner", Text("Peer Name"));
@@ -168,6 +169,24 @@ public class OnlineTests
         Assert.True(Play.Handler.currentScore >= 199);
         p.Do("peer send action GateOpened Gates_GateBlue", "wait 0.1");
         Assert.True(Play.Handler.BlueGateOpened);
+    }
+
+    [Fact]
+    public void ThePartnersLeversButtonsMovesAndTurnsActHere()
+    {
+        using var p = Together(2);
+        var root = GameObject.Find("MapRoot").transform;
+        Transform Named(string n) => root.GetComponentsInChildren<Transform>().First(t => t.name == n);
+        p.Do("peer send action ActivateObjectsWithColor Lever_1", "peer send action ActivateObjectsWithColor Button_2", "wait 4");
+        Assert.Equal(2f, Named("Door_1").position.y, 1);
+        Assert.Equal(2f, Named("Door_2").position.y, 1);
+        Assert.False(SentLevel(LevelMessage.LevelMessageType.Vote) || Sent().Any(m => m.messageType == 3)); // not sent back
+        var box = root.GetComponentInChildren<MovableObject>();
+        p.Do($"peer send object {box.name} 8.5 -3", "wait 0.1");
+        Assert.Equal(8.5f, box.transform.position.x, 1);
+        var pivot = root.GetComponentInChildren<RotatableObject>();
+        p.Do($"peer send rot {pivot.name} 30", "wait 0.1");
+        Assert.Equal(30f, pivot.transform.eulerAngles.z, 1);
     }
 
     [Fact]
