@@ -223,6 +223,7 @@ public class Host
         else if (sel is Slider sl) sb.AppendLine($"{pad}slider {go.name} {sl.value:F2}");
         else if (sel is InputField f) sb.AppendLine($"{pad}input {go.name} \"{f.text}\"");
         else if (text != null) { if (text.text.Length > 0) sb.AppendLine($"{pad}text {go.name}: {text.text}"); return; }
+        else if (go.GetComponent<EventTrigger>() != null) sb.AppendLine($"{pad}hold {go.name}");
         else if (t.childCount > 0 && depth == 0) sb.AppendLine($"{pad}panel {go.name}");
         foreach (Transform c in t) ShowUi(c, depth + (sel != null || depth == 0 ? 1 : 0), sb);
     }
