@@ -69,6 +69,7 @@ public class Host
             case "gui": GUILayout.Click(rest); Engine.Step(); break;
             case "show": Print(Show()); break;
             case "peer": Peer(rest); break;
+            case "buy": UnityEngine.Purchasing.Store.Purchase(rest); Engine.Step(); break;
             default: throw new ArgumentException("unknown command: " + cmd);
         }
     }

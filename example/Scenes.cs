@@ -132,12 +132,9 @@ public static partial class Scenes
             changer._mySkinTypeToChange = (SkinType)i;
             changer._myChangeSkinButton = Button(skinNames[i], holder.transform, 0, 0, 220, 70, null, Call(changer, "ChangeSkinToThisType"));
         }
-        for (int i = 0; i < 3; i++)
-        {
-            var shop = Ui("Shop " + shops[i], menu, -150 + i * 300, -220, 230, 80);
-            shop.AddComponent<CanvasGroup>();
-            shop.AddComponent<FBWG_IAP_Manager>()._myIapType = shops[i];
-        }
+        for (int i = 0; i < 3; i++) Shop(shops[i], menu, -150 + i * 300, -220);
+        Shop(IapType.NoAdsUpgrade, menu, 450, 160);
+        Shop(IapType.UnlockAllLevelsUpgrade, menu, 450, 60);
 
         // level menu
         var levelScreen = Panel("LevelScreen", canvas, false);
@@ -292,6 +289,7 @@ public static partial class Scenes
         levels.CompleteScore = completeScore;
         levels.CompleteTotalScore = completeTotal;
         Online(canvas, mh, levels, connecting, chatManager);
+        Ads(canvas, mh, singleRestart, multiRestart);
     }
 
     static CharacterSkinClass Skin(string name, float r, float g, float b) => new CharacterSkinClass

@@ -12,17 +12,40 @@ public class FBWG_IAP_Manager : MonoBehaviour
 
     private void Awake() 
     {
-       
+        _myCg = GetComponent<CanvasGroup>();
     }
 
 
 
     public void BoughtNoAdsUpgrade(Product pr) 
     {
+        if (!isNoAdsBought)
+        {
+            GlobalPopup.SimplePopupInstance("Thank you for your purchase", "Ads are removed. Have Fun.");
+            isNoAdsBought = true;
+            PlayerPrefs.SetInt("NoAdsUpgrade", 1);
+            PlayerPrefs.Save();
+        }
+
+        _myCg.alpha = 0;
+        _myCg.interactable = false;
+        _myCg.blocksRaycasts = false;
     }
 
     public void BoughtUnlockAllLevelsUpgrade(Product pr) 
     {
+        if (!isUnlockAllLevelsBought)
+        {
+            GlobalPopup.SimplePopupInstance("Thank you for your purchase", "All levels are unlocked. Have Fun.");
+            isUnlockAllLevelsBought = true;
+            PlayerPrefs.SetInt("UnlockAllLevelsUpgrade", 1);
+            PlayerPrefs.Save();
+            LevelController.Instance.RefreshLevelItems();
+        }
+
+        _myCg.alpha = 0;
+        _myCg.interactable = false;
+        _myCg.blocksRaycasts = false;
     }
 
     public void BoughtSkinRetroUpgrade(Product pr)

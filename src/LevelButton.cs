@@ -33,6 +33,7 @@ public class LevelButton : MonoBehaviour
 
     public void RewardUnlockButtonPressed()
     {
+        FindObjectOfType<AdRewardedVideo>().ShowRewardedVideo(this);
     }
 
     IEnumerator UpdateActual()
@@ -57,6 +58,14 @@ public class LevelButton : MonoBehaviour
 
     public void EnableRewardAdButton()
     {
+        //one reward button at a time: the first locked level's
+        foreach (LevelButton item in LevelController.Instance.levelButtonsLst)
+        {
+            item.RewardUnlockButtonCG.alpha = 0;
+            item.RewardUnlockButtonCG.interactable = item.RewardUnlockButtonCG.blocksRaycasts = false;
+        }
+        RewardUnlockButtonCG.alpha = 1;
+        RewardUnlockButtonCG.interactable = RewardUnlockButtonCG.blocksRaycasts = true;
     }
 
     public void LevelButtonPressed()

@@ -14,6 +14,7 @@ public sealed class Play : IDisposable
         Data = data ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Application.persistentDataPath = Data;
         Host = new Host();
+        MoreAppsWindowsStartupLoader.gameRunCountLocal = 0; // a fresh start of the app
         Engine.ThrowOnException = true;
         if (agreed) { PlayerPrefs.SetInt("PolicyAgreed", 1); PlayerPrefs.Save(); }
         before?.Invoke();
