@@ -157,7 +157,10 @@ public class OnlineTests
         Assert.InRange(partner.position.x, -7.9f, -5.1f); // on its way from -8
         p.Do("wait 0.2");
         Assert.True(partner.position.x > -5);                // beyond: extrapolating with its speed
-        Assert.False(partner.GetComponent<PeerMovementController>().characterFlipableSpriteArr[0].flipX);
+        var sprite = partner.GetComponent<PeerMovementController>().characterFlipableSpriteArr[0];
+        Assert.False(sprite.flipX);
+        p.Do("peer send motion -6 -2.9 -3 0", "wait 0.3");
+        Assert.True(sprite.flipX);                             // it turned round
     }
 
     [Fact]
@@ -199,6 +202,7 @@ public class OnlineTests
         Assert.Null(Play.Active("Continue"));
         p.Do("peer send level LevelFinished", "wait 0.1");
         Assert.NotNull(Play.Active("Continue"));
+        Assert.Equal(1, Object.FindObjectOfType<Example>().ShowCount); // an online win shows an interstitial
         p.Do("click Continue", "wait 0.1");
         Assert.True(SentLevel(LevelMessage.LevelMessageType.Vote));
         Assert.True(GameObject.Find("PlayerOk").activeSelf);
