@@ -252,6 +252,14 @@ namespace SME {
 			writer.WriteValue(attributes.mapSize.y);
 			writer.WriteEndElement();
 			writer.WriteEndElement();
+			writer.WriteStartElement("PreviewImage");
+			writer.WriteStartElement("Width");
+			writer.WriteValue(SnappyMapEditor.Instance.mapPreviewImageWidth);
+			writer.WriteEndElement();
+			writer.WriteStartElement("Height");
+			writer.WriteValue(SnappyMapEditor.Instance.mapPreviewImageHeight);
+			writer.WriteEndElement();
+			writer.WriteEndElement();
 			writer.WriteEndElement();
 
 			writer.WriteStartElement("GameObjects");
