@@ -16,6 +16,7 @@ public static partial class Scenes
         {
             case "Splash": Splash(); break;
             case "Game": Game(); break;
+            case "SME_MainMenu2D": MainMenu2D(); break;
             default: Debug.LogError("Scene " + name + " is not part of this start yet"); break;
         }
     }
@@ -69,19 +70,7 @@ public static partial class Scenes
         ring.SetActive(false);
 
         // the map editor that loads the levels
-        var sme = Go("SnappyMapEditor");
-        var editor = sme.AddComponent<SnappyMapEditor>();
-        editor.prefabGroups = new List<PrefabGroup>();
-        foreach (var g in PrefabGroups) editor.prefabGroups.Add(new PrefabGroup(g) { paths = new List<string> { g } });
-        editor.currentPrefabGroup = editor.prefabGroups[0];
-        var mapManager = Go("MapManager2D", sme.transform).AddComponent<MapManager2D>();
-        mapManager.missingPrefabGo = missingPrefab;
-        editor.mapManager = mapManager;
-        var prefabManager = Go("PrefabManager", sme.transform).AddComponent<PrefabManager>();
-        prefabManager.missingIcon = new Texture2D(64, 64) { name = "MissingIcon" };
-        editor.prefabManager = prefabManager;
-        editor.simpleObjectPlacementController = Go("SimplePlacement", sme.transform).AddComponent<SimpleObjectPlacementController2D>();
-        editor.advancedObjectPlacementController = Go("AdvancedPlacement", sme.transform).AddComponent<AdvancedObjectPlacementController2D>();
+        EditorStack(missingPrefab);
 
         // ---- UI ----
         var canvas = Canvas("Canvas").transform;
@@ -290,6 +279,56 @@ public static partial class Scenes
         levels.CompleteTotalScore = completeTotal;
         Online(canvas, mh, levels, connecting, chatManager);
         Ads(canvas, mh, singleRestart, multiRestart);
+    }
+
+    /// <summary>SnappyMapEditor with the 2D map manager, the prefab manager, both 2D placement controllers and the prefab groups.</summary>
+    static SnappyMapEditor EditorStack(GameObject missingPrefab)
+    {
+        var sme = Go("SnappyMapEditor");
+        var editor = sme.AddComponent<SnappyMapEditor>();
+        editor.prefabGroups = new List<PrefabGroup>();
+        foreach (var g in PrefabGroups) editor.prefabGroups.Add(new PrefabGroup(g) { paths = new List<string> { g } });
+        editor.currentPrefabGroup = editor.prefabGroups[0];
+        var mapManager = Go("MapManager2D", sme.transform).AddComponent<MapManager2D>();
+        mapManager.missingPrefabGo = missingPrefab;
+        editor.mapManager = mapManager;
+        var prefabManager = Go("PrefabManager", sme.transform).AddComponent<PrefabManager>();
+        prefabManager.missingIcon = new Texture2D(64, 64) { name = "MissingIcon" };
+        editor.prefabManager = prefabManager;
+        editor.simpleObjectPlacementController = Go("SimplePlacement", sme.transform).AddComponent<SimpleObjectPlacementController2D>();
+        editor.advancedObjectPlacementController = Go("AdvancedPlacement", sme.transform).AddComponent<AdvancedObjectPlacementController2D>();
+        return editor;
+    }
+
+    static void MainMenu2D()
+    {
+        GameObject missingPrefab;
+        using (Engine.AssetScope())
+        {
+            missingPrefab = new GameObject("Missing");
+            LevelPieces();
+        }
+        EditorStack(missingPrefab);
+        var camera = Go("Main Camera", null, 0, 0);
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        var canvas = Canvas("Canvas").transform;
+        var menu = Go("MainMenu2D").AddComponent<MainMenu2D>();
+        var main = Panel("Main", canvas).transform;
+        Button("Map Editor", main, 0, 100, 300, 80, null, Call(menu, "MapEditor"));
+        Button("Play Map", main, 0, 0, 300, 80, "Play", Call(menu, "MapSelector"));
+        var select = Panel("MapSelection", canvas, false).transform;
+        menu.mainMenu = main.gameObject;
+        menu.mapSelectionMenu = select.gameObject;
+        menu.mapText = Label("MapName", select, 0, 200);
+        menu.descriptionText = Label("MapDescription", select, 0, 150);
+        menu.authorText = Label("MapAuthor", select, 0, 100);
+        menu.previewImage = Ui("Preview", select, 0, 0, 256, 144, false).AddComponent<RawImage>();
+        menu.previewImage.texture = new Texture2D(256, 144) { name = "PreviewPlaceholder" };
+        Button("Previous Map", select, -250, 0, 100, 60, "<", Call(menu, "PreviousMap"));
+        Button("Next Map", select, 250, 0, 100, 60, ">", Call(menu, "NextMap"));
+        Button("Play Selected", select, -150, -200, 200, 70, "Play", Call(menu, "PlayMap"));
+        Button("Cancel", select, 150, -200, 200, 70, null, Call(menu, "CancelMapSelector"));
     }
 
     static CharacterSkinClass Skin(string name, float r, float g, float b) => new CharacterSkinClass
