@@ -17,7 +17,6 @@ public static class BetterStreamingAssets
         var dir = Full(path);
         return Directory.GetFiles(dir, searchPattern).OrderBy(f => f, StringComparer.Ordinal).Select(f => Path.GetRelativePath(Root, f).Replace('\\', '/')).ToArray();
     }
-    public static bool FileExists(string path) => File.Exists(Full(path));
     public static byte[] ReadAllBytes(string path) => File.ReadAllBytes(Full(path));
     public static string ReadAllText(string path) => File.ReadAllText(Full(path));
 }

@@ -63,7 +63,6 @@ namespace MoreMountains.CorgiEngine
     public class CorgiControllerParameters
     {
         public float Gravity = -15;
-        public float MaxVelocity = 100;
     }
 
     public class CorgiControllerState
@@ -135,6 +134,5 @@ namespace MoreMountains.CorgiEngine
     {
         public static void UpdateAnimatorBool(Animator animator, string parameterName, bool value) { if (animator != null) animator.SetBool(parameterName, value); }
         public static void UpdateAnimatorFloat(Animator animator, string parameterName, float value) { if (animator != null) animator.SetFloat(parameterName, value); }
-        public static void UpdateAnimatorInteger(Animator animator, string parameterName, int value) { if (animator != null) animator.SetInteger(parameterName, value); }
     }
 }

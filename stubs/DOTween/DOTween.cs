@@ -54,7 +54,6 @@ namespace DG.Tweening
                 }
             }
         }
-        public static int KillAll(bool complete = false) { int n = tweens.Count; foreach (var t in tweens.ToList()) t.Kill(complete); return n; }
     }
 
     public static class TweenSettingsExtensions

@@ -17,9 +17,6 @@ namespace ByteDance.Union
     {
         public readonly IDislikeInteractionListener listener;
         public DislikeInteractionCallback(IDislikeInteractionListener listener) : base("com.bytedance.sdk.openadsdk.TTAdDislike$DislikeInteractionCallback") { this.listener = listener; }
-        public void onSelected(int position, string value) => listener.OnSelected(position, value);
-        public void onCancel() => listener.OnCancel();
-        public void onRefuse() => listener.OnRefuse();
     }
 }
 

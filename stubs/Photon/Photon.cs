@@ -27,15 +27,12 @@ namespace Photon
         PhotonView view;
         public PhotonView photonView => view != null ? view : (view = GetComponent<PhotonView>() ?? gameObject.AddComponent<PhotonView>());
     }
-    public class PunBehaviour : MonoBehaviour { }
 }
 
 public enum CloudRegionCode { eu = 0, us = 1, asia = 2, jp = 3, au = 5, usw = 6, sa = 7, cae = 8, kr = 9, @in = 10, ru = 11, rue = 12, none = 4 }
 public enum ConnectionState { Disconnected, Connecting, Connected, Disconnecting, InitializingApplication }
 public enum ClientState { Uninitialized, PeerCreated, Queued, Authenticated, JoinedLobby, DisconnectingFromMasterserver, ConnectingToGameserver, ConnectedToGameserver, Joining, Joined, Leaving, DisconnectingFromGameserver, ConnectingToMasterserver, QueuedComingFromGameserver, Disconnecting, Disconnected, ConnectedToMaster, ConnectingToNameServer, ConnectedToNameServer, DisconnectingFromNameServer, Authenticating }
 public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
-public enum EventCaching : byte { DoNotCache = 0, AddToRoomCache = 4 }
-public enum ReceiverGroup : byte { Others = 0, All = 1, MasterClient = 2 }
 
 [AttributeUsage(AttributeTargets.Method)] public class PunRPC : Attribute { }
 
@@ -56,9 +53,6 @@ public class RoomOptions
 public class RaiseEventOptions
 {
     public static readonly RaiseEventOptions Default = new RaiseEventOptions();
-    public ReceiverGroup Receivers;
-    public EventCaching CachingOption;
-    public int[] TargetActors;
 }
 
 public class PhotonPlayer
@@ -68,7 +62,6 @@ public class PhotonPlayer
     public string NickName { get; set; } = "";
     public string name { get => NickName; set => NickName = value; }
     public string UserId { get; set; } = "";
-    public bool IsMasterClient => PhotonNetwork.room != null && PhotonNetwork.room.masterClientId == ID;
     public PhotonPlayer(bool isLocal, int id, string name) { IsLocal = isLocal; ID = id; NickName = name; }
     public override string ToString() => $"#{ID:00} '{NickName}'";
 }
@@ -90,7 +83,6 @@ public class Room : RoomInfo
 {
     internal int masterId;
     public int masterClientId => masterId;
-    public int MasterClientId => masterId;
 }
 
 public struct PhotonMessageInfo
@@ -103,8 +95,6 @@ public struct PhotonMessageInfo
 
 public class PhotonView : Photon.MonoBehaviour
 {
-    public int viewID;
-    public bool isMine => true;
     public void RPC(string methodName, PhotonTargets target, params object[] parameters) => PhotonNetwork.SendRpc(this, methodName, target, parameters);
 
     // Runs a [PunRPC] method of this object's behaviours, with the PhotonMessageInfo as last argument when it takes one.
@@ -182,14 +172,12 @@ public static class PhotonNetwork
     public static string playerName { get => player.NickName; set => player.NickName = value; }
     public static Room room { get { Check(); return currentRoom; } }
     public static PhotonPlayer[] playerList => room == null ? new PhotonPlayer[0] : room.players.ToArray();
-    public static PhotonPlayer[] otherPlayers => playerList.Where(p => !p.IsLocal).ToArray();
     public static int playerCount => room?.PlayerCount ?? 0;
     public static bool connectedAndReady { get { Check(); return connected; } }
     public static bool connecting => false;
     public static bool inRoom => room != null;
     public static bool insideLobby { get { Check(); return inLobby; } }
     public static bool isMasterClient => room != null && room.masterClientId == localPlayer.ID;
-    public static bool offlineMode { get; set; }
     public static bool autoJoinLobby { get; set; } = true;
     public static CloudRegionCode CloudRegion { get { Check(); return connected ? region : CloudRegionCode.none; } }
     public static ConnectionState connectionState { get { Check(); return connected ? ConnectionState.Connected : ConnectionState.Disconnected; } }

@@ -6,6 +6,5 @@ namespace ProgressBar
     public class ProgressRadialBehaviour : MonoBehaviour
     {
         public float Value { get; set; }
-        public void IncrementValue(float amount) { Value = Mathf.Clamp(Value + amount, 0, 100); }
     }
 }

@@ -278,7 +278,6 @@ namespace UnityEngine
         public override bool keepWaiting => Time.realtimeSinceStartup < until;
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -374,14 +373,9 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime => inFixed ? fixedDeltaTime * timeScale : unscaledDelta * timeScale;
         public static float fixedDeltaTime { get; set; } = Engine.StepSeconds;
-        public static float unscaledDeltaTime => unscaledDelta;
-        public static float unscaledTime => realtimeSinceStartup;
-        public static float fixedTime => time;
-        public static float smoothDeltaTime => deltaTime;
         public static float timeScale { get; set; } = 1f;
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad => time - levelLoadTime;
-        public static int frameCount => Engine.frame;
         internal static float levelLoadTime, unscaledDelta;
         internal static bool inFixed;
         internal static void Advance(float dt) { unscaledDelta = dt; realtimeSinceStartup += dt; time += dt * timeScale; }
@@ -400,25 +394,17 @@ namespace UnityEngine
         }
         public static string streamingAssetsPath { get => streaming ??= Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); set => streaming = value; }
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
-        public static string temporaryCachePath => Path.GetTempPath();
         public static string version { get; set; } = "1.0";
         public static string identifier { get; set; } = "com.example.game";
-        public static string productName { get; set; } = "Game";
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static bool isPlaying => true;
         public static bool isEditor => false;
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static void Quit() => Engine.Quit();
         public static void OpenURL(string url) => Engine.OpenUrl(url);
         public static void LoadLevel(string name) => SceneManager.LoadScene(name);
-        public static int loadedLevel => SceneManager.GetActiveScene().buildIndex;
-        public static string loadedLevelName => SceneManager.GetActiveScene().name;
         internal static void Reset() { targetFrameRate = -1; platform = RuntimePlatform.LinuxPlayer; identifier = "com.example.game"; version = "1.0"; }
     }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class PlayerPrefs
     {
@@ -459,7 +445,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float def = 0) => V.TryGetValue(key, out var s) && s[0] == 'f' ? float.Parse(s.Substring(1), System.Globalization.CultureInfo.InvariantCulture) : def;
         public static string GetString(string key, string def = "") => V.TryGetValue(key, out var s) && s[0] == 's' ? s.Substring(1) : def;
         public static void DeleteKey(string key) => V.Remove(key);
-        public static void DeleteAll() => V.Clear();
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
@@ -467,7 +452,6 @@ namespace UnityEngine
         }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
     public static class Debug
     {
         public static void Log(object message) => Engine.Log("Log", message);
@@ -476,28 +460,22 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) => Engine.Log("Warning", message);
         public static void LogError(object message) => Engine.Log("Error", message);
         public static void LogError(object message, Object context) => Engine.Log("Error", message);
-        public static void LogException(Exception e) => Engine.Log("Exception", e);
-        public static void LogFormat(string format, params object[] args) => Engine.Log("Log", string.Format(format, args));
         public static void DrawLine(Vector3 a, Vector3 b) { }
         public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
         public static void DrawLine(Vector3 a, Vector3 b, Color c, float d) { }
         public static void DrawRay(Vector3 a, Vector3 dir) { }
         public static void DrawRay(Vector3 a, Vector3 dir, Color c) { }
         public static void DrawRay(Vector3 a, Vector3 dir, Color c, float d) { }
-        public static void Break() { }
-        public static bool isDebugBuild => true;
     }
 
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+    public static class SleepTimeout { public const int NeverSleep = -1; }
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
     public static class Screen
     {
         public static int width => 1280;
         public static int height => 720;
-        public static float dpi => 96;
         public static int sleepTimeout { get; set; }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static bool fullScreen { get; set; }
     }
 
     public static class Resources
@@ -523,6 +501,5 @@ namespace UnityEngine
         }
         public static Object[] LoadAll(string path) => LoadAll<Object>(path);
         public static Object[] LoadAll(string path, Type type) => LoadAll<Object>(path).Select(o => type.IsInstanceOfType(o) ? o : o is GameObject go && typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : null).Where(o => o != null).ToArray();
-        public static void UnloadUnusedAssets() { }
     }
 }

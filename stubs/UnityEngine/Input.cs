@@ -19,9 +19,6 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public struct Touch { public Vector2 position; public TouchPhase phase; public int fingerId; public Vector2 deltaPosition; }
-
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
@@ -58,20 +55,10 @@ namespace UnityEngine
         public static bool GetKey(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKey(k);
         public static bool GetKeyDown(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKeyDown(k);
         public static bool GetKeyUp(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKeyUp(k);
-        public static bool anyKey => held.Count > 0 || mouseHeld.Any(b => b);
-        public static bool anyKeyDown => down.Count > 0 || mouseDown.Any(b => b);
         public static bool GetMouseButton(int b) => mouseHeld[b];
         public static bool GetMouseButtonDown(int b) => mouseDown[b];
         public static bool GetMouseButtonUp(int b) => mouseUp[b];
         public static Vector3 mousePosition => mouse;
-        public static Vector2 mouseScrollDelta => new Vector2(0, scroll);
-        public static int touchCount => 0;
-        public static Touch GetTouch(int i) => throw new ArgumentOutOfRangeException(nameof(i));
-        public static bool touchSupported => false;
-        public static bool GetButton(string name) => name == "Jump" ? GetKey(KeyCode.Space) : name == "Fire1" ? mouseHeld[0] : false;
-        public static bool GetButtonDown(string name) => name == "Jump" ? GetKeyDown(KeyCode.Space) : name == "Fire1" ? mouseDown[0] : false;
-        public static bool GetButtonUp(string name) => name == "Jump" ? GetKeyUp(KeyCode.Space) : name == "Fire1" ? mouseUp[0] : false;
-        public static float GetAxisRaw(string name) => GetAxis(name);
         public static float GetAxis(string name)
         {
             switch (name)
@@ -95,17 +82,11 @@ namespace UnityEngine
         public GUIStyle button { get; set; } = new GUIStyle();
         public GUIStyle[] customStyles { get; set; } = { new GUIStyle() };
     }
-    public sealed class GUIContent { public string text; public GUIContent(string t) { text = t; } }
     public class GUILayoutOption { }
     public static class GUI
     {
         static GUISkin skinValue;
         public static GUISkin skin { get => skinValue ??= ScriptableObject.CreateInstance<GUISkin>(); set => skinValue = value; }
-        public static Color color { get; set; } = Color.white;
-        public static bool enabled { get; set; } = true;
-        public static void Label(Rect r, string text) => GUILayout.Label(text);
-        public static bool Button(Rect r, string text) => GUILayout.Button(text);
-        public static void Box(Rect r, string text) => GUILayout.Label(text);
     }
     public static class GUILayout
     {
@@ -125,13 +106,5 @@ namespace UnityEngine
         public static void BeginArea(Rect r) { }
         public static void BeginArea(Rect r, GUIStyle style) { }
         public static void EndArea() { }
-        public static void BeginHorizontal(params GUILayoutOption[] o) { }
-        public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] o) { }
-        public static void EndVertical() { }
-        public static void Space(float px) { }
-        public static void FlexibleSpace() { }
-        public static GUILayoutOption Width(float w) => new GUILayoutOption();
-        public static GUILayoutOption Height(float h) => new GUILayoutOption();
     }
 }

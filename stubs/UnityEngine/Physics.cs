@@ -12,7 +12,6 @@ namespace UnityEngine
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
     [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
     [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
-    public enum CollisionDetectionMode2D { Discrete, Continuous }
     public enum RigidbodyInterpolation2D { None, Interpolate, Extrapolate }
     public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 
@@ -26,18 +25,15 @@ namespace UnityEngine
         internal Vector2 force;
         internal Vector2? movePosition;
         public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
-        public float angularVelocity { get => m_AngularVelocity; set => m_AngularVelocity = value; }
         public float mass { get => m_Mass; set => m_Mass = value; }
         public float gravityScale { get => m_GravityScale; set => m_GravityScale = value; }
         public float drag { get => m_Drag; set => m_Drag = value; }
-        public float angularDrag { get => m_AngularDrag; set => m_AngularDrag = value; }
         public RigidbodyType2D bodyType { get => m_BodyType; set => m_BodyType = value; }
         public bool isKinematic { get => m_BodyType == RigidbodyType2D.Kinematic; set => m_BodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public bool simulated { get => m_Simulated; set => m_Simulated = value; }
         public RigidbodyConstraints2D constraints { get => m_Constraints; set => m_Constraints = value; }
         public bool freezeRotation { get => (m_Constraints & RigidbodyConstraints2D.FreezeRotation) != 0; set => m_Constraints = value ? m_Constraints | RigidbodyConstraints2D.FreezeRotation : m_Constraints & ~RigidbodyConstraints2D.FreezeRotation; }
         public bool fixedAngle { get => freezeRotation; set => freezeRotation = value; }
-        public CollisionDetectionMode2D collisionDetectionMode { get; set; }
         public RigidbodyInterpolation2D interpolation { get; set; }
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         public float rotation { get => transform.eulerAngles.z; set => transform.eulerAngles = new Vector3(0, 0, value); }
@@ -47,14 +43,7 @@ namespace UnityEngine
             if (mode == ForceMode2D.Force) force += f;
             else m_Velocity += f / Math.Max(m_Mass, 1e-4f);
         }
-        public void AddRelativeForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force) => AddForce(transform.TransformDirection(f), mode);
-        public void AddTorque(float t, ForceMode2D mode = ForceMode2D.Force) { }
         public void MovePosition(Vector2 p) => movePosition = p;
-        public void MoveRotation(float angle) => rotation = angle;
-        public void Sleep() { }
-        public void WakeUp() { }
-        public bool IsSleeping() => false;
-        public bool IsAwake() => true;
         internal bool Active => !destroyed && m_Simulated && gameObject.activeInHierarchy;
     }
 
@@ -65,7 +54,6 @@ namespace UnityEngine
         public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
         public Vector2 offset { get => m_Offset; set => m_Offset = value; }
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
-        public PhysicsMaterial2D sharedMaterial { get; set; }
         internal bool Active => !destroyed && enabled && gameObject.activeInHierarchy && (attachedRigidbody == null || attachedRigidbody.simulated);
         internal abstract Vector2 Center { get; }
         internal abstract Vector2 HalfSize { get; }
@@ -84,28 +72,17 @@ namespace UnityEngine
             Vector2 l = Physics2D.Rotate(p - Center, -Angle), h = HalfSize;
             return Math.Abs(l.x) <= h.x && Math.Abs(l.y) <= h.y;
         }
-        public bool IsTouching(Collider2D other) => Physics2D.Touching(this, other);
     }
 
     public class BoxCollider2D : Collider2D
     {
         [SerializeField] Vector2 m_Size = Vector2.one;
         public Vector2 size { get => m_Size; set => m_Size = value; }
-        public float edgeRadius { get; set; }
-        public bool autoTiling { get; set; }
         internal override Vector2 Center => transform.TransformPoint(offset);
         internal override Vector2 HalfSize { get { var s = transform.lossyScale; return new Vector2(Math.Abs(m_Size.x * s.x) / 2, Math.Abs(m_Size.y * s.y) / 2); } }
     }
 
-    public class CircleCollider2D : Collider2D
-    {
-        [SerializeField] float m_Radius = 0.5f;
-        public float radius { get => m_Radius; set => m_Radius = value; }
-        internal override Vector2 Center => transform.TransformPoint(offset);
-        internal override Vector2 HalfSize { get { var s = transform.lossyScale; float r = m_Radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y)); return new Vector2(r, r); } }
-    }
 
-    public class PhysicsMaterial2D : Object { public float friction { get; set; } = 0.4f; public float bounciness { get; set; } }
 
     public struct ContactPoint2D { public Vector2 point; public Vector2 normal; public Collider2D collider; public Collider2D otherCollider; }
 
@@ -114,14 +91,11 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
         public Rigidbody2D rigidbody => collider.attachedRigidbody;
-        public Rigidbody2D otherRigidbody => otherCollider.attachedRigidbody;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
         public Vector2 relativeVelocity { get; internal set; }
         public ContactPoint2D[] contacts { get; internal set; } = Array.Empty<ContactPoint2D>();
         public bool enabled => true;
-        public ContactPoint2D GetContact(int i) => contacts[i];
-        public int contactCount => contacts.Length;
     }
 
     public struct RaycastHit2D
@@ -140,7 +114,6 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~4;
         public const int AllLayers = ~0;
-        public const int IgnoreRaycastLayer = 4;
         public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
         public static bool queriesHitTriggers { get; set; } = true;
         public static bool queriesStartInColliders { get; set; } = false;
@@ -154,7 +127,6 @@ namespace UnityEngine
         {
             if (ignore) { ignoredLayers.Add((a, b)); ignoredLayers.Add((b, a)); } else { ignoredLayers.Remove((a, b)); ignoredLayers.Remove((b, a)); }
         }
-        public static bool GetIgnoreLayerCollision(int a, int b) => ignoredLayers.Contains((a, b));
         static bool Ignored(Collider2D a, Collider2D b) => ignoredLayers.Contains((a.gameObject.layer, b.gameObject.layer));
         /// <summary>A collider leaves play (destroyed): its trigger and contact pairs end now, while both sides can still be read.</summary>
         internal static void Removing(Collider2D c)
@@ -336,10 +308,8 @@ namespace UnityEngine
         [SerializeField] RigidbodyConstraints m_Constraints;
         [SerializeField] Vector3 m_Velocity;
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
-        public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
         public RigidbodyConstraints constraints { get => m_Constraints; set => m_Constraints = value; }
         public Vector3 velocity { get => m_Velocity; set => m_Velocity = value; }
-        public bool detectCollisions { get; set; } = true;
         public void AddForce(Vector3 f, ForceMode m = ForceMode.Force) { }
         public void MovePosition(Vector3 p) => transform.position = p;
     }
@@ -363,7 +333,6 @@ namespace UnityEngine
                 return b;
             }
         }
-        public Vector3 ClosestPoint(Vector3 p) { var b = bounds; return Vector3.Max(b.min, Vector3.Min(b.max, p)); }
         internal bool RayHit(Ray ray, out float t, out Vector3 normal)
         {
             t = 0; normal = Vector3.zero;
@@ -398,11 +367,6 @@ namespace UnityEngine
         public Vector3 size { get => m_Size; set => m_Size = value; }
         internal override Vector3 LocalCenter => m_Center;
         internal override Vector3 LocalSize => m_Size;
-    }
-    public class MeshCollider : Collider
-    {
-        internal override Vector3 LocalCenter => Vector3.zero;
-        internal override Vector3 LocalSize => Vector3.one;
     }
     public struct RaycastHit
     {
@@ -444,11 +408,6 @@ namespace UnityEngine
                     list.Add(new RaycastHit { point = ray.GetPoint(t), normal = n, distance = t, collider = c });
             }
             return list.OrderBy(h => h.distance).ToArray();
-        }
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default, int layerMask = AllLayers)
-        {
-            var b = new Bounds(center, halfExtents * 2);
-            return Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && Shrunk(c.bounds).Intersects(b)).ToArray();
         }
         static Bounds Shrunk(Bounds b) { b.extents = b.extents - Vector3.one * 1e-3f; return b; }
         internal static void Simulate()

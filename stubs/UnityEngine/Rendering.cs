@@ -9,7 +9,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public class Camera : Behaviour
     {
@@ -22,22 +21,13 @@ namespace UnityEngine
         public Camera() { allCamerasList.Add(this); }
         public static Camera main => allCamerasList.FirstOrDefault(c => !c.destroyed && c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy && c.gameObject.tag == "MainCamera");
         public static Camera current => main;
-        public static Camera[] allCameras => allCamerasList.Where(c => !c.destroyed && c.isActiveAndEnabled).ToArray();
         public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
         public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
-        public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
-        public float nearClipPlane { get => m_Near; set => m_Near = value; }
-        public float farClipPlane { get => m_Far; set => m_Far = value; }
         public float depth { get => m_Depth; set => m_Depth = value; }
         public Rect rect { get => m_Rect; set => m_Rect = value; }
-        public int cullingMask { get => m_CullingMask; set => m_CullingMask = value; }
-        public Color backgroundColor { get => m_Background; set => m_Background = value; }
-        public CameraClearFlags clearFlags { get; set; }
-        public RenderTexture targetTexture { get; set; }
         public float aspect => pixelWidth / (float)pixelHeight;
         public int pixelWidth => (int)(Screen.width * m_Rect.width);
         public int pixelHeight => (int)(Screen.height * m_Rect.height);
-        public void Render() { }
 
         // view space: x right, y up, z forward (depth)
         Vector3 ToView(Vector3 world) => Quaternion.Inverse(transform.rotation) * (world - transform.position);
@@ -59,7 +49,6 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 world) { var v = WorldToViewportPoint(world); return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
         public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z));
         public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
-        public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         public Ray ViewportPointToRay(Vector3 vp)
         {
             if (m_Orthographic) return new Ray(ViewportToWorldPoint(new Vector3(vp.x, vp.y, m_Near)), transform.forward);
@@ -76,13 +65,10 @@ namespace UnityEngine
         [SerializeField] int m_SortingOrder;
         [SerializeField] string m_SortingLayerName = "Default";
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public bool isVisible => m_Enabled && gameObject.activeInHierarchy;
         public Material material { get => m_Material ??= new Material((Shader)null); set => m_Material = value; }
         public Material sharedMaterial { get => material; set => m_Material = value; }
         public Material[] materials { get => new[] { material }; set => m_Material = value.FirstOrDefault(); }
-        public Material[] sharedMaterials { get => materials; set => materials = value; }
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
-        public string sortingLayerName { get => m_SortingLayerName; set => m_SortingLayerName = value; }
         public virtual Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
     public class SpriteRenderer : Renderer
@@ -93,7 +79,6 @@ namespace UnityEngine
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Color color { get => m_Color; set => m_Color = value; }
         public bool flipX { get => m_FlipX; set => m_FlipX = value; }
-        public bool flipY { get => m_FlipY; set => m_FlipY = value; }
         public override Bounds bounds
         {
             get
@@ -105,23 +90,15 @@ namespace UnityEngine
         }
     }
     public class MeshRenderer : Renderer { }
-    public class Mesh : Object { public Bounds bounds { get; set; } = new Bounds(Vector3.zero, Vector3.one); }
-    public class MeshFilter : Component { [SerializeField] Mesh m_Mesh; public Mesh mesh { get => m_Mesh ??= new Mesh(); set => m_Mesh = value; } public Mesh sharedMesh { get => mesh; set => m_Mesh = value; } }
+    public class MeshFilter : Component { }
 
     public class LineRenderer : Renderer
     {
         [SerializeField] Vector3[] m_Positions = new Vector3[2];
         [SerializeField] float m_StartWidth = 1, m_EndWidth = 1;
         [SerializeField] Color m_StartColor = Color.white, m_EndColor = Color.white;
-        public int positionCount { get => m_Positions.Length; set => Array.Resize(ref m_Positions, value); }
         public void SetPosition(int i, Vector3 p) => m_Positions[i] = p;
         public Vector3 GetPosition(int i) => m_Positions[i];
-        public void SetPositions(Vector3[] ps) { m_Positions = (Vector3[])ps.Clone(); }
-        public float startWidth { get => m_StartWidth; set => m_StartWidth = value; }
-        public float endWidth { get => m_EndWidth; set => m_EndWidth = value; }
-        public Color startColor { get => m_StartColor; set => m_StartColor = value; }
-        public Color endColor { get => m_EndColor; set => m_EndColor = value; }
-        public bool useWorldSpace { get; set; } = true;
     }
 
     public class Shader : Object
@@ -137,32 +114,16 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
         public Vector2 mainTextureScale { get; set; } = Vector2.one;
-        public Vector2 mainTextureOffset { get; set; }
-        public void SetColor(string n, Color c) { props[n] = c; if (n == "_Color") color = c; }
-        public Color GetColor(string n) => props.TryGetValue(n, out var v) ? (Color)v : color;
         public void SetFloat(string n, float f) => props[n] = f;
         public float GetFloat(string n) => props.TryGetValue(n, out var v) ? (float)v : 0;
-        public void SetTexture(string n, Texture t) { props[n] = t; if (n == "_MainTex") mainTexture = t; }
-        public bool HasProperty(string n) => true;
     }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public class RenderTexture : Texture
-    {
-        public RenderTexture(int w, int h, int depth) { width = w; height = h; }
-        public static RenderTexture active { get; set; }
-        public void Release() { }
-    }
-
     public class Texture2D : Texture
     {
         Color[] pixels;
@@ -175,10 +136,7 @@ namespace UnityEngine
         }
         public Color GetPixel(int x, int y) => pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-        public Color[] GetPixels() => (Color[])pixels.Clone();
-        public void SetPixels(Color[] c) { Array.Copy(c, pixels, Math.Min(c.Length, pixels.Length)); }
         public void Apply() { }
-        public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; return true; }
         /// <summary>Reads from the screen, which is blank here: the area becomes opaque black.</summary>
         public void ReadPixels(Rect source, int destX, int destY)
         {
@@ -197,11 +155,6 @@ namespace UnityEngine
             catch { return false; }
         }
         public byte[] EncodeToPNG() => Png.Encode(width, height, pixels);
-    }
-    public static class ImageConversion
-    {
-        public static byte[] EncodeToPNG(this Texture2D t) => t.EncodeToPNG();
-        public static bool LoadImage(this Texture2D t, byte[] data) => t.LoadImage(data);
     }
 
     // A real PNG (RGBA, 8 bit, zlib), written and read here.
@@ -281,13 +234,11 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot, pixelsPerUnit);
     }
-    public class TextAsset : Object { public TextAsset(string text) { this.text = text; } public string text { get; } public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text); }
-    public class Font : Object { }
 
     // ---- animation ----
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
     public class AnimationClip : Object { public float length { get; set; } = 1; }
-    public class Animation : Behaviour, IEnumerable<AnimationState>
+    public class Animation : Behaviour
     {
         [SerializeField] List<AnimationClip> m_Clips = new List<AnimationClip>();
         [SerializeField] AnimationClip m_Clip;
@@ -295,7 +246,6 @@ namespace UnityEngine
         public AnimationClip clip { get => m_Clip; set => m_Clip = value; }
         /// <summary>Names of the clips played, oldest first.</summary>
         public IReadOnlyList<string> Played => m_Played;
-        public bool playAutomatically { get; set; } = true;
         public void AddClip(AnimationClip clip, string newName) { clip.name = newName; m_Clips.Add(clip); }
         public AnimationClip GetClip(string n) => m_Clips.FirstOrDefault(c => c.name == n);
         public bool Play() => Play(PlayMode.StopSameLayer);
@@ -306,14 +256,9 @@ namespace UnityEngine
             if (GetClip(animation) == null) return false;
             m_Played.Add(animation); return true;
         }
-        public bool IsPlaying(string n) => m_Played.LastOrDefault() == n;
         public bool isPlaying => m_Played.Count > 0;
         public void Stop() { }
-        public AnimationState this[string n] => new AnimationState { name = n };
-        public IEnumerator<AnimationState> GetEnumerator() => m_Clips.Select(c => new AnimationState { name = c.name }).GetEnumerator();
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
-    public class AnimationState { public string name { get; set; } public float speed { get; set; } = 1; public float time { get; set; } }
     public class RuntimeAnimatorController : Object { }
     public class Animator : Behaviour
     {
@@ -324,18 +269,12 @@ namespace UnityEngine
         public bool GetBool(string n) => parameters.TryGetValue(n, out var v) && v is bool b && b;
         public void SetFloat(string n, float v) => parameters[n] = v;
         public float GetFloat(string n) => parameters.TryGetValue(n, out var v) && v is float f ? f : 0;
-        public void SetInteger(string n, int v) => parameters[n] = v;
-        public int GetInteger(string n) => parameters.TryGetValue(n, out var v) && v is int i ? i : 0;
-        public void SetTrigger(string n) => parameters[n] = true;
-        public void ResetTrigger(string n) => parameters.Remove(n);
         public void Play(string state) => parameters["@state"] = state;
         public void Play(string state, int layer) => Play(state);
-        public bool HasParameter(string n) => parameters.ContainsKey(n);
     }
 
     // ---- audio ----
     public class AudioClip : Object { public float length { get; set; } = 1; public static AudioClip Blank(string name) => new AudioClip { name = name }; }
-    public class AudioListener : Behaviour { public static float volume { get; set; } = 1; }
     public class AudioSource : Behaviour
     {
         [SerializeField] float m_Volume = 1;
@@ -345,8 +284,6 @@ namespace UnityEngine
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
-        public bool mute { get => m_Mute; set => m_Mute = value; }
-        public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
         public float pitch { get; set; } = 1;
         public bool isPlaying { get; private set; }
         /// <summary>Names of the clips this source played, oldest first.</summary>
@@ -357,10 +294,8 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip c, float volumeScale) => PlayOneShot(c);
         public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
-        public static void PlayClipAtPoint(AudioClip c, Vector3 p) { }
     }
 
-    public class ParticleSystem : Component { public void Play() { } public void Stop() { } public bool isPlaying => false; }
 }
 
 namespace UnityEngine.Audio
@@ -371,5 +306,4 @@ namespace UnityEngine.Audio
         public bool SetFloat(string name, float value) { values[name] = value; return true; }
         public bool GetFloat(string name, out float value) => values.TryGetValue(name, out value);
     }
-    public class AudioMixerGroup : Object { }
 }

@@ -47,11 +47,10 @@ namespace UnityEngine
 namespace UnityEngine.Advertisements
 {
     public enum ShowResult { Failed, Skipped, Finished }
-    public class ShowOptions { public Action<ShowResult> resultCallback { get; set; } public string gamerSid { get; set; } }
+    public class ShowOptions { public Action<ShowResult> resultCallback { get; set; } }
     public static class Advertisement
     {
         public static bool isInitialized { get; private set; }
-        public static bool isSupported => true;
         /// <summary>The result the next Show reports; only tests change it.</summary>
         internal static ShowResult NextResult { get; set; } = ShowResult.Finished;
         public static readonly List<string> Shown = new List<string>();

@@ -15,13 +15,7 @@ namespace UnityEngine
         Vector2 sizeDeltaV = new Vector2(100, 100), pivotV = new Vector2(0.5f, 0.5f), anchorMinV = new Vector2(0.5f, 0.5f), anchorMaxV = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get => sizeDeltaV; set => sizeDeltaV = value; }
         public Vector2 pivot { get => pivotV; set => pivotV = value; }
-        public Vector2 anchorMin { get => anchorMinV; set => anchorMinV = value; }
-        public Vector2 anchorMax { get => anchorMaxV; set => anchorMaxV = value; }
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
         public Rect rect => new Rect(-pivotV.x * sizeDeltaV.x, -pivotV.y * sizeDeltaV.y, sizeDeltaV.x, sizeDeltaV.y);
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size) { if (axis == Axis.Horizontal) sizeDeltaV.x = size; else sizeDeltaV.y = size; }
         public enum Axis { Horizontal, Vertical }
         public void GetWorldCorners(Vector3[] corners)
         {
@@ -52,10 +46,6 @@ namespace UnityEngine
         [SerializeField] int m_SortingOrder;
         [SerializeField] RenderMode m_RenderMode;
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
-        public RenderMode renderMode { get => m_RenderMode; set => m_RenderMode = value; }
-        public Camera worldCamera { get; set; }
-        public float scaleFactor { get; set; } = 1;
-        public bool overrideSorting { get; set; }
     }
     public class CanvasGroup : Behaviour
     {
@@ -66,15 +56,6 @@ namespace UnityEngine
         public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
         public bool ignoreParentGroups { get => m_IgnoreParentGroups; set => m_IgnoreParentGroups = value; }
     }
-    public static class RectTransformUtility
-    {
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) => rect.ScreenRect.Contains(screenPoint);
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam) => rect.ScreenRect.Contains(screenPoint);
-        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 local)
-        {
-            local = rect.InverseTransformPoint(screenPoint); return true;
-        }
-    }
 }
 
 namespace UnityEngine.SceneManagement
@@ -84,15 +65,12 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded => !string.IsNullOrEmpty(name);
-        public bool IsValid() => isLoaded;
     }
     public static class SceneManager
     {
         static Scene active;
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static Scene GetActiveScene() => active;
-        public static int sceneCountInBuildSettings => Engine.Scenes.Count;
         public static void LoadScene(string name) => Engine.RequestScene(name);
         public static void LoadScene(string name, LoadSceneMode mode) => Engine.RequestScene(name);
         public static void LoadScene(int index) => Engine.RequestScene(Engine.Scenes.Keys.ElementAt(index));
@@ -116,7 +94,6 @@ namespace UnityEngine.Events
         readonly List<PersistentCall> persistent = new List<PersistentCall>();
         /// <summary>Host: a listener wired as the editor wires one (target, method, optional fixed arguments); kept by Instantiate.</summary>
         public void AddPersistentListener(Object target, string method, params object[] args) => persistent.Add(new PersistentCall { target = target, method = method, args = args });
-        public int GetPersistentEventCount() => persistent.Count;
         protected void InvokePersistent(object[] eventArgs)
         {
             foreach (var p in persistent.ToList())
@@ -138,7 +115,6 @@ namespace UnityEngine.Events
                 copy.persistent.Add(new PersistentCall { target = p.target != null && map.TryGetValue(p.target, out var t) ? t : p.target, method = p.method, args = p.args });
             return copy;
         }
-        public void RemoveAllListeners() => ClearRuntime();
         protected abstract void ClearRuntime();
         protected static void Run(Action a) { try { a(); } catch (Exception e) when (!Engine.ThrowOnException) { Engine.ReportException(e); } }
     }
@@ -180,15 +156,12 @@ namespace UnityEngine.EventSystems
     {
         public Vector2 position { get; set; }
         public GameObject pointerPress { get; set; }
-        public GameObject pointerEnter { get; set; }
         public PointerButton button { get; set; }
     }
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData e); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData e); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData e); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData e); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData e); }
 
     public enum EventTriggerType { PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4 }
     public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
@@ -286,11 +259,8 @@ namespace UnityEngine.UI
         [SerializeField] bool m_RaycastTarget = true;
         public virtual Color color { get => m_Color; set => m_Color = value; }
         public bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
-        public RectTransform rectTransform => transform as RectTransform;
         public Canvas canvas => GetComponentInParent<Canvas>();
         public Material material { get; set; }
-        public void SetAllDirty() { }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = m_Color; c.a = alpha; m_Color = c; }
     }
     public class MaskableGraphic : Graphic { }
     public class Image : MaskableGraphic
@@ -299,17 +269,12 @@ namespace UnityEngine.UI
         [SerializeField] Sprite m_Sprite;
         [SerializeField] float m_FillAmount = 1;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public Sprite overrideSprite { get => m_Sprite; set => m_Sprite = value; }
-        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
         public Type type { get; set; }
-        public bool preserveAspect { get; set; }
-        public void SetNativeSize() { }
     }
     public class RawImage : MaskableGraphic
     {
         [SerializeField] Texture m_Texture;
         public Texture texture { get => m_Texture; set => m_Texture = value; }
-        public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
     }
     public class Text : MaskableGraphic
     {
@@ -317,14 +282,7 @@ namespace UnityEngine.UI
         [SerializeField] int m_FontSize = 14;
         public string text { get => m_Text; set => m_Text = value ?? ""; }
         public int fontSize { get => m_FontSize; set => m_FontSize = value; }
-        public Font font { get; set; }
-        public TextAnchor alignment { get; set; }
-        public bool supportRichText { get; set; } = true;
-        public bool resizeTextForBestFit { get; set; }
     }
-    public class Outline : MonoBehaviour { }
-    public class Shadow : MonoBehaviour { }
-    public class Mask : MonoBehaviour { }
 
     [Serializable]
     public struct ColorBlock
@@ -378,7 +336,6 @@ namespace UnityEngine.UI
                 m_OnValueChanged.Invoke(value);
             }
         }
-        public void SetIsOnWithoutNotify(bool v) => m_IsOn = v;
         public virtual void OnPointerClick(PointerEventData e)
         {
             if (!IsActive() || !IsInteractable()) return;
@@ -392,11 +349,7 @@ namespace UnityEngine.UI
         public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
         IEnumerable<Toggle> Members => Engine.AllSceneObjects().SelectMany(g => g.GetComponents<Toggle>()).Where(t => t.group == this && t.isActiveAndEnabled);
         public void RegisterToggle(Toggle t) { }
-        public void UnregisterToggle(Toggle t) { }
         public void NotifyToggleOn(Toggle on) { foreach (var t in Members.ToList()) if (t != on) t.isOn = false; }
-        public bool AnyTogglesOn() => Members.Any(t => t.isOn);
-        public IEnumerable<Toggle> ActiveToggles() => Members.Where(t => t.isOn);
-        public void SetAllTogglesOff() { foreach (var t in Members.ToList()) t.isOn = false; }
     }
     public class Slider : Selectable
     {
@@ -407,10 +360,7 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public float minValue { get => m_Min; set { m_Min = value; Set(m_Value, false); } }
         public float maxValue { get => m_Max; set { m_Max = value; Set(m_Value, false); } }
-        public bool wholeNumbers { get => m_WholeNumbers; set => m_WholeNumbers = value; }
         public float value { get => m_Value; set => Set(value, true); }
-        public float normalizedValue { get => m_Max == m_Min ? 0 : (m_Value - m_Min) / (m_Max - m_Min); set => this.value = m_Min + value * (m_Max - m_Min); }
-        public void SetValueWithoutNotify(float v) => Set(v, false);
         void Set(float v, bool notify)
         {
             v = Mathf.Clamp(v, m_Min, m_Max);
@@ -422,20 +372,14 @@ namespace UnityEngine.UI
     }
     public class InputField : Selectable
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class EndEditEvent : UnityEvent<string> { }
         [SerializeField] string m_Text = "";
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
         [SerializeField] int m_CharacterLimit;
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
-        public int characterLimit { get => m_CharacterLimit; set => m_CharacterLimit = value; }
-        public ContentType contentType { get; set; }
-        public CharacterValidation characterValidation { get; set; }
         public Text textComponent { get; set; }
         public Graphic placeholder { get; set; }
         public bool isFocused => false;
@@ -452,31 +396,11 @@ namespace UnityEngine.UI
                 m_OnValueChanged.Invoke(value);
             }
         }
-        public void SetTextWithoutNotify(string v) => m_Text = v ?? "";
         /// <summary>Host: the user types a text and leaves the field.</summary>
         public void Type(string value) { text = value; m_OnEndEdit.Invoke(m_Text); }
-        public void ActivateInputField() { }
-        public void DeactivateInputField() { }
     }
-    public class ScrollRect : UIBehaviour
-    {
-        public RectTransform content { get; set; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
-        public Vector2 normalizedPosition { get; set; }
-        public float horizontalNormalizedPosition { get; set; }
-        public float verticalNormalizedPosition { get; set; }
-    }
-    public class Scrollbar : Selectable { public float value { get; set; } public float size { get; set; } }
-    public class ContentSizeFitter : UIBehaviour
-    {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
-        public FitMode horizontalFit { get; set; }
-        public FitMode verticalFit { get; set; }
-    }
-    public class CanvasScaler : UIBehaviour { }
+    public class ContentSizeFitter : UIBehaviour { }
     public class GraphicRaycaster : UIBehaviour { }
-    public class LayoutElement : UIBehaviour { public float preferredWidth { get; set; } public float preferredHeight { get; set; } }
 
     /// <summary>Lays children out each frame, as Unity's layout groups do (here only what a grid or list needs for taps).</summary>
     public abstract class LayoutGroup : UIBehaviour
@@ -526,5 +450,4 @@ namespace UnityEngine.UI
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 }
