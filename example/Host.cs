@@ -64,7 +64,7 @@ public class Host
             case "mousedown": Input.SetMouseButton(int.Parse(rest), true); Engine.Step(); break;
             case "mouseup": Input.SetMouseButton(int.Parse(rest), false); Engine.Step(); break;
             case "scroll": Input.Scroll(F(rest)); Engine.Step(); break;
-            case "type": { var (go, text) = Named(rest); go.GetComponent<InputField>().Type(text); Engine.Step(); break; }
+            case "type": { var (go, text) = Named(rest); var f = go.GetComponent<InputField>(); f.Type(text); Engine.Step(); f.Leave(); Engine.Step(); break; }
             case "slide": { var (go, v) = Named(rest); go.GetComponent<Slider>().value = F(v); Engine.Step(); break; }
             case "gui": GUILayout.Click(rest); Engine.Step(); break;
             case "show": Print(Show()); break;
@@ -196,10 +196,15 @@ public class Host
         if (Camera.main != null) sb.AppendLine($"camera at {P(Camera.main.transform.position)} size {Camera.main.orthographicSize:F2}");
         foreach (var p in Engine.AllSceneObjects().Where(g => g.activeInHierarchy && g.tag == "Player" && g.transform.parent == null))
             sb.AppendLine($"character {p.name} at {P(p.transform.position)}");
+        var grid = UnityEngine.Object.FindObjectOfType<SME.Grid2D>();
+        if (grid != null && grid.grid.activeSelf) sb.AppendLine($"grid {grid.GetGridSize().x} x {grid.GetGridSize().y}");
+        var editor = UnityEngine.Object.FindObjectOfType<SnappyMapEditor>();
+        var current = editor == null ? null : editor.simpleObjectPlacementController.isActiveAndEnabled ? editor.simpleObjectPlacementController.GetCurrentObject() : editor.advancedObjectPlacementController.GetCurrentObject();
+        if (current != null) sb.AppendLine($"{(editor.simpleObjectPlacementController.isActiveAndEnabled ? "placing" : "selected")} {current.name} at {P(current.transform.position)} turned {current.transform.eulerAngles.z:F0}");
         var root = GameObject.Find("MapRoot");
         if (root != null)
             foreach (Transform t in root.transform)
-                if (t.gameObject.activeSelf) sb.AppendLine($"level {t.name} at {P(t.position)}");
+                if (t.gameObject.activeSelf && t.gameObject != current) sb.AppendLine($"level {t.name} at {P(t.position)}{(t.eulerAngles.z != 0 ? $" turned {t.eulerAngles.z:F0}" : "")}");
         return sb.ToString().TrimEnd();
     }
     static string P(Vector3 v) => $"({v.x:F2}, {v.y:F2})";
@@ -220,10 +225,15 @@ public class Host
             sb.AppendLine($"{pad}button {go.name}{(label != null && label != go.name ? " \"" + label + "\"" : "")}{state}");
             return;
         }
-        else if (sel is Toggle tg) sb.AppendLine($"{pad}toggle {go.name} {(tg.isOn ? "on" : "off")}");
+        else if (sel is Toggle tg)
+        {
+            var label = go.GetComponentInChildren<Text>()?.text;
+            sb.AppendLine($"{pad}toggle {go.name}{(label != null && label != go.name ? " \"" + label + "\"" : "")} {(tg.isOn ? "on" : "off")}");
+            return;
+        }
         else if (sel is Slider sl) sb.AppendLine($"{pad}slider {go.name} {sl.value:F2}");
-        else if (sel is InputField f) sb.AppendLine($"{pad}input {go.name} \"{f.text}\"");
-        else if (text != null) { if (text.text.Length > 0) sb.AppendLine($"{pad}text {go.name}: {text.text}"); return; }
+        else if (sel is InputField f) { sb.AppendLine($"{pad}input {go.name} \"{f.text}\""); return; }
+        else if (text != null) { if (text.enabled && text.text.Length > 0) sb.AppendLine($"{pad}text {go.name}: {text.text}"); return; }
         else if (go.GetComponent<EventTrigger>() != null) sb.AppendLine($"{pad}hold {go.name}");
         else if (t.childCount > 0 && depth == 0) sb.AppendLine($"{pad}panel {go.name}");
         foreach (Transform c in t) ShowUi(c, depth + (sel != null || depth == 0 ? 1 : 0), sb);

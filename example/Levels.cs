@@ -1,14 +1,24 @@
 // The level pieces: the prefabs that the level files place, in the Resources catalog under the
 // prefab groups SnappyMapEditor lists. Blank placeholder art.
 using MoreMountains.CorgiEngine;
+using SME;
 using UnityEngine;
 using static Build;
 
 public static partial class Scenes
 {
-    static readonly string[] PrefabGroups = { "Blocks", "Special Blocks", "Items", "Fluids", "Gates", "Door", "Lever", "Button", "Mechanisms", "Light", "Hazards" };
+    static readonly string[] PrefabGroups = { "Blocks", "Special Blocks", "Items", "Fluids", "Gates", "Door", "Lever", "Button", "Mechanisms", "Light", "Hazards", "Player" };
 
-    static void Piece(string group, GameObject prefab) => Resources.Register(group + "/" + prefab.name, prefab);
+    /// <summary>A level piece in its group; the editor places it by an Obstruction2D of the cells its own collider covers.</summary>
+    static void Piece(string group, GameObject prefab)
+    {
+        var box = prefab.GetComponent<BoxCollider2D>();
+        var obstruction = prefab.AddComponent<Obstruction2D>();
+        Serialized(obstruction, "sizeX", box == null ? 1 : Mathf.Max(1, (int)System.Math.Ceiling(box.size.x)));
+        Serialized(obstruction, "sizeY", box == null ? 1 : Mathf.Max(1, (int)System.Math.Ceiling(box.size.y)));
+        Serialized(obstruction, "allowOverlappingObstructions", box == null || box.isTrigger);
+        Resources.Register(group + "/" + prefab.name, prefab);
+    }
 
     static void LevelPieces()
     {
@@ -84,6 +94,9 @@ public static partial class Scenes
         }
     
         Mechanisms();
+        Player2D();
+        foreach (var name in new[] { "Blocks/Stone", "Blocks/PhysicsBox" })
+            Resources.Register(name.Replace("/", "/" + PrefabManager.previewImageFolderName + "/"), new Texture2D(64, 64) { name = name + " icon" });
     }
 
     // Doors ("Door_N", moved to "Door_N_Active"), the levers and buttons that number them, wind,

@@ -12,11 +12,16 @@ public static partial class Scenes
 {
     public static void Build(string name)
     {
+        // the editor picks the object under the mouse with a ray that starts inside it; the game's
+        // light rays leave a mirror's surface, which the project's setting keeps them from hitting
+        Physics2D.queriesStartInColliders = name.StartsWith("SME_");
         switch (name)
         {
             case "Splash": Splash(); break;
             case "Game": Game(); break;
             case "SME_MainMenu2D": MainMenu2D(); break;
+            case "SME_MapEditor2D": MapEditor2D(); break;
+            case "SME_PlayScene2D": PlayScene2D(); break;
             default: Debug.LogError("Scene " + name + " is not part of this start yet"); break;
         }
     }

@@ -31,7 +31,7 @@ namespace SME
 
             if (useGridSizeForBounds)
             {
-                while (Singleton<Grid>.Instance == null)
+                while (Singleton<Grid2D>.Instance == null)
                 {
                     yield return new WaitForEndOfFrame();
                 }

@@ -56,7 +56,10 @@ namespace SME
 
         protected override IEnumerator LoadMapObjects(Map map, bool useLoadBalancing, Action<bool, string> mapLoadedCallback)
         {
-            MultiplayerHandler.instance.DarkLevelActivate(false);
+            if (MultiplayerHandler.instance != null)
+            {
+                MultiplayerHandler.instance.DarkLevelActivate(false);
+            }
 
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.LoadXml(map.GetXMLData());
@@ -80,7 +83,7 @@ namespace SME
                 string prefabName = node.SelectSingleNode("Name").InnerText;
 
 
-                if (prefabName == "Special Blocks_DarkLevelRing")
+                if (prefabName == "Special Blocks_DarkLevelRing" && MultiplayerHandler.instance != null)
                 {
                     MultiplayerHandler.instance.DarkLevelActivate(true);
                 }

@@ -35,6 +35,11 @@ namespace SME
             }
         }
 
+        protected virtual void OnDestroy()
+        {
+            Destroy(boxCollider);
+        }
+
         public virtual void SnapToGrid()
         {
             float x = 0;

@@ -121,7 +121,7 @@ namespace UnityEngine
         static HashSet<(Collider2D, Collider2D)> contactPairs = new HashSet<(Collider2D, Collider2D)>();
         const float ContactSlop = 0.01f;
         static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
-        internal static void Reset() { triggerPairs.Clear(); contactPairs.Clear(); ignoredLayers.Clear(); gravity = new Vector2(0, -9.81f); queriesHitTriggers = true; }
+        internal static void Reset() { triggerPairs.Clear(); contactPairs.Clear(); ignoredLayers.Clear(); gravity = new Vector2(0, -9.81f); queriesHitTriggers = true; queriesStartInColliders = false; }
         /// <summary>The layer collision matrix of the project's physics settings.</summary>
         public static void IgnoreLayerCollision(int a, int b, bool ignore = true)
         {

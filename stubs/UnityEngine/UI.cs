@@ -361,6 +361,7 @@ namespace UnityEngine.UI
         public float minValue { get => m_Min; set { m_Min = value; Set(m_Value, false); } }
         public float maxValue { get => m_Max; set { m_Max = value; Set(m_Value, false); } }
         public float value { get => m_Value; set => Set(value, true); }
+        public bool wholeNumbers { get => m_WholeNumbers; set => m_WholeNumbers = value; }
         void Set(float v, bool notify)
         {
             v = Mathf.Clamp(v, m_Min, m_Max);
@@ -382,7 +383,8 @@ namespace UnityEngine.UI
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
         public Text textComponent { get; set; }
         public Graphic placeholder { get; set; }
-        public bool isFocused => false;
+        bool focused;
+        public bool isFocused => focused;
         public string text
         {
             get => m_Text;
@@ -396,8 +398,9 @@ namespace UnityEngine.UI
                 m_OnValueChanged.Invoke(value);
             }
         }
-        /// <summary>Host: the user types a text and leaves the field.</summary>
-        public void Type(string value) { text = value; m_OnEndEdit.Invoke(m_Text); }
+        /// <summary>Host: the user types a text; the field keeps the focus until Leave.</summary>
+        public void Type(string value) { focused = true; text = value; }
+        public void Leave() { focused = false; m_OnEndEdit.Invoke(m_Text); }
     }
     public class ContentSizeFitter : UIBehaviour { }
     public class GraphicRaycaster : UIBehaviour { }
