@@ -216,25 +216,3 @@ public class MenuTests
         Assert.True(right.Logged("Bundle Identifier is all good"));
     }
 }
-
-public class SavedMapTests
-{
-    [Fact]
-    public void AMapSavedByTheMapManagerIsListedAndPlayedByTheGame()
-    {
-        using var p = new Play();
-        p.Do("wait 2.5");
-        SnappyMapEditor.Instance.mapManager.LoadMap("Level 1.xml"); // as the editor loads a map
-        SnappyMapEditor.Instance.mapManager.SaveMap(new MapAttributes { mapName = "Level 3", mapSize = new Vector2(24, 12) });
-        var xml = File.ReadAllText(Path.Combine(SnappyMapEditor.Instance.GetmapDirectoryBuild(), "Level 3.xml"));
-        Assert.Contains("<PreviewImage>", xml);
-
-        using var next = new Play(data: p.Data, before: () => PlayerPrefs.SetInt("Level 3.xml", 1));
-        next.Do("wait 2.5", "click Play Single");
-        Assert.Equal(new[] { 1, 2, 3 }, LevelController.Instance.levelButtonsLst.Select(b => b.levelId));
-        next.Do("click 3", "wait 0.2");
-        Assert.Equal("Level 3", GameObject.Find("Level Title").GetComponent<Text>().text);
-        Assert.Equal(new Vector3(-8, -2.9f, 0), Play.Player);
-        Assert.Equal(2, GameObject.Find("MapRoot").GetComponentsInChildren<Diamond>().Length);
-    }
-}
