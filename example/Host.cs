@@ -193,21 +193,28 @@ public class Host
             foreach (Transform panel in canvas.transform)
                 ShowUi(panel, 0, sb);
         foreach (var l in GUILayout.Screen) sb.AppendLine("gui " + l);
-        if (Camera.main != null) sb.AppendLine($"camera at {P(Camera.main.transform.position)} size {Camera.main.orthographicSize:F2}");
+        var cam = Camera.main;
+        depth = cam != null && !cam.orthographic;
+        if (cam != null) sb.AppendLine($"camera at {P(cam.transform.position)} " + (depth ? $"turned {Angles(cam.transform)}" : $"size {cam.orthographicSize:F2}"));
         foreach (var p in Engine.AllSceneObjects().Where(g => g.activeInHierarchy && g.tag == "Player" && g.transform.parent == null))
             sb.AppendLine($"character {p.name} at {P(p.transform.position)}");
         var grid = UnityEngine.Object.FindObjectOfType<SME.Grid2D>();
         if (grid != null && grid.grid.activeSelf) sb.AppendLine($"grid {grid.GetGridSize().x} x {grid.GetGridSize().y}");
+        var grid3D = UnityEngine.Object.FindObjectOfType<SME.Grid>();
+        if (grid3D != null && grid3D.grid.activeSelf) sb.AppendLine($"grid {grid3D.GetGridSize().x} x {grid3D.GetGridSize().y}");
         var editor = UnityEngine.Object.FindObjectOfType<SnappyMapEditor>();
         var current = editor == null ? null : editor.simpleObjectPlacementController.isActiveAndEnabled ? editor.simpleObjectPlacementController.GetCurrentObject() : editor.advancedObjectPlacementController.GetCurrentObject();
-        if (current != null) sb.AppendLine($"{(editor.simpleObjectPlacementController.isActiveAndEnabled ? "placing" : "selected")} {current.name} at {P(current.transform.position)} turned {current.transform.eulerAngles.z:F0}");
+        if (current != null) sb.AppendLine($"{(editor.simpleObjectPlacementController.isActiveAndEnabled ? "placing" : "selected")} {current.name} at {P(current.transform.position)} turned {Angles(current.transform)}");
         var root = GameObject.Find("MapRoot");
         if (root != null)
             foreach (Transform t in root.transform)
-                if (t.gameObject.activeSelf && t.gameObject != current) sb.AppendLine($"level {t.name} at {P(t.position)}{(t.eulerAngles.z != 0 ? $" turned {t.eulerAngles.z:F0}" : "")}");
+                if (t.gameObject.activeSelf && t.gameObject != current) sb.AppendLine($"level {t.name} at {P(t.position)}{(t.eulerAngles != Vector3.zero ? $" turned {Angles(t)}" : "")}");
         return sb.ToString().TrimEnd();
     }
-    static string P(Vector3 v) => $"({v.x:F2}, {v.y:F2})";
+    static bool depth; // a perspective camera: positions in 3D, turns about each axis
+    static string P(Vector3 v) => depth ? $"({v.x:F2}, {v.y:F2}, {v.z:F2})" : $"({v.x:F2}, {v.y:F2})";
+    static string Angles(Transform t) => depth ? $"({A(t.eulerAngles.x)}, {A(t.eulerAngles.y)}, {A(t.eulerAngles.z)})" : A(t.eulerAngles.z);
+    static string A(float degrees) => (Math.Round(degrees) % 360 + 360) % 360 + "";
     static void ShowUi(Transform t, int depth, StringBuilder sb)
     {
         var go = t.gameObject;

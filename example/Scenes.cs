@@ -19,9 +19,11 @@ public static partial class Scenes
         {
             case "Splash": Splash(); break;
             case "Game": Game(); break;
-            case "SME_MainMenu2D": MainMenu2D(); break;
-            case "SME_MapEditor2D": MapEditor2D(); break;
+            case "SME_MainMenu2D": MainMenu(false); break;
+            case "SME_MapEditor2D": MapEditor(false); break;
             case "SME_PlayScene2D": PlayScene2D(); break;
+            case "SME_MainMenu": MainMenu(true); break;
+            case "SME_MapEditor": MapEditor(true); break;
             default: Debug.LogError("Scene " + name + " is not part of this start yet"); break;
         }
     }
@@ -305,31 +307,31 @@ public static partial class Scenes
         return editor;
     }
 
-    static void MainMenu2D()
+    /// <summary>The editor's main menu, MainMenu2D or (3D) MainMenu, which have the same fields and handlers.</summary>
+    static void MainMenu(bool threeD)
     {
         GameObject missingPrefab;
         using (Engine.AssetScope())
         {
             missingPrefab = new GameObject("Missing");
-            LevelPieces();
+            if (threeD) Shapes(); else LevelPieces();
         }
-        EditorStack(missingPrefab);
+        if (threeD) EditorStack3D(missingPrefab); else EditorStack(missingPrefab);
         var camera = Go("Main Camera", null, 0, 0);
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         var canvas = Canvas("Canvas").transform;
-        var menu = Go("MainMenu2D").AddComponent<MainMenu2D>();
+        var menu = threeD ? (MonoBehaviour)Go("MainMenu").AddComponent<MainMenu>() : Go("MainMenu2D").AddComponent<MainMenu2D>();
         var main = Panel("Main", canvas).transform;
         Button("Map Editor", main, 0, 100, 300, 80, null, Call(menu, "MapEditor"));
         Button("Play Map", main, 0, 0, 300, 80, "Play", Call(menu, "MapSelector"));
         var select = Panel("MapSelection", canvas, false).transform;
-        menu.mainMenu = main.gameObject;
-        menu.mapSelectionMenu = select.gameObject;
-        menu.mapText = Label("MapName", select, 0, 200);
-        menu.descriptionText = Label("MapDescription", select, 0, 150);
-        menu.authorText = Label("MapAuthor", select, 0, 100);
-        menu.previewImage = Ui("Preview", select, 0, 0, 256, 144, false).AddComponent<RawImage>();
-        menu.previewImage.texture = new Texture2D(256, 144) { name = "PreviewPlaceholder" };
+        var preview = Ui("Preview", select, 0, 0, 256, 144, false).AddComponent<RawImage>();
+        preview.texture = new Texture2D(256, 144) { name = "PreviewPlaceholder" };
+        foreach (var (field, value) in new (string, object)[] {
+            ("mainMenu", main.gameObject), ("mapSelectionMenu", select.gameObject), ("mapText", Label("MapName", select, 0, 200)),
+            ("descriptionText", Label("MapDescription", select, 0, 150)), ("authorText", Label("MapAuthor", select, 0, 100)), ("previewImage", preview) })
+            Serialized(menu, field, value);
         Button("Previous Map", select, -250, 0, 100, 60, "<", Call(menu, "PreviousMap"));
         Button("Next Map", select, 250, 0, 100, 60, ">", Call(menu, "NextMap"));
         Button("Play Selected", select, -150, -200, 200, 70, "Play", Call(menu, "PlayMap"));

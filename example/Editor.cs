@@ -1,5 +1,7 @@
-// The 2D map editor scenes: SME_MapEditor2D (the editor with its panels) and SME_PlayScene2D (a saved
-// map played with the example player). Blank placeholder art.
+// The map editor scenes: SME_MapEditor2D and SME_MapEditor (the editor with its panels, in 2D over the
+// game's level pieces and in 3D over plain shapes), SME_PlayScene2D (a saved map played with the
+// example player) and SME_MainMenu. Blank placeholder art.
+using System.Collections.Generic;
 using System.Reflection;
 using SME;
 using UnityEngine;
@@ -34,7 +36,7 @@ public static partial class Scenes
             var h = Go(axis.ToString(), go.transform);
             h.layer = LayerMask.NameToLayer("SME_Axis");
             h.transform.localPosition = centre;
-            h.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Unlit/Color")) { name = axis.ToString(), color = axis == AxisComponent.Axis.X ? Color.red : Color.green };
+            h.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Unlit/Color")) { name = axis.ToString(), color = axis == AxisComponent.Axis.X ? Color.red : axis == AxisComponent.Axis.Y ? Color.green : Color.blue };
             h.AddComponent<BoxCollider>().size = size;
             h.AddComponent<AxisComponent>().axis = axis;
         }
@@ -69,30 +71,77 @@ public static partial class Scenes
         return cam;
     }
 
-    static void MapEditor2D()
+    /// <summary>The 3D editor's pieces, group Shapes: a cube, a wall two cells long and a pillar two high.</summary>
+    static void Shapes()
     {
-        GameObject missingPrefab, grid, moveGizmo, rotateGizmo, icon, groupToggle, mapToggle;
+        foreach (var (name, x, y, z) in new[] { ("Cube", 1, 1, 1), ("Wall", 2, 1, 1), ("Pillar", 1, 2, 1) })
+        {
+            var go = new GameObject(name) { layer = LayerMask.NameToLayer("SME_Obstruction") };
+            go.AddComponent<MeshRenderer>();
+            var obstruction = go.AddComponent<Obstruction>();
+            Serialized(obstruction, "sizeX", x);
+            Serialized(obstruction, "sizeY", y);
+            Serialized(obstruction, "sizeZ", z);
+            Resources.Register("Shapes/" + name, go);
+        }
+    }
+
+    /// <summary>SnappyMapEditor with the 3D map manager, the prefab manager and both 3D placement controllers, group Shapes.</summary>
+    static SnappyMapEditor EditorStack3D(GameObject missingPrefab)
+    {
+        var editor = Go("SnappyMapEditor").AddComponent<SnappyMapEditor>();
+        editor.prefabGroups = new List<PrefabGroup> { new PrefabGroup("Shapes") { paths = new List<string> { "Shapes" } } };
+        editor.currentPrefabGroup = editor.prefabGroups[0];
+        editor.mapManager = Go("MapManager", editor.transform).AddComponent<MapManager>();
+        editor.mapManager.missingPrefabGo = missingPrefab;
+        editor.prefabManager = Go("PrefabManager", editor.transform).AddComponent<PrefabManager>();
+        editor.prefabManager.missingIcon = new Texture2D(64, 64) { name = "MissingIcon" };
+        editor.simpleObjectPlacementController = Go("SimplePlacement", editor.transform).AddComponent<SimpleObjectPlacementController>();
+        editor.advancedObjectPlacementController = Go("AdvancedPlacement", editor.transform).AddComponent<AdvancedObjectPlacementController>();
+        return editor;
+    }
+
+    static void MapEditor(bool threeD)
+    {
+        GameObject missingPrefab, grid = null, moveGizmo, rotateGizmo, icon, groupToggle, mapToggle;
         using (Engine.AssetScope())
         {
             missingPrefab = new GameObject("Missing");
-            LevelPieces();
-            grid = Grid2DPrefab();
-            moveGizmo = Gizmo("MoveGizmo", (AxisComponent.Axis.X, new Vector3(0.5f, 0, 0), new Vector3(1, 0.15f, 0.15f)), (AxisComponent.Axis.Y, new Vector3(0, 0.5f, 0), new Vector3(0.15f, 1, 0.15f)));
-            rotateGizmo = Gizmo("RotateGizmo", (AxisComponent.Axis.Z, Vector3.zero, new Vector3(1.2f, 1.2f, 0.1f)));
+            if (threeD) Shapes();
+            else { LevelPieces(); grid = Grid2DPrefab(); }
+            var x = (AxisComponent.Axis.X, new Vector3(0.5f, 0, 0), new Vector3(1, 0.15f, 0.15f));
+            var y = (AxisComponent.Axis.Y, new Vector3(0, 0.5f, 0), new Vector3(0.05f, 1, 0.05f));
+            var z = (AxisComponent.Axis.Z, new Vector3(0, 0, 0.5f), new Vector3(0.15f, 0.15f, 1));
+            moveGizmo = threeD ? Gizmo("MoveGizmo", x, y, z) : Gizmo("MoveGizmo", x, y);
+            rotateGizmo = threeD
+                ? Gizmo("RotateGizmo", (AxisComponent.Axis.X, new Vector3(0.8f, 0, 0), new Vector3(0.1f, 0.6f, 0.6f)), (AxisComponent.Axis.Y, new Vector3(0, 0.8f, 0), new Vector3(0.6f, 0.1f, 0.6f)), (AxisComponent.Axis.Z, new Vector3(0, 0, -0.8f), new Vector3(0.6f, 0.6f, 0.1f)))
+                : Gizmo("RotateGizmo", (AxisComponent.Axis.Z, Vector3.zero, new Vector3(1.2f, 1.2f, 0.1f)));
             icon = Ui("ObjectIcon", null, 0, 0, 80, 80);
             icon.AddComponent<Button>();
             icon.AddComponent<ObjectIcon>();
             groupToggle = ListToggle("PrefabGroupOption");
             mapToggle = ListToggle("MapOption");
         }
-        var editor = EditorStack(missingPrefab);
+        var editor = threeD ? EditorStack3D(missingPrefab) : EditorStack(missingPrefab);
         editor.mapMinSize = 4;
         editor.mapMaxSize = 60;
         editor.mapPreviewImageWidth = 256;
         editor.mapPreviewImageHeight = 144;
-        ((MapManager2D)editor.mapManager).gridPrefab = grid;
-        ((AdvancedObjectPlacementController2D)editor.advancedObjectPlacementController).moveGizmoPrefab = moveGizmo;
-        ((AdvancedObjectPlacementController2D)editor.advancedObjectPlacementController).rotateGizmoPrefab = rotateGizmo;
+        editor.advancedObjectPlacementController.moveGizmoPrefab = moveGizmo;
+        editor.advancedObjectPlacementController.rotateGizmoPrefab = rotateGizmo;
+        if (!threeD) ((MapManager2D)editor.mapManager).gridPrefab = grid;
+        else
+        {
+            // the grid lies in the scene with its top at height 0
+            var ground = Go("Grid", null, 0, -0.5f);
+            ground.layer = LayerMask.NameToLayer("SME_Obstruction");
+            var obstruction = ground.AddComponent<Obstruction>();
+            Serialized(obstruction, "sizeX", 20);
+            Serialized(obstruction, "sizeZ", 20);
+            var tiles = Go("Tiles", ground.transform, 0, 0.5f);
+            tiles.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Transparent")) { name = "Grid" };
+            ground.AddComponent<SME.Grid>().grid = tiles;
+        }
 
         var input = Go("InputManager").AddComponent<InputManager>();
         input.viewMode = KeyCode.V;
@@ -102,14 +151,24 @@ public static partial class Scenes
         input.rotateMode = KeyCode.R;
 
         var cam = EditorCamera(8);
-        var camera = cam.gameObject.AddComponent<MapEditorCamera2D>();
-        var gizmoCamera = Go("GizmoCamera", cam.transform).AddComponent<Camera>();
-        gizmoCamera.orthographic = true;
-        gizmoCamera.orthographicSize = 8;
-        camera.gizmoCamera = gizmoCamera;
+        if (threeD)
+        {
+            cam.orthographic = false;
+            cam.transform.position = new Vector3(0, 8, -10);
+            cam.transform.eulerAngles = new Vector3(40, 0, 0);
+            cam.gameObject.AddComponent<MapEditorCamera>();
+        }
+        else
+        {
+            var camera = cam.gameObject.AddComponent<MapEditorCamera2D>();
+            var gizmoCamera = Go("GizmoCamera", cam.transform).AddComponent<Camera>();
+            gizmoCamera.orthographic = true;
+            gizmoCamera.orthographicSize = 8;
+            camera.gizmoCamera = gizmoCamera;
+        }
 
         var canvas = Canvas("Canvas").transform;
-        var ui = Go("MapEditorUIManager2D").AddComponent<MapEditorUIManager2D>();
+        var ui = threeD ? Go("MapEditorUIManager").AddComponent<MapEditorUIManager>() : Go("MapEditorUIManager2D").AddComponent<MapEditorUIManager2D>();
 
         // left: the objects of the current group, two columns
         var objects = Ui("ObjectsPanel", canvas, -540, 0, 200, 720);
