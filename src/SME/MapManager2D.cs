@@ -56,6 +56,7 @@ namespace SME
 
         protected override IEnumerator LoadMapObjects(Map map, bool useLoadBalancing, Action<bool, string> mapLoadedCallback)
         {
+            //The editor's own scenes have no game whose darkness ring could be turned on
             if (MultiplayerHandler.instance != null)
             {
                 MultiplayerHandler.instance.DarkLevelActivate(false);
