@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using SME;
@@ -10,12 +9,6 @@ using Xunit;
 public class Editor2DTests
 {
     static Play Editor(string data = null) => new Play("SME_MapEditor2D", data).Do("wait 0.2");
-    static string Mouse(float x, float y)
-    {
-        var s = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
-        return string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", s.x, s.y);
-    }
-    static void Tap(Play p, float x, float y) => p.Do(Mouse(x, y), "mousedown 0", "mouseup 0");
     static SnappyMapEditor Sme => SnappyMapEditor.Instance;
     static GameObject Current => Sme.GetPlacementMethod() == SnappyMapEditor.PlacementMethod.Simple ? Sme.simpleObjectPlacementController.GetCurrentObject() : Sme.advancedObjectPlacementController.GetCurrentObject();
     /// <summary>The placed objects: name and position.</summary>
@@ -31,7 +24,7 @@ public class Editor2DTests
         Assert.NotNull(Play.Active("SettingsPanel"));
         Assert.Null(Play.Active("ObjectsPanel"));
         p.Do("click Close", "click Stone");
-        Tap(p, 0, 0);
+        p.Tap(0, 0);
         Assert.Single(Placed());
 
         p.Do("click Settings", "click New Map", "type Width 250", "type Height 2");
@@ -82,31 +75,31 @@ public class Editor2DTests
     public void SimplePlacingSnapsPlacesWhereItFitsTurnsEditsAndDeletes()
     {
         using var p = Editor();
-        p.Do("click Close", "click Stone", Mouse(1.2f, 1.3f));
+        p.Do("click Close", "click Stone", Play.Mouse(1.2f, 1.3f));
         Assert.Equal(new Vector3(1.5f, 1.5f, -1), Current.transform.position);
         p.Do("key RightArrow");
         Assert.Equal(90, Current.transform.eulerAngles.z, 1);
         p.Do("key LeftArrow");
         Assert.Equal(0, Current.transform.eulerAngles.z, 1);
 
-        Tap(p, 1.5f, 1.5f);
+        p.Tap(1.5f, 1.5f);
         Assert.Equal(new[] { "Blocks_Stone 1.5 1.5" }, Placed());
         Assert.Equal("Blocks_Stone", Current.name); // the next one
-        Tap(p, 1.5f, 1.5f); // overlaps
-        Tap(p, 13, 0); // out of the grid
+        p.Tap(1.5f, 1.5f); // overlaps
+        p.Tap(13, 0); // out of the grid
         Assert.Single(Placed());
 
         p.Do("click Edit");
-        Tap(p, 1.5f, 1.5f);
+        p.Tap(1.5f, 1.5f);
         p.Do("wait 0.1");
         Assert.Empty(Placed());
         Assert.Equal(new Vector3(1.5f, 1.5f, -1), Current.transform.position); // picked up
-        Tap(p, 3.5f, -2.5f);
+        p.Tap(3.5f, -2.5f);
         Assert.Equal(new[] { "Blocks_Stone 3.5 -2.5" }, Placed());
         Assert.Equal(SimpleObjectPlacementController.State.editing, Sme.simpleObjectPlacementController.GetState());
 
         p.Do("click Delete");
-        Tap(p, 3.5f, -2.5f);
+        p.Tap(3.5f, -2.5f);
         p.Do("wait 0.1");
         Assert.Empty(Placed());
     }
@@ -119,15 +112,15 @@ public class Editor2DTests
         var stone = Current;
         Assert.Equal(new Vector3(0.5f, 0.5f, -1), stone.transform.position);
         var x = GameObject.Find("MoveGizmo(Clone)").transform.Find("X");
-        p.Do(Mouse(1.7f, 0.5f), "mousedown 0", Mouse(5.8f, 1.9f));
+        p.Do(Play.Mouse(1.7f, 0.5f), "mousedown 0", Play.Mouse(5.8f, 1.9f));
         Assert.Equal(Color.yellow, x.GetComponent<Renderer>().material.color);
-        p.Do("mouseup 0", Mouse(0, 0), "mousedown 0"); // a click on the axis again deselects it first
+        p.Do("mouseup 0", Play.Mouse(0, 0), "mousedown 0"); // a click on the axis again deselects it first
         Assert.Equal(new Vector3(4.5f, 0.5f, -1), stone.transform.position); // along X only, snapped
         Assert.Equal(Color.red, x.GetComponent<Renderer>().material.color);
 
         p.Do("mouseup 0");
         Assert.Null(Current); // a click off the object lets it go
-        p.Do("key R", Mouse(4.5f, 0.5f), "mousedown 0");
+        p.Do("key R", Play.Mouse(4.5f, 0.5f), "mousedown 0");
         Assert.Same(stone, Current);
         p.Do("mouseup 0", "mousedown 0", "mouse 1092 382");
         Assert.NotEqual(0, stone.transform.eulerAngles.z, 1);
@@ -139,7 +132,7 @@ public class Editor2DTests
         Assert.Equal(10, Camera.main.orthographicSize, 0);
 
         p.Do("key X");
-        Tap(p, 4.5f, 0.5f);
+        p.Tap(4.5f, 0.5f);
         p.Do("wait 0.1");
         Assert.Empty(Placed());
     }
@@ -149,7 +142,7 @@ public class Editor2DTests
     {
         using var p = Editor();
         p.Do("click Close", "click Stone");
-        Tap(p, 2.5f, 1.5f);
+        p.Tap(2.5f, 1.5f);
         var file = Path.Combine(Sme.GetmapDirectoryBuild(), "Mine.xml");
         p.Do("click Settings", "click Save Map", "type Map Name Mine", "type Map Description d", "click Save");
         Assert.False(File.Exists(file));
@@ -157,7 +150,7 @@ public class Editor2DTests
 
         p.Do("click Cancel", "click Settings", "click Advanced", "click Close", "click Stone");
         var outside = Current;
-        p.Do(Mouse(1.7f, 0.5f), "mousedown 0", Mouse(14, 0.5f), "mouseup 0", "wait 0.1");
+        p.Do(Play.Mouse(1.7f, 0.5f), "mousedown 0", Play.Mouse(14, 0.5f), "mouseup 0", "wait 0.1");
         p.Do("click Settings", "click Save Map", "type Map Author a", "click Save", "wait 1.5");
         var ui = MapEditorUIManager.Instance;
         Assert.False(File.Exists(file));
@@ -169,7 +162,7 @@ public class Editor2DTests
         Assert.False(ui.invalidMapLabel.enabled);
 
         p.Do("click Cancel", "key X");
-        Tap(p, outside.transform.position.x, outside.transform.position.y);
+        p.Tap(outside.transform.position.x, outside.transform.position.y);
         p.Do("wait 0.1", "click Settings", "click Save Map", "click Save");
         Assert.Contains("<Name>Blocks_Stone</Name>", File.ReadAllText(file));
         Assert.Null(Play.Active("SaveMapPanel"));
@@ -180,8 +173,8 @@ public class Editor2DTests
     {
         using var p = Editor();
         p.Do("click Close", "click Stone");
-        Tap(p, 2.5f, 1.5f);
-        Tap(p, -3.5f, 0.5f);
+        p.Tap(2.5f, 1.5f);
+        p.Tap(-3.5f, 0.5f);
         SaveAs(p, "Two");
         p.Do("click Settings", "click New Map", "slide Width Slider 30", "click Create", "wait 0.1");
         Assert.Empty(Placed());
@@ -235,14 +228,14 @@ public class Editor2DTests
     {
         using var p = Editor();
         p.Do("click Close", "click Groups", "click Player", "click Confirm", "click Player2D");
-        Tap(p, 0.5f, 0.5f);
+        p.Tap(0.5f, 0.5f);
         var player = GameObject.Find("Player_Player2D");
         p.Do("wait 0.1");
         Assert.False(player.transform.Find("Camera").gameObject.activeSelf); // edit mode
         Assert.False(player.transform.Find("Torch/Flame").gameObject.activeSelf);
         Assert.NotNull(player.transform.Find("Cube"));
         p.Do("click Groups", "click Blocks", "click Confirm", "click Stone");
-        Tap(p, 2.5f, 0.5f);
+        p.Tap(2.5f, 0.5f);
         SaveAs(p, "Walk");
 
         using var play = new Play("SME_PlayScene2D", p.Data, before: () => PlayerPrefs.SetString("SME_MapName", "Walk.xml"));
@@ -275,11 +268,11 @@ public class Editor2DTests
         game.Do("wait 2.5"); // the game's first start puts its levels in the maps folder
         using var p = Editor(game.Data);
         p.Do("click Close", "click Stone");
-        for (float x = -5.5f; x < 0; x++) Tap(p, x, -0.5f);
+        for (float x = -5.5f; x < 0; x++) p.Tap(x, -0.5f);
         p.Do("click Groups", "click Special Blocks", "click Confirm", "click StartFireboy");
-        Tap(p, -4.5f, 0.5f);
+        p.Tap(-4.5f, 0.5f);
         p.Do("click StartWatergirl");
-        Tap(p, -2.5f, 0.5f);
+        p.Tap(-2.5f, 0.5f);
         SaveAs(p, "Level 3");
         using var next = new Play(data: game.Data, before: () => PlayerPrefs.SetInt("Level 3.xml", 1));
         next.Do("wait 2.5", "click Play Single");

@@ -10,12 +10,6 @@ using Xunit;
 public class Editor3DTests
 {
     static Play Editor(string data = null) => new Play("SME_MapEditor", data).Do("wait 0.2");
-    static string Mouse(float x, float y, float z)
-    {
-        var s = Camera.main.WorldToScreenPoint(new Vector3(x, y, z));
-        return string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", s.x, s.y);
-    }
-    static void Tap(Play p, float x, float y, float z) => p.Do(Mouse(x, y, z), "mousedown 0", "mouseup 0");
     static SnappyMapEditor Sme => SnappyMapEditor.Instance;
     static GameObject Placing => Sme.simpleObjectPlacementController.GetCurrentObject();
     static Transform[] Placed() => Sme.mapManager.GetMapRoot().transform.Cast<Transform>().Where(t => t && t.gameObject != Placing).ToArray();
@@ -25,7 +19,7 @@ public class Editor3DTests
     {
         using var p = Editor();
         p.Do("click Close", "click Cube");
-        Tap(p, 0.5f, 0, 0.5f);
+        p.Tap(0.5f, 0, 0.5f);
         Assert.Single(Placed());
         p.Do("click Settings", "click New Map", "slide Width Slider 30", "slide Height Slider 10", "click Create", "wait 0.1");
         Assert.Empty(Placed());
@@ -42,20 +36,20 @@ public class Editor3DTests
     {
         using var p = Editor();
         p.Do("click Close", "click Cube");
-        Tap(p, 3.4f, 0, 0.6f);
+        p.Tap(3.4f, 0, 0.6f);
         Assert.Equal(new Vector3(3.5f, 0.5f, 0.5f), Placed()[0].position); // on the grid, snapped
-        p.Do(Mouse(3, 0.5f, 0.5f));
+        p.Do(Play.Mouse(3, 0.5f, 0.5f));
         Assert.Equal(new Vector3(2.5f, 0.5f, 0.5f), Placing.transform.position); // against its side
-        Tap(p, 3.5f, 1, 0.5f);
+        p.Tap(3.5f, 1, 0.5f);
         Assert.Equal(new Vector3(3.5f, 1.5f, 0.5f), Placed()[1].position); // on its top
 
-        p.Do("click Wall", Mouse(2.9f, 0, -1.5f));
+        p.Do("click Wall", Play.Mouse(2.9f, 0, -1.5f));
         var wall = Placing.GetComponent<Obstruction>();
         Assert.Equal(new Vector3(3, 0.5f, -1.5f), wall.transform.position); // the even side on a grid line
         p.Do("key RightArrow");
         Assert.Equal(90, wall.transform.eulerAngles.y, 1);
         Assert.Equal(new Vector3(1, 1, 2), wall.GetDimensionsWithRotation());
-        p.Do(Mouse(3.4f, 0, -0.1f));
+        p.Do(Play.Mouse(3.4f, 0, -0.1f));
         Assert.Equal(new Vector3(3.5f, 0.5f, 0), wall.transform.position); // the odd side on a cell centre
         p.Do("mousedown 0", "mouseup 0", "wait 0.1"); // overlaps the cube
         Assert.Equal(2, Placed().Length);
@@ -66,12 +60,12 @@ public class Editor3DTests
         Assert.Equal(Vector3.right, Round(wall.transform.right));
 
         p.Do("click Edit");
-        Tap(p, 3.5f, 1.7f, 0.5f);
+        p.Tap(3.5f, 1.7f, 0.5f);
         p.Do("wait 0.1");
         Assert.Single(Placed());
         Assert.Equal("Shapes_Cube", Placing.name); // the top cube, picked up
         p.Do("click Delete");
-        Tap(p, 3.5f, 0.5f, 0.5f);
+        p.Tap(3.5f, 0.5f, 0.5f);
         p.Do("wait 0.1");
         Assert.Empty(Placed());
     }
@@ -88,19 +82,19 @@ public class Editor3DTests
         var gizmo = GameObject.Find("MoveGizmo(Clone)").transform;
         var z = gizmo.Find("Z");
         var end = z.position + new Vector3(0.15f, 0, z.lossyScale.z * 0.4f); // beside the Y handle, which hides its middle
-        p.Do(Mouse(end.x, end.y, end.z), "mousedown 0");
+        p.Do(Play.Mouse(end.x, end.y, end.z), "mousedown 0");
         Assert.Equal(Color.yellow, z.GetComponent<Renderer>().material.color);
-        p.Do(Mouse(end.x, end.y, end.z + 8), "mouseup 0");
+        p.Do(Play.Mouse(end.x, end.y, end.z + 8), "mouseup 0");
         Assert.Equal(new Vector2(0.5f, 0.5f), (Vector2)cube.transform.position); // x and y only snapped
         Assert.True(cube.transform.position.z > start.z + 1); // moved along Z
         Assert.Equal(0.5f, Mathf.Repeat(cube.transform.position.z, 1));
-        p.Do(Mouse(cube.transform.position.x, cube.transform.position.y, cube.transform.position.z), "mousedown 0", "mouseup 0");
+        p.Do(Play.Mouse(cube.transform.position.x, cube.transform.position.y, cube.transform.position.z), "mousedown 0", "mouseup 0");
         Assert.NotEqual(Color.yellow, z.GetComponent<Renderer>().material.color); // let go
 
         p.Do("key R");
         var y = GameObject.Find("RotateGizmo(Clone)").transform.Find("Y");
         var handle = Camera.main.WorldToScreenPoint(y.position);
-        p.Do(Mouse(y.position.x, y.position.y, y.position.z), "mousedown 0", string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", handle.x - 300, handle.y));
+        p.Do(Play.Mouse(y.position.x, y.position.y, y.position.z), "mousedown 0", string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", handle.x - 300, handle.y));
         Assert.NotEqual(0, cube.transform.eulerAngles.y, 0);
         p.Do("mouseup 0");
         float turned = Mathf.Round(cube.transform.eulerAngles.y);
@@ -108,7 +102,7 @@ public class Editor3DTests
         Assert.Equal(0, cube.transform.eulerAngles.x, 1);
 
         p.Do("key X");
-        Tap(p, cube.transform.position.x, cube.transform.position.y, cube.transform.position.z);
+        p.Tap(cube.transform.position.x, cube.transform.position.y, cube.transform.position.z);
         p.Do("wait 0.1");
         Assert.Empty(Placed());
     }
@@ -118,7 +112,7 @@ public class Editor3DTests
     {
         using var p = Editor();
         p.Do("click New Map", "slide Width Slider 12", "slide Height Slider 8", "click Create", "click Cube");
-        Tap(p, 1.5f, 0, -1.5f);
+        p.Tap(1.5f, 0, -1.5f);
         p.Do("click Settings", "click Save Map", "type Map Name Cubes", "type Map Description d", "type Map Author a", "click Save");
         var xml = File.ReadAllText(Path.Combine(Sme.GetmapDirectoryBuild(), "Cubes.xml"));
         Assert.Contains("<Width>12</Width>", xml);

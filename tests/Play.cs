@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -27,6 +28,15 @@ public sealed class Play : IDisposable
     /// <summary>Level N counts as played before, so its button is open.</summary>
     public static Play Level(int n, string data = null) =>
         new Play(data: data, before: () => PlayerPrefs.SetInt("Level " + n + ".xml", 1)).Do("wait 2.5", "click Play Single", "click " + n, "wait 0.2");
+
+    /// <summary>Moves the mouse over a world point, as the main camera shows it.</summary>
+    public static string Mouse(float x, float y, float z = 0)
+    {
+        var s = Camera.main.WorldToScreenPoint(new Vector3(x, y, z));
+        return string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", s.x, s.y);
+    }
+    /// <summary>A left click on a world point.</summary>
+    public Play Tap(float x, float y, float z = 0) => Do(Mouse(x, y, z), "mousedown 0", "mouseup 0");
 
     public string Show() => Host.Show();
     public bool Logged(string part) => Host.Lines.Any(l => l.Contains(part));
