@@ -93,12 +93,16 @@ public static class Build
 /// <summary>The project's settings a Unity project keeps outside its scenes: layers and the collision matrix.</summary>
 public static class ProjectSettings
 {
-    public static int Ground, Player, Light;
+    public static int Ground, Player, Light, Feet, Rail;
     public static void Apply()
     {
         Ground = LayerMask.NameToLayer("Ground");
         Player = LayerMask.NameToLayer("Player");
         Light = LayerMask.NameToLayer("Light");
+        Feet = LayerMask.NameToLayer("Feet");
+        Rail = LayerMask.NameToLayer("Rail");
         Physics2D.IgnoreLayerCollision(Player, Player);
+        Physics2D.IgnoreLayerCollision(Feet, 0); // the feet meet the ground, not the wind and the other triggers of the Default layer
+        foreach (int layer in new[] { Ground, Player, Light, Feet }) Physics2D.IgnoreLayerCollision(Rail, layer); // a rail's stops hold only its handle
     }
 }

@@ -209,6 +209,8 @@ public class Host
         if (root != null)
             foreach (Transform t in root.transform)
                 if (t.gameObject.activeSelf && t.gameObject != current) sb.AppendLine($"level {t.name} at {P(t.position)}{(t.eulerAngles != Vector3.zero ? $" turned {Angles(t)}" : "")}");
+        foreach (var m in UnityEngine.Object.FindObjectsOfType<SliderMirrorController>()) sb.AppendLine($"mirror {m.name} turned {Angles(m.rotatableMirrorTrns)}");
+        foreach (var r in UnityEngine.Object.FindObjectsOfType<LightRay>()) { var line = r.GetComponent<LineRenderer>(); if (line.GetPosition(0) != line.GetPosition(1)) sb.AppendLine($"light ray from {P(line.GetPosition(0))} to {P(line.GetPosition(1))}"); }
         return sb.ToString().TrimEnd();
     }
     static bool depth; // a perspective camera: positions in 3D, turns about each axis

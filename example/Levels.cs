@@ -168,9 +168,14 @@ public static partial class Scenes
         var slider = new GameObject("SliderRed");
         var sliderController = slider.AddComponent<SliderController>();
         sliderController._thisSliderColor = SliderColor.Red;
+        // a character pushes the handle along its rail, whose stops hold it from -6 to 6
         var handle = Go("Handle", slider.transform);
         handle.AddComponent<HandleManager>();
-        Box(handle, 0.5f, 0.5f, true);
+        Box(handle, 0.5f, 0.5f);
+        var handleBody = handle.AddComponent<Rigidbody2D>();
+        handleBody.gravityScale = 0;
+        handleBody.constraints = RigidbodyConstraints2D.FreezePositionY | RigidbodyConstraints2D.FreezeRotation;
+        foreach (var x in new[] { -6.5f, 6.5f }) Box(Go("RailStop", slider.transform, x, 0), 0.5f, 0.5f).gameObject.layer = ProjectSettings.Rail;
         sliderController.sliderHandleTrns = handle.transform;
         Piece("Light", slider);
 

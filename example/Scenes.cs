@@ -60,7 +60,7 @@ public static partial class Scenes
         skins.boySkinDataArray = new[] { Skin("Fire", 1, 0.3f, 0), Skin("Earth", 0.5f, 0.35f, 0.1f), Skin("Light", 1, 1, 0.7f), Skin("RetroFire", 0.9f, 0.1f, 0.1f) };
         skins.girlSkinDataArray = new[] { Skin("Water", 0, 0.5f, 1), Skin("Air", 0.7f, 0.9f, 1), Skin("Darkness", 0.2f, 0.1f, 0.3f), Skin("RetroWater", 0.1f, 0.1f, 0.9f) };
         Go("GameManager").AddComponent<GameManager>();
-        Go("LevelManager").AddComponent<LevelManager>().LevelBounds = new Bounds(new Vector3(0, 1, 0), new Vector3(24, 14, 0));
+        Go("LevelManager").AddComponent<LevelManager>().LevelBounds = new Bounds(new Vector3(0, 1, 0), new Vector3(40, 24, 0)); // the levels and the camera's widest view
 
         var camera = Go("Main Camera", null, 0, 0);
         camera.transform.position = new Vector3(0, 0, -10);
@@ -359,7 +359,7 @@ public static partial class Scenes
         var light = SpriteChild("Light", go.transform);
         var fx = Go("Fx", go.transform);
         var feet = Go("Feet", go.transform, 0, -0.6f);
-        feet.layer = ProjectSettings.Player;
+        feet.layer = ProjectSettings.Feet;
         Box(feet, 0.6f, 0.2f, true);
         feet.AddComponent<CharacterFeetController>().groundCollLayers = 1 << ProjectSettings.Ground;
         var feetTrigger = feet.AddComponent<Lanterio_FeetTrigger>();

@@ -47,6 +47,10 @@ public class LevelButton : MonoBehaviour
 
         _myLevelButton.interactable = true;
 
+        RewardUnlockButtonCG.alpha = 0;
+        RewardUnlockButtonCG.interactable = false;
+        RewardUnlockButtonCG.blocksRaycasts = false;
+
         PlayerPrefs.SetInt(_myLevelData.levelName, 1);
         PlayerPrefs.Save();
     }
@@ -62,10 +66,12 @@ public class LevelButton : MonoBehaviour
         foreach (LevelButton item in LevelController.Instance.levelButtonsLst)
         {
             item.RewardUnlockButtonCG.alpha = 0;
-            item.RewardUnlockButtonCG.interactable = item.RewardUnlockButtonCG.blocksRaycasts = false;
+            item.RewardUnlockButtonCG.interactable = false;
+            item.RewardUnlockButtonCG.blocksRaycasts = false;
         }
         RewardUnlockButtonCG.alpha = 1;
-        RewardUnlockButtonCG.interactable = RewardUnlockButtonCG.blocksRaycasts = true;
+        RewardUnlockButtonCG.interactable = true;
+        RewardUnlockButtonCG.blocksRaycasts = true;
     }
 
     public void LevelButtonPressed()

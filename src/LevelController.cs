@@ -160,16 +160,14 @@ public class LevelController : PersistentSingleton<LevelController>
         CompleteTotalScore.text = totalScore + "";
 
         //is next lvl available? 
-        CheckNextLevel();
+        CheckNextLevel(currentLevelId);
         SaveLevelData();
         isLevelPlaying = false;
     }
 
-    void CheckNextLevel()
+    void CheckNextLevel(int currentLevelId)
     {
-        int currentLevelId = MultiplayerHandler.instance.currentLevel;
-
-        if (MultiplayerHandler.instance.UserGameData.Count > currentLevelId)
+        if (MultiplayerHandler.instance.UserGameData.Count - 1 > currentLevelId)
         {
             ContinueSplash.SetActive(true);
             MultiplayerHandler.instance.waitingForNextLevel = true;
@@ -224,7 +222,7 @@ public class LevelController : PersistentSingleton<LevelController>
     {
 
         //clear buttons
-        foreach (RectTransform item in LevelContainer.GetComponentsInChildren<RectTransform>())
+        foreach (RectTransform item in LevelContainer.GetComponentsInChildren<RectTransform>(true))
         {
             if (item.gameObject != LevelContainer.gameObject)
                 Destroy(item.gameObject);

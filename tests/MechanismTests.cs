@@ -55,35 +55,40 @@ public class MechanismTests
     }
 
     [Fact]
-    public void WindPushesThePlayerUpWhileInside()
+    public void WindLiftsThePlayerWhoWalksIntoIt()
     {
         using var p = Play.Level(2);
-        Put(new Vector3(7, -2.9f, 0));
-        p.Do("wait 0.6");
-        Assert.True(Play.Player.y > -1.5f);
         Put(new Vector3(8.5f, -2.9f, 0));
         p.Do("wait 0.6");
-        Assert.Equal(-2.9f, Play.Player.y, 1);
+        Assert.Equal(-2.9f, Play.Player.y, 1); // beside the wind
+        p.Do("press Left", "wait 0.5", "release Left", "wait 0.6");
+        Assert.True(Play.Player.y > -1.5f);
     }
 
     [Fact]
-    public void TheSliderTurnsTheMirrorAndTheLightReflectsOffIt()
+    public void PushingTheSliderTurnsTheMirrorAndTheLightReflectsOffIt()
     {
         using var p = Play.Level(2);
         p.Do("wait 0.2");
         var generator = Piece("Light_Generator");
         var ray = generator.GetComponentInChildren<LightRay>();
         Assert.Equal(-0.1f, ray.GetComponent<LineRenderer>().GetPosition(1).x, 2); // stops at the mirror
+        Assert.Contains("mirror Light_MirrorRed turned 0", p.Show());
+        Put(new Vector3(0.9f, -2.9f, 0));
+        p.Do("press Right", "wait 4", "release Right", "wait 0.1");
         var slider = Piece("Light_SliderRed");
-        slider.transform.Find("Handle").localPosition = new Vector3(2, 0, 0); // 2 of 6 units: 45 degrees
-        p.Do("wait 0.2");
+        float x = slider.transform.Find("Handle").localPosition.x;
+        Assert.True(x > 0.5f); // pushed along its rail
         var pivot = Piece("Light_MirrorRed").GetComponentInChildren<RotatableObject>().transform;
-        Assert.Equal(45f, pivot.eulerAngles.z, 1);
+        float angle = pivot.eulerAngles.z;
+        Assert.Equal(22.5f * x, angle, 1); // 6 units: 135 degrees
+        Assert.Contains("mirror Light_MirrorRed turned " + Mathf.Round(angle), p.Show());
         var rays = generator.GetComponentsInChildren<LightRay>();
         Assert.Equal(2, rays.Length);
         var second = rays[1].GetComponent<LineRenderer>();
-        Assert.Equal(-3.5f, second.GetPosition(1).y, 1); // reflected straight down onto the floor
-        Assert.Equal(second.GetPosition(0).x, second.GetPosition(1).x, 2);
+        Assert.Equal(-3.5f, second.GetPosition(1).y, 1); // reflected down onto the floor, at twice the mirror's turn
+        var d = (second.GetPosition(1) - second.GetPosition(0)).normalized;
+        Assert.Equal(-Mathf.Cos(2 * angle * Mathf.Deg2Rad), d.x, 2);
         slider.transform.Find("Handle").localPosition = new Vector3(4, 0, 0); // 90 degrees: the glass turns out of the light
         p.Do("wait 0.2");
         Assert.Single(generator.GetComponentsInChildren<LightRay>());
@@ -115,6 +120,7 @@ public class MechanismTests
         var box = GameObject.Find("MapRoot").GetComponentInChildren<Lanterio_physicsBlocks>().GetComponent<Rigidbody2D>();
         Assert.True(box.simulated);
         float x = box.position.x;
+        Assert.Equal(9.5f, x, 2); // where the level puts it: the editor's collider left with its Obstruction2D
         Put(new Vector3(7.5f, -2.9f, 0));
         p.WalkTo(9f);
         p.Do("press Right", "wait 1", "release Right");
@@ -199,6 +205,7 @@ public class MechanismTests
         var cam = Camera.main;
         p.Do("wait 2");
         Assert.Equal(30, Application.targetFrameRate);
+        Assert.True(cam.transform.position.x < -3); // towards both characters at the level's left
         float near = cam.orthographicSize;
         Put(new Vector3(-1, -2.9f, 0));
         p.Do("wait 3");

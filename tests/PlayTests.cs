@@ -30,6 +30,7 @@ public class PlayTests
 
         LevelController.Instance.isDebugMode = true;
         p.Do("click Play Single");
+        Assert.Equal(3, LevelController.Instance.LevelContainer.childCount); // the old buttons are gone
         Assert.DoesNotContain(LevelController.Instance.levelButtonsLst, b => b.isButtonLocked);
         p.Do("click Close Levels");
         Assert.True(PlayerPrefs.HasKey("UnlockAllLevelsUpgrade"));
@@ -79,6 +80,12 @@ public class PlayTests
         Assert.True(Play.Player.y < falling); // no lift in the air
         p.Do("release Jump", "wait 1.5");
         Assert.Equal(ground, Play.Player.y, 2);
+
+        // two fingers: each release lets go of its own button
+        p.Do("press Right", "press Jump", "release Jump", "release Right", "wait 0.5");
+        float stopped = Play.Player.x;
+        p.Do("wait 0.5");
+        Assert.Equal(stopped, Play.Player.x, 2);
     }
 
     [Fact]
@@ -146,11 +153,17 @@ public class PlayTests
         Assert.Equal("Level 2", GameObject.Find("Level Title").GetComponent<Text>().text);
         Assert.Equal(2, Play.Handler.currentLevel);
 
-        using var next = new Play(data: p.Data);
+        // levels 10 and 11 (copies of level 1) follow level 2 in the menu: Continue goes from 10 to 11
+        using var next = new Play(data: p.Data, before: () => PlayerPrefs.SetInt("Level 10.xml", 1));
+        foreach (var n in new[] { 10, 11 }) File.Copy(Path.Combine(Application.streamingAssetsPath, "Level 1.xml"), Path.Combine(SnappyMapEditor.Instance.GetmapDirectoryBuild(), "Level " + n + ".xml"));
         next.Do("wait 2.5");
         Assert.True(Play.Handler.UserGameData[0].isCompleted);
         Assert.Equal(saved.score, Play.Handler.UserGameData[0].score);
-        next.Do("click Play Single", "click 2", "wait 0.2").WalkTo(-10).Do("wait 0.2", "click Switch Character", "wait 0.2").WalkTo(-7).Do("wait 0.3");
+        next.Do("click Play Single", "click 10", "wait 0.2").WalkTo(0.5f).Do("wait 0.2", "click Switch Character", "wait 0.2").WalkTo(8).Do("wait 0.3");
+        Assert.Null(Play.Active("Complete Menu"));
+        next.Do("click Continue", "wait 3.2");
+        Assert.Equal("Level 11", GameObject.Find("Level Title").GetComponent<Text>().text);
+        next.Do("wait 0.2").WalkTo(0.5f).Do("wait 0.2", "click Switch Character", "wait 0.2").WalkTo(8).Do("wait 0.3");
         Assert.NotNull(Play.Active("Complete Menu")); // the last level
     }
 }

@@ -70,7 +70,9 @@ public class ShopTests
         Assert.False(buttons[1].isButtonLocked);
         Assert.Equal(0f, buttons[1].RewardUnlockButtonCG.alpha);
         Assert.Equal(1f, buttons[2].RewardUnlockButtonCG.alpha);
-        Assert.Equal(new[] { "rewardedVideo", "rewardedVideo" }, Advertisement.Shown);
+        p.Do("click RewardUnlock");
+        Assert.Null(Play.Active("RewardUnlock")); // no locked level left: no reward button
+        Assert.Equal(new[] { "rewardedVideo", "rewardedVideo", "rewardedVideo" }, Advertisement.Shown);
     }
 
     [Fact]

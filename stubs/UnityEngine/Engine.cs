@@ -193,13 +193,16 @@ namespace UnityEngine
             GUILayout.EndFrame();
             Coroutines.Resume(true);
             Input.EndFrame();
-            foreach (var d in destroys.Where(d => d.due <= Time.time + 1e-5f).ToList())
-            {
-                destroys.Remove(d);
-                if (d.obj) DestroyNow(d.obj);
-            }
+            // a Destroy asked for while the frame's destroys run (an OnDestroy's) goes in the same frame
+            for (var due = Due(); due.Count > 0; due = Due())
+                foreach (var d in due)
+                {
+                    destroys.Remove(d);
+                    if (d.obj) DestroyNow(d.obj);
+                }
             if (pendingScene != null) { var s = pendingScene; pendingScene = null; LoadSceneNow(s); }
         }
+        static List<(Object obj, float due)> Due() => destroys.Where(d => d.due <= Time.time + 1e-5f).ToList();
         static void RunStarts()
         {
             foreach (var b in behaviours.ToList())

@@ -184,7 +184,7 @@ namespace UnityEngine.EventSystems
         public bool IsPointerOverGameObject() => RaycastTop(Input.mousePosition) != null;
         public bool IsPointerOverGameObject(int pointerId) => IsPointerOverGameObject();
 
-        static GameObject pressed;
+        static readonly Dictionary<Vector2, GameObject> pressed = new Dictionary<Vector2, GameObject>(); // a finger each, by where it is down
         /// <summary>The topmost raycastable UI graphic under a screen point, or null.</summary>
         public static GameObject RaycastTop(Vector2 point)
         {
@@ -230,14 +230,14 @@ namespace UnityEngine.EventSystems
         {
             var hit = RaycastTop(point);
             var e = new PointerEventData { position = point, pointerPress = hit };
-            pressed = hit;
+            pressed[point] = hit;
             Handler<IPointerDownHandler>(hit)?.OnPointerDown(e);
             return hit;
         }
         /// <summary>Host: the finger comes up at a screen point; a click goes to the pressed object if the finger is still over it.</summary>
         public static GameObject PointerUp(Vector2 point)
         {
-            var was = pressed; pressed = null;
+            pressed.Remove(point, out var was);
             var e = new PointerEventData { position = point, pointerPress = was };
             if (was == null) return null;
             Handler<IPointerUpHandler>(was)?.OnPointerUp(e);
