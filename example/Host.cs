@@ -13,7 +13,7 @@ using UnityEngine.UI;
 
 public class Host
 {
-    public static readonly List<string> SceneNames = new List<string> { "Splash", "Game", "SME_MainMenu2D", "SME_MapEditor2D", "SME_PlayScene2D", "SME_MainMenu", "SME_MapEditor" };
+    public static readonly List<string> SceneNames = new List<string> { "Splash", "Game", "SME_MainMenu2D", "SME_MapEditor2D", "SME_PlayScene2D", "SME_MainMenu", "SME_MapEditor", "Demo2DJumpAndRun" };
     readonly Action<string> output;
     public bool Quit { get; private set; }
     public readonly List<string> Lines = new List<string>();
@@ -64,7 +64,7 @@ public class Host
             case "mousedown": Input.SetMouseButton(int.Parse(rest), true); Engine.Step(); break;
             case "mouseup": Input.SetMouseButton(int.Parse(rest), false); Engine.Step(); break;
             case "scroll": Input.Scroll(F(rest)); Engine.Step(); break;
-            case "type": { var (go, text) = Named(rest); var f = go.GetComponent<InputField>(); f.Type(text); Engine.Step(); f.Leave(); Engine.Step(); break; }
+            case "type": { var (go, text) = Named(rest); if (!Typable(go)) break; var f = go.GetComponent<InputField>(); f.Type(text); Engine.Step(); f.Leave(); Engine.Step(); break; }
             case "slide": { var (go, v) = Named(rest); go.GetComponent<Slider>().value = F(v); Engine.Step(); break; }
             case "gui": GUILayout.Click(rest); Engine.Step(); break;
             case "show": Print(Show()); break;
@@ -172,6 +172,15 @@ public class Host
         return (c[0] + c[2]) / 2;
     }
 
+    // like a tap, typing reaches only an interactable field that a tap on it would reach
+    bool Typable(GameObject go)
+    {
+        var hit = EventSystem.RaycastTop(Centre(go));
+        if (go.GetComponent<Selectable>().IsInteractable() && hit != null && hit.transform.IsChildOf(go.transform)) return true;
+        Print("host: the field " + go.name + " takes no typing");
+        return false;
+    }
+
     void Click(string name)
     {
         var target = Find(name);
@@ -209,6 +218,8 @@ public class Host
         if (root != null)
             foreach (Transform t in root.transform)
                 if (t.gameObject.activeSelf && t.gameObject != current) sb.AppendLine($"level {t.name} at {P(t.position)}{(t.eulerAngles != Vector3.zero ? $" turned {Angles(t)}" : "")}");
+        foreach (var b in UnityEngine.Object.FindObjectsOfType<Rigidbody2D>().Where(b => b.transform.parent == null && b.tag != "Player"))
+            sb.AppendLine($"body {b.name} at {P(b.position)}");
         foreach (var m in UnityEngine.Object.FindObjectsOfType<SliderMirrorController>()) sb.AppendLine($"mirror {m.name} turned {Angles(m.rotatableMirrorTrns)}");
         foreach (var r in UnityEngine.Object.FindObjectsOfType<LightRay>()) { var line = r.GetComponent<LineRenderer>(); if (line.GetPosition(0) != line.GetPosition(1)) sb.AppendLine($"light ray from {P(line.GetPosition(0))} to {P(line.GetPosition(1))}"); }
         return sb.ToString().TrimEnd();

@@ -47,7 +47,6 @@ public static partial class Scenes
         box.AddComponent<MovableObject>();
         box.AddComponent<SpriteRenderer>().sprite = Sprite.Blank("PhysicsBox");
         Piece("Blocks", box);
-        Resources.Register("Physics Box", box);
 
         var ringMarker = new GameObject("DarkLevelRing");
         Piece("Special Blocks", ringMarker);

@@ -1,5 +1,5 @@
 // The online part of the Game scene: the online panel and its room list, the region panel,
-// PhotonRunner and the PUN helpers, the chat bubbles.
+// PhotonRunner and the PUN helpers, the chat bubbles; and the Photon demo's own scene.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -15,7 +15,6 @@ public static partial class Scenes
         var runner = Go("PhotonRunner").AddComponent<PhotonRunner>();
         runner.connectionText = Label("Connection", canvas.Find("HUD"), -400, 280, "", 500);
         Go("SupportLogger").AddComponent<SupportLogger>();
-        Go("Demo2DJumpAndRun").AddComponent<Demo2DJumpAndRun>();
 
         GameObject entryPrefab;
         using (Engine.AssetScope())
@@ -29,6 +28,7 @@ public static partial class Scenes
         }
 
         var online = Panel("OnlinePanel", canvas.Find("MainMenu"), false);
+        mh.PlayWithFriendMenu = online; // the panel that DisconnectFromGame closes
         var list = online.AddComponent<Lanterio_MultiplayerListManager>();
         online.AddComponent<ShowStatusWhenConnecting>();
         online.AddComponent<ServerTime>();
@@ -92,9 +92,11 @@ public static partial class Scenes
             entry._myRegionCode = code;
             return entry;
         }).ToArray();
-        Button("Regions", online.transform, 450, -40, 220, 60, null, Call(regions, "OpenServerRegionPanel", true));
+        Button("Regions", online.transform, 450, -40, 220, 60, null, Call(regions, "OnDropDownOpen", true), Call(regions, "OpenServerRegionPanel", true));
         Button("Connect Region", regionPanel.transform, -150, -280, 220, 60, "Connect", Call(regions, "ConnectActual"), Call(regions, "OpenServerRegionPanel", false));
         Button("Close Regions", regionPanel.transform, 150, -280, 220, 60, "Close", Call(regions, "OpenServerRegionPanel", false));
+
+        connecting.transform.SetParent(online.transform, false); // the connecting screen belongs to the online panel, over all of it
 
         // chat bubbles
         Button("Chat", chat.transform, 560, -180, 120, 60, null, Call(chat.pretextChatMEssageGrid, "SetActive", true));
@@ -108,4 +110,33 @@ public static partial class Scenes
             bubble._myText = Label("Label", b.transform, 0, 0, "", 90, 60);
         }
     }
+
+    /// <summary>The Photon demo's scene: a floor, a camera, Demo2DJumpAndRun and the "Physics Box" prefab it names.</summary>
+    static void Demo2DJumpAndRun()
+    {
+        using (Engine.AssetScope())
+        {
+            var box = new GameObject("Physics Box");
+            Box(box, 1, 1);
+            box.AddComponent<Rigidbody2D>().freezeRotation = true;
+            box.AddComponent<SpriteRenderer>().sprite = Sprite.Blank("Physics Box");
+            Resources.Register("Physics Box", box);
+        }
+        var camera = Go("Main Camera");
+        camera.transform.position = new Vector3(0, 3, -10);
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>().orthographicSize = 5;
+        var floor = Go("Floor", null, 0, -0.5f);
+        Box(floor, 20, 1);
+        floor.AddComponent<SpriteRenderer>().sprite = Sprite.Blank("Floor");
+        Go("Demo2DJumpAndRun").AddComponent<Demo2DJumpAndRun>();
+        Go("ConnectAndCreateRoom").AddComponent<DemoConnect>();
+    }
+}
+
+/// <summary>The host's part of the demo, as a demo's connect script does it: connect, then create a room.</summary>
+public class DemoConnect : MonoBehaviour
+{
+    void Start() => PhotonNetwork.ConnectToBestCloudServer("1.0");
+    void OnJoinedLobby() => PhotonNetwork.CreateRoom(null, new RoomOptions { MaxPlayers = 4 }, TypedLobby.Default);
 }

@@ -24,6 +24,7 @@ public static partial class Scenes
             case "SME_PlayScene2D": PlayScene2D(); break;
             case "SME_MainMenu": MainMenu(true); break;
             case "SME_MapEditor": MapEditor(true); break;
+            case "Demo2DJumpAndRun": Demo2DJumpAndRun(); break;
             default: Debug.LogError("Scene " + name + " is not part of this start yet"); break;
         }
     }
@@ -179,10 +180,9 @@ public static partial class Scenes
         var completeTotal = Label("Complete Total Score", complete, 0, 130);
         Button("Complete Menu", complete, 0, -100, 200, 70, "Menu", Call(mh, "DisconnectFromGame", false));
 
-        // online screens (the online issue fills them)
+        // online screens
         var slow = Panel("SlowConnectionScreen", canvas, false);
         var noInternet = Panel("NoInternetWarning", canvas, false);
-        var friendMenu = Panel("PlayWithFriendMenu", canvas, false);
         var searching = Panel("SearchingPeerScreen", canvas, false);
         var connecting = Panel("ConnectingToServer", canvas, false);
 
@@ -232,7 +232,6 @@ public static partial class Scenes
         mh.LevelScreen = levelScreen;
         mh.SlowConnectionScreen = slow;
         mh.noInternetWarning = noInternet;
-        mh.PlayWithFriendMenu = friendMenu;
         mh.SearchingPeerScreen = searching;
         mh.connectingToServerPanel = connecting;
         mh.PlayButton = play;

@@ -552,8 +552,8 @@ public class MultiplayerHandler : Photon.MonoBehaviour
                 PeerCorgiMpCntrl = Instantiate(PeerPrefabs[((myCharacter + 1) % 2)], levelStart.transform.position, levelStart.transform.rotation).GetComponent<CorgiControllerMultiplayer>();
                 PeerCorgiMpCntrl.lastDataTime = UnityEngine.Time.time;
 
-                PeerCorgiMpCntrl._beforePos = peerStart.transform.position;
-                PeerCorgiMpCntrl._destPos = peerStart.transform.position;
+                PeerCorgiMpCntrl._beforePos = levelStart.transform.position;
+                PeerCorgiMpCntrl._destPos = levelStart.transform.position;
                 PeerCorgiMpCntrl._hasControllerStarted = true;
             }
         }

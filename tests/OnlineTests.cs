@@ -40,6 +40,10 @@ public class OnlineTests
 
         using var saved = Online(before: () => PlayerPrefs.SetInt("CurrentSelectedRegionId", 7));
         Assert.Equal(CloudRegionCode.jp, PhotonNetwork.CloudRegion);
+        saved.Do("click Regions");
+        Assert.True(GameObject.Find("Region jp").GetComponent<Toggle>().isOn); // the region connected to
+        saved.Do("click Connect", "wait 0.2");
+        Assert.Equal(7, PlayerPrefs.GetInt("CurrentSelectedRegionId"));
     }
 
     [Fact]
@@ -84,6 +88,7 @@ public class OnlineTests
         Assert.Equal(1, (int)PhotonNetwork.room.CustomProperties["l"]);
         Assert.Equal("-1234", PhotonNetwork.room.CustomProperties["pw"]);
         Assert.True(Play.Handler.searchingForPeer);
+        Assert.Empty(Object.FindObjectsOfType<Lanterio_physicsBlocks>()); // no demo boxes in the game
     }
 
     [Fact]
@@ -101,7 +106,10 @@ public class OnlineTests
         Assert.NotNull(Play.Active("SearchingPeerScreen"));
 
         using var next = Online(data: p.Data);
-        next.Do("click Create Game", "click Create", "click 1", "wait 0.2");
+        next.Do("click Create Game", "type Room Password other");
+        Assert.True(next.Logged("host: the field Room Password takes no typing")); // the private toggle is off
+        Assert.Equal("pw1", PlayerPrefs.GetString("PrivateRoomPassword"));
+        next.Do("click Create", "click 1", "wait 0.2");
         Assert.Equal("Den", PhotonNetwork.room.CustomProperties["rn"]);
         Assert.Equal("-1234", PhotonNetwork.room.CustomProperties["pw"]); // the private toggle is off
     }
@@ -212,20 +220,23 @@ public class OnlineTests
 
         using var no = Together();
         Play.Handler.RedGateOpened = Play.Handler.BlueGateOpened = true;
-        no.Do("wait 0.1", "peer send level LevelFinished", "wait 0.1", "click Continue", "peer send level Vote 0", "wait 0.2");
-        Assert.NotNull(Play.Active("Play Single")); // a no from either goes back to the menu
+        no.Do("wait 0.1", "peer send level LevelFinished", "wait 0.1", "click Continue", "peer send level Vote 0", "wait 0.2", "click Play Single");
+        Assert.NotNull(Play.Active("Close Levels")); // a no from either goes back to the menu
     }
 
     [Fact]
     public void ThePartnerDyingFailsTheLevelLeavingEndsTheGame()
     {
         using var p = Together();
-        p.Do("peer send level PlayerDead", "wait 0.1");
+        p.Do("peer send level PlayerDead", "wait 0.5");
         Assert.NotNull(Play.Active("Restart Online"));
+        Assert.Equal(-8f, Play.Handler.PeerCorgiMpCntrl.transform.position.x, 2); // the partner back at its own start
         p.Do("peer leave", "wait 0.1");
         Assert.Equal("Connection Lost", Text("Popup Title"));
-        Assert.NotNull(Play.Active("Play Single"));
         Assert.Null(PhotonNetwork.room);
+        p.Do("click Close Popup", "wait 0.4", "click Play Single");
+        Assert.DoesNotContain(p.Host.Lines, l => l.StartsWith("host: the tap"));
+        Assert.NotNull(Play.Active("Close Levels"));
     }
 
     [Fact]
@@ -245,10 +256,12 @@ public class OnlineTests
     }
 
     [Fact]
-    public void TheMasterClientCreatesSixPhysicsBoxesOnJoining()
+    public void TheDemosMasterClientCreatesSixPhysicsBoxesOnJoining()
     {
-        using var p = Online();
-        p.Do("click Refresh", "wait 1", "click Quick Connect", "wait 0.2");
-        Assert.Equal(6, Object.FindObjectsOfType<Lanterio_physicsBlocks>().Length);
+        using var p = new Play("Demo2DJumpAndRun");
+        p.Do("wait 3");
+        var boxes = p.Show().Split('\n').Where(l => l.StartsWith("body Physics Box(Clone)")).ToArray();
+        Assert.Equal(6, boxes.Length);
+        Assert.Equal(2, boxes.Count(l => l.EndsWith(", 0.50)"))); // resting on the floor, three high
     }
 }
