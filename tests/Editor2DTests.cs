@@ -99,6 +99,9 @@ public class Editor2DTests
         Assert.Equal(SimpleObjectPlacementController.State.editing, Sme.simpleObjectPlacementController.GetState());
 
         p.Do("click Delete");
+        p.Tap(3.5f, 0.5f); // an empty cell three rows above it
+        p.Do("wait 0.1");
+        Assert.Single(Placed());
         p.Tap(3.5f, -2.5f);
         p.Do("wait 0.1");
         Assert.Empty(Placed());
@@ -186,9 +189,10 @@ public class Editor2DTests
         p.Do("click Load", "wait 0.1");
         Assert.Equal(new[] { "Blocks_Stone 2.5 1.5", "Blocks_Stone -3.5 0.5" }, Placed());
         Assert.True(Grid2D.Instance.grid.activeSelf);
+        Assert.Equal(24, Grid2D.Instance.GetGridSize().x); // the map's size, not the 30 before it
         Camera.main.transform.position = new Vector3(-100, 0, -10);
         p.Do("wait 0.1");
-        Assert.Equal(-15, Camera.main.transform.position.x);
+        Assert.Equal(-12, Camera.main.transform.position.x);
         Assert.True(p.Logged("Map loaded: True"));
     }
 
@@ -250,6 +254,9 @@ public class Editor2DTests
         Assert.Null(me.Find("Cube"));
         play.Do("key RightArrow", "key RightArrow");
         Assert.Equal(new Vector3(1.5f, 0.5f, -1), me.position); // the stone is in the way
+        play.Do("key A");
+        Assert.Equal(new Vector3(0.5f, 0.5f, -1), me.position); // the stone behind does not hold it
+        play.Do("key D");
         play.Do("key W", "key D", "key D");
         Assert.Equal(new Vector3(3.5f, 1.5f, -1), me.position);
 

@@ -56,6 +56,11 @@ namespace SME
 
         protected override IEnumerator LoadMapObjects(Map map, bool useLoadBalancing, Action<bool, string> mapLoadedCallback)
         {
+            if (Grid2D.Instance != null)
+            {
+                Grid2D.Instance.SetGridSize((int)map.GetMapSize().x, (int)map.GetMapSize().y);
+            }
+
             //The editor's own scenes have no game whose darkness ring could be turned on
             if (MultiplayerHandler.instance != null)
             {

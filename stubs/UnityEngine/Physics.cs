@@ -295,6 +295,7 @@ namespace UnityEngine
                 if (t2 < tmax) tmax = t2;
                 if (tmin > tmax) return false;
             }
+            if (tmax < 0) return false; // the box ends before the ray's start
             if (tmin < 0) { if (!queriesStartInColliders) return false; tmin = 0; }
             t = tmin; normal = Rotate(nmin, ang);
             return true;
