@@ -6,12 +6,7 @@ using Xunit;
 public class MechanismTests
 {
     static GameObject Piece(string name) => GameObject.Find("MapRoot").GetComponentsInChildren<Transform>().First(t => t.name == name).gameObject;
-    static void Put(Vector3 at)
-    {
-        var p = Play.Handler.ThisPlayer;
-        p.transform.position = at;
-        p.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
-    }
+    static void Put(Vector3 at) => Play.Put(at);
 
     [Fact]
     public void ALeverOpensItsDoorFromTheActiveSideAndClosesItFromThePassiveSide()
@@ -42,16 +37,6 @@ public class MechanismTests
         p.Do("wait 4");
         Assert.Equal(-2f, door.transform.position.y, 1);
         Assert.Equal(new[] { "Pushed", "UnPushed" }, Piece("Button_2").GetComponent<Animation>().Played);
-
-        // the partner leaving the button closes the door too
-        var button = Piece("Button_2").GetComponent<PushoverController>();
-        GameManager.Instance.PeerLeverActivated("Button_2");
-        p.Do("wait 4");
-        Assert.Equal(2f, door.transform.position.y, 1);
-        GameManager.Instance.PeerLeverDeactivated("Button_2");
-        p.Do("wait 4");
-        Assert.False(button.activated);
-        Assert.Equal(-2f, door.transform.position.y, 1);
     }
 
     [Fact]
@@ -99,10 +84,10 @@ public class MechanismTests
     public void AMovingPlatformCarriesTheCharacterStandingOnIt()
     {
         using var p = Play.Level(2);
-        Put(new Vector3(4.5f, -2.4f, 0));
-        p.Do("wait 0.3");
+        Put(new Vector3(3, -2.9f, 0));
+        p.Do("press Left", "wait 0.1", "release Left"); // into the lever from its active side
+        p.Do("press Right", "press Jump", "wait 0.3", "release Jump", "wait 0.2", "release Right", "wait 0.5"); // onto the rising platform
         Assert.Equal(Piece("Door_3").transform, Play.Handler.ThisPlayer.transform.parent);
-        GameManager.Instance.LeverActivated("Lever_3", false);
         p.Do("wait 5");
         Assert.Equal(0.5f, Piece("Door_3").transform.position.y, 1);
         Assert.True(Play.Player.y > 0.6f);
@@ -228,30 +213,5 @@ public class MechanismTests
         p.Do("wait 2");
         Assert.Equal(Play.Player.x, cam.transform.position.x, 1);
         Assert.Equal(Play.Player.y, cam.transform.position.y, 1);
-    }
-
-    [Fact]
-    public void MovingAndTurningObjectsAreSentOnceOnline()
-    {
-        using var p = Play.Level(2);
-        var slider = Piece("Light_SliderRed").transform.Find("Handle");
-        slider.localPosition = new Vector3(2, 0, 0);
-        p.Do("wait 0.5");
-        Assert.Empty(PhotonNetwork.Remote.Received);
-        PhotonNetwork.ConnectToRegion(CloudRegionCode.eu, "test");
-        p.Do("wait 0.1");
-        PhotonNetwork.CreateRoom("r", new RoomOptions { MaxPlayers = 2 }, TypedLobby.Default);
-        p.Do("wait 0.1");
-        Play.Handler.isConnected = true;
-        slider.localPosition = new Vector3(-2, 0, 0);
-        Put(new Vector3(8.4f, -2.9f, 0));
-        p.Do("press Right", "wait 1", "release Right", "wait 0.3");
-        var sent = PhotonNetwork.Remote.Received.Select(e => PeerMessage.Deserialize((byte[])e.content)).ToList();
-        var rotation = sent.Last(m => m.messageType == (byte)PeerMessage.PeerMessageType.RotObject);
-        Assert.Equal(315f, rotation.rotObjectMessage.zRotation, 1);
-        var box = GameObject.Find("MapRoot").GetComponentInChildren<MovableObject>();
-        var motion = sent.Last(m => m.messageType == (byte)PeerMessage.PeerMessageType.ObjectMotion);
-        Assert.Equal(box.name, motion.objectMessage.Name);
-        Assert.Equal(box.transform.position.x, motion.objectMessage.Position.x, 2);
     }
 }

@@ -36,7 +36,6 @@ public class OnlineTests
         Assert.Equal("Connected region :  eu", Text("Connection"));
         Assert.Contains("Status: JoinedLobby", GUILayout.Screen);
         Assert.Contains("Time Offset: " + PhotonNetwork.CloudClockOffset, GUILayout.Screen.Select(l => l.Replace("1499", "1500").Replace("1501", "1500")));
-        p.Do("gui fetch");
 
         using var saved = Online(before: () => PlayerPrefs.SetInt("CurrentSelectedRegionId", 7));
         Assert.Equal(CloudRegionCode.jp, PhotonNetwork.CloudRegion);
@@ -78,8 +77,6 @@ public class OnlineTests
         using var p = Online();
         p.Do("peer open 5", "peer open 1", "peer open 2", "click Refresh", "wait 1", "click Quick Connect", "wait 0.2");
         Assert.Equal(1, (int)PhotonNetwork.room.CustomProperties["l"]);
-        PhotonNetwork.LeaveRoom();
-        foreach (var r in PhotonNetwork.GetRoomList().Where(r => (int)r.CustomProperties["l"] == 1).ToList()) { }
         using var lowest = Online();
         lowest.Do("peer open 5", "peer open 2", "click Refresh", "wait 1", "click Quick Connect", "wait 0.2");
         Assert.Equal(2, (int)PhotonNetwork.room.CustomProperties["l"]);
@@ -172,7 +169,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void ThePartnersActionsActHereAndRotationsArrive()
+    public void ThePartnersDiamondsAndGatesActHere()
     {
         using var p = Together();
         p.Do("peer send action CollectedDiamond R33", "wait 0.1");
@@ -192,6 +189,9 @@ public class OnlineTests
         Assert.Equal(2f, Named("Door_1").position.y, 1);
         Assert.Equal(2f, Named("Door_2").position.y, 1);
         Assert.False(SentLevel(LevelMessage.LevelMessageType.Vote) || Sent().Any(m => m.messageType == 3)); // not sent back
+        p.Do("peer send action DeactivateObjectsWithColor Button_2", "wait 4"); // the partner steps off the button
+        Assert.False(Named("Button_2").GetComponent<PushoverController>().activated);
+        Assert.Equal(-2f, Named("Door_2").position.y, 1);
         var box = root.GetComponentInChildren<MovableObject>();
         p.Do($"peer send object {box.name} 8.5 -3", "wait 0.1");
         Assert.Equal(8.5f, box.transform.position.x, 1);
@@ -204,8 +204,7 @@ public class OnlineTests
     public void FinishingTogetherNeedsBothVotesToContinue()
     {
         using var p = Together();
-        Play.Handler.RedGateOpened = Play.Handler.BlueGateOpened = true;
-        p.Do("wait 0.1");
+        p.Do("peer send action GateOpened Gates_GateRed").WalkTo(8).Do("wait 0.3"); // the partner at the red gate, this player at the blue one
         Assert.True(SentLevel(LevelMessage.LevelMessageType.LevelFinished));
         Assert.Null(Play.Active("Continue"));
         p.Do("peer send level LevelFinished", "wait 0.1");
@@ -219,8 +218,7 @@ public class OnlineTests
 
 
         using var no = Together();
-        Play.Handler.RedGateOpened = Play.Handler.BlueGateOpened = true;
-        no.Do("wait 0.1", "peer send level LevelFinished", "wait 0.1", "click Continue", "peer send level Vote 0", "wait 0.2", "click Play Single");
+        no.Do("peer send action GateOpened Gates_GateRed").WalkTo(8).Do("wait 0.3", "peer send level LevelFinished", "wait 0.1", "click Continue", "peer send level Vote 0", "wait 0.2", "click Play Single");
         Assert.NotNull(Play.Active("Close Levels")); // a no from either goes back to the menu
     }
 
@@ -253,6 +251,24 @@ public class OnlineTests
         Assert.Same(Play.Handler.PeerCorgiMpCntrl.transform, theirs.characterToFollowTrns);
         p.Do("wait 3.5");
         Assert.Empty(Object.FindObjectsOfType<MessageTextEntry>());
+    }
+
+    [Fact]
+    public void PushedObjectsAndTheTurnedMirrorAreSentToThePartner()
+    {
+        using var p = Together(2);
+        Play.Put(new Vector3(0.9f, -2.9f, 0));
+        p.Do("press Right", "wait 2", "release Right", "wait 0.3");
+        var pivot = GameObject.Find("MapRoot").GetComponentInChildren<RotatableObject>().transform;
+        var rotation = Sent().Last(m => m.messageType == (byte)PeerMessage.PeerMessageType.RotObject);
+        Assert.Equal(pivot.name, rotation.rotObjectMessage.Name);
+        Assert.Equal(pivot.eulerAngles.z, rotation.rotObjectMessage.zRotation, 1);
+        Play.Put(new Vector3(8.4f, -2.9f, 0));
+        p.Do("press Right", "wait 1", "release Right", "wait 0.3");
+        var box = GameObject.Find("MapRoot").GetComponentInChildren<MovableObject>();
+        var motion = Sent().Last(m => m.messageType == (byte)PeerMessage.PeerMessageType.ObjectMotion);
+        Assert.Equal(box.name, motion.objectMessage.Name);
+        Assert.Equal(box.transform.position.x, motion.objectMessage.Position.x, 2);
     }
 
     [Fact]

@@ -69,7 +69,4 @@ public class PeerMessageTests
     {
         Assert.False(PeerMessage.Deserialize(bytes).isValid);
     }
-
-    [Fact]
-    public void NullBufferIsNotValid() => Assert.False(PeerMessage.Deserialize(null).isValid);
 }

@@ -44,6 +44,13 @@ public sealed class Play : IDisposable
     public static Vector3 Player => Handler.ThisPlayer.transform.position;
     public static GameObject Active(string name) => Host.FindOrNull(name);
 
+    /// <summary>Sets the character down at a point, at rest (where a test's walk begins).</summary>
+    public static void Put(Vector3 at)
+    {
+        Handler.ThisPlayer.transform.position = at;
+        Handler.ThisPlayer.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+    }
+
     /// <summary>Walks the character (hold right or left) until its x passes the mark.</summary>
     public Play WalkTo(float x)
     {

@@ -171,7 +171,7 @@ public class PlayTests
 public class MenuTests
 {
     [Fact]
-    public void SkinButtonSwitchesBothSkinsSavesItAndPaidOnesAreCovered()
+    public void SkinButtonSwitchesBothSkinsSavesItAndPaidOnesAreCoveredUntilBought()
     {
         using var p = new Play();
         p.Do("wait 2.5");
@@ -180,14 +180,15 @@ public class MenuTests
         Assert.Equal(SkinType.fireBoyWaterGirl, CharacterSkinManager.instance.currentSelectedSkinType);
         Assert.Contains("covered by Shop SkinRetroUpgrade", Host.Show());
 
-        CharacterSkinManager.instance.ChangeSkinAndRecord(SkinType.earthBoyAirGirl);
-        p.Do("wait 0.1");
+        UnityEngine.Purchasing.Store.Paid = true; // bought as the player buys it, then chosen
+        p.Do("click Shop SkinEarthAirUpgrade", "wait 0.4", "click Close Popup", "wait 0.4", "click Skin Earth Air", "wait 0.1");
+        Assert.Equal(SkinType.earthBoyAirGirl, CharacterSkinManager.instance.currentSelectedSkinType);
         Assert.NotNull(Play.Active("Skin Fire Water"));
         p.Do("click Skin Fire Water", "wait 0.1");
         Assert.Equal(SkinType.fireBoyWaterGirl, CharacterSkinManager.instance.currentSelectedSkinType);
         Assert.Null(Play.Active("Skin Fire Water"));
 
-        CharacterSkinManager.instance.ChangeSkinAndRecord(SkinType.lightBoyDarknessGirl);
+        p.Do("click Shop SkinDarkLightUpgrade", "wait 0.4", "click Close Popup", "wait 0.4", "click Skin Light Dark", "wait 0.1");
         using var next = new Play(data: p.Data);
         next.Do("wait 2.5", "click Play Single", "click 1", "wait 0.2");
         Assert.Equal(SkinType.lightBoyDarknessGirl, CharacterSkinManager.instance.currentSelectedSkinType);
@@ -223,7 +224,8 @@ public class MenuTests
         p.Do("key Escape");
         Assert.True(Engine.QuitWasRequested);
 
-        var expected = (string)typeof(PlatformBasedDataManager).GetField("ANDROID_appBundleId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Object.FindObjectOfType<PlatformBasedDataManager>());
+        string warning = p.Host.Lines.First(l => l.Contains("It should be :"));
+        string expected = warning.Substring(warning.IndexOf("be :") + 4).Trim().Split(' ')[0]; // the id the game asks for
         using var right = new Play(before: () => Application.identifier = expected);
         right.Do("wait 0.1");
         Assert.True(right.Logged("Bundle Identifier is all good"));

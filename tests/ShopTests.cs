@@ -131,13 +131,10 @@ public class ShopTests
     [Fact]
     public void ImagesBecomeBase64PngsAndDislikeCallsReachJava()
     {
-        var tex = new Texture2D(2, 2);
-        tex.SetPixel(0, 0, Color.red);
-        var png = System.Convert.FromBase64String(MapAttributes.ConvertImageToString(tex));
-        Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4));
-        var back = new Texture2D(1, 1);
-        Assert.True(back.LoadImage(png));
-        Assert.Equal(Color.red, back.GetPixel(0, 0));
+        var png = System.Convert.FromBase64String(MapAttributes.ConvertImageToString(new Texture2D(3, 2)));
+        Assert.Equal(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, png.Take(8)); // the PNG signature
+        Assert.Equal("IHDR", System.Text.Encoding.ASCII.GetString(png, 12, 4));
+        Assert.Equal(new byte[] { 0, 0, 0, 3, 0, 0, 0, 2 }, png.Skip(16).Take(8)); // width and height
 
         var java = new AndroidJavaObject("dislike");
         var dislike = new AdDislike(java);

@@ -63,12 +63,9 @@ public class StartTests
         p.Do("wait 2.5");
         var folder = SnappyMapEditor.Instance.GetmapDirectoryBuild();
         Assert.True(File.Exists(Path.Combine(folder, "Level 2.xml")));
-        Play.Handler.UserGameData[0].isCompleted = true;
-        Play.Handler.UserGameData[0].score = 250;
-        p.Do("click Play Single", "click Close Levels");
+        p.Do("click Play Single", "click 1", "wait 0.2").WalkTo(0.5f).Do("wait 0.2", "click Switch Character", "wait 0.2").WalkTo(8).Do("wait 0.3"); // level 1 finished and saved
         // a new level file appears: user.data keeps the old progress and gains the new level
         File.Copy(Path.Combine(folder, "Level 2.xml"), Path.Combine(folder, "Level 10.xml"));
-        typeof(LevelController).GetMethod("SaveLevelData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(LevelController.Instance, null);
         using var next = new Play(data: p.Data);
         next.Do("wait 2.5");
         Assert.Equal(new[] { "Level 1.xml", "Level 2.xml", "Level 10.xml" }, Play.Handler.UserGameData.Select(d => d.levelName));

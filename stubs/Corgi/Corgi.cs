@@ -67,8 +67,7 @@ namespace MoreMountains.CorgiEngine
 
     public class CorgiControllerState
     {
-        public bool IsCollidingLeft, IsCollidingRight, IsCollidingAbove, IsCollidingBelow, IsGrounded, IsFalling, IsJumping;
-        public void Reset() { IsCollidingLeft = IsCollidingRight = IsCollidingAbove = IsCollidingBelow = IsGrounded = IsFalling = IsJumping = false; }
+        public void Reset() { }
     }
 
     /// <summary>The character's controller: each physics step it reports where the character is and how fast it goes.</summary>
@@ -86,11 +85,7 @@ namespace MoreMountains.CorgiEngine
 
         protected virtual void FixedUpdate()
         {
-            Vector2 speed = Speed;
-            State.IsGrounded = Math.Abs(speed.y) < 0.001f;
-            State.IsFalling = speed.y < -0.001f;
-            State.IsJumping = speed.y > 0.001f;
-            Tick?.Invoke(transform.position, speed, transform.localScale.x, State);
+            Tick?.Invoke(transform.position, Speed, transform.localScale.x, State);
         }
     }
 

@@ -17,8 +17,6 @@ namespace DG.Tweening
         internal System.Func<float> get;
         internal System.Action<float> set;
         internal TweenCallback onComplete;
-        public bool IsActive() => !complete;
-        public void Kill(bool complete = false) { if (complete) set(to); this.complete = true; DOTween.tweens.Remove(this); }
     }
     public class Tweener : Tween { }
 

@@ -8,15 +8,14 @@ namespace ByteDance.Union
     public enum AdSlotType { Banner = 1, InteractionAd = 2, Splash = 3, CachedSplash = 4, Feed = 5, RewardVideo = 7, FullScreenVideo = 8, DrawFeed = 9 }
     public enum AdOrientation { Vertical = 1, Horizontal = 2 }
 
-    public interface ISplashAdInteractionListener { void OnAdClicked(int type); void OnAdShow(int type); void OnAdSkip(); void OnAdTimeOver(); }
-    public interface IAppDownloadListener { void OnIdle(); void OnDownloadActive(long totalBytes, long currBytes, string fileName, string appName); void OnDownloadFinished(long totalBytes, string fileName, string appName); void OnInstalled(string fileName, string appName); }
-    public interface IDislikeInteractionListener { void OnSelected(int var1, string var2); void OnCancel(); void OnRefuse(); }
+    public interface ISplashAdInteractionListener { }
+    public interface IAppDownloadListener { }
+    public interface IDislikeInteractionListener { }
 
     /// <summary>Hands the dislike listener to Java, as the SDK's proxy does.</summary>
     public sealed class DislikeInteractionCallback : AndroidJavaProxy
     {
-        public readonly IDislikeInteractionListener listener;
-        public DislikeInteractionCallback(IDislikeInteractionListener listener) : base("com.bytedance.sdk.openadsdk.TTAdDislike$DislikeInteractionCallback") { this.listener = listener; }
+        public DislikeInteractionCallback(IDislikeInteractionListener listener) : base(nameof(DislikeInteractionCallback)) { }
     }
 }
 

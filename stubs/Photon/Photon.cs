@@ -174,11 +174,9 @@ public static class PhotonNetwork
     public static PhotonPlayer[] playerList => room == null ? new PhotonPlayer[0] : room.players.ToArray();
     public static int playerCount => room?.PlayerCount ?? 0;
     public static bool connectedAndReady { get { Check(); return connected; } }
-    public static bool connecting => false;
     public static bool inRoom => room != null;
     public static bool insideLobby { get { Check(); return inLobby; } }
     public static bool isMasterClient => room != null && room.masterClientId == localPlayer.ID;
-    public static bool autoJoinLobby { get; set; } = true;
     public static CloudRegionCode CloudRegion { get { Check(); return connected ? region : CloudRegionCode.none; } }
     public static ConnectionState connectionState { get { Check(); return connected ? ConnectionState.Connected : ConnectionState.Disconnected; } }
     public static ClientState connectionStateDetailed { get { Check(); return !connected ? ClientState.PeerCreated : currentRoom != null ? ClientState.Joined : inLobby ? ClientState.JoinedLobby : ClientState.ConnectedToMaster; } }
@@ -204,9 +202,8 @@ public static class PhotonNetwork
         Later(() =>
         {
             connected = true; region = code; serverTimeOffset = CloudClockOffset;
-            Callback("OnConnectedToPhoton");
             Callback("OnConnectedToMaster");
-            if (autoJoinLobby) { inLobby = true; Callback("OnJoinedLobby"); Callback("OnReceivedRoomListUpdate"); }
+            inLobby = true; Callback("OnJoinedLobby"); Callback("OnReceivedRoomListUpdate");
         });
         return true;
     }
@@ -224,7 +221,7 @@ public static class PhotonNetwork
         Check();
         if (!connected || currentRoom != null) return false;
         if (string.IsNullOrEmpty(roomName)) roomName = Guid.NewGuid().ToString("N").Substring(0, 8);
-        if (cloudRooms.Any(r => r.Name == roomName)) { Later(() => Callback("OnPhotonCreateRoomFailed", new object[] { (short)32766, "A game with the specified id already exist." })); return true; }
+        if (cloudRooms.Any(r => r.Name == roomName)) return true; // a taken name: refused (PUN says so in a callback the game has no handler for)
         var r = new Room { Name = roomName, MaxPlayers = options?.MaxPlayers ?? 0, IsVisible = options?.IsVisible ?? true, IsOpen = options?.IsOpen ?? true, masterId = localPlayer.ID };
         if (options?.CustomRoomProperties != null) foreach (DictionaryEntry e in options.CustomRoomProperties) r.CustomProperties[e.Key] = e.Value;
         r.players.Add(localPlayer);
@@ -238,11 +235,7 @@ public static class PhotonNetwork
         Check();
         if (!connected || currentRoom != null) return false;
         var r = cloudRooms.FirstOrDefault(x => x.Name == roomName);
-        if (r == null || !r.IsOpen || (r.MaxPlayers > 0 && r.PlayerCount >= r.MaxPlayers))
-        {
-            Later(() => Callback("OnPhotonJoinRoomFailed", new object[] { (short)32758, "Game does not exist or is full" }));
-            return true;
-        }
+        if (r == null || !r.IsOpen || (r.MaxPlayers > 0 && r.PlayerCount >= r.MaxPlayers)) return true; // gone or full: refused, as above
         Enter(r);
         return true;
     }
@@ -252,7 +245,7 @@ public static class PhotonNetwork
         if (!connected || currentRoom != null) return false;
         var r = cloudRooms.FirstOrDefault(x => x.IsOpen && x.IsVisible && (x.MaxPlayers == 0 || x.PlayerCount < x.MaxPlayers) && (expectedMaxPlayers == 0 || x.MaxPlayers == expectedMaxPlayers)
             && (expectedCustomRoomProperties == null || expectedCustomRoomProperties.Cast<DictionaryEntry>().All(e => Equals(x.CustomProperties[e.Key]?.ToString(), e.Value?.ToString()))));
-        if (r == null) { Later(() => Callback("OnPhotonRandomJoinFailed", new object[] { (short)32760, "No match found" })); return true; }
+        if (r == null) { Later(() => Callback("OnPhotonRandomJoinFailed")); return true; }
         Enter(r);
         return true;
     }
@@ -271,7 +264,7 @@ public static class PhotonNetwork
         if (r.PlayerCount == 0) cloudRooms.Remove(r);
         else if (r.masterId == localPlayer.ID) r.masterId = r.players[0].ID;
         currentRoom = null;
-        Later(() => { Callback("OnLeftRoom"); if (connected) { inLobby = true; Callback("OnJoinedLobby"); } });
+        Later(() => { if (connected) { inLobby = true; Callback("OnJoinedLobby"); } });
         return true;
     }
 

@@ -28,7 +28,6 @@ namespace UnityEngine
         /// <summary>Scene builders by name, registered by the host.</summary>
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
         /// <summary>Debug.Log lines: (type, text).</summary>
-        public static readonly List<string> Logs = new List<string>();
         public static event Action<string> LogWritten;
         public static event Action QuitRequested;
         public static event Action<string> UrlOpened;
@@ -52,7 +51,7 @@ namespace UnityEngine
             finally { tearingDown = false; }
             objects.Clear(); behaviours.Clear(); destroys.Clear(); Coroutines.all.Clear();
             pendingScene = null; inputQueue.Clear(); loading = false; buildingAsset = false; frame = 0;
-            Logs.Clear(); LogWritten = null; QuitRequested = null; UrlOpened = null; SceneLoading = null; AfterUpdate = null;
+            LogWritten = null; QuitRequested = null; UrlOpened = null; SceneLoading = null; AfterUpdate = null;
             QuitWasRequested = false;
             Time.Reset(); Input.Reset(); PlayerPrefs.Reset(); Resources.catalog.Clear(); LayerMask.ResetNames();
             Physics2D.Reset(); Physics.Reset(); GUILayout.Reset(); Camera.allCamerasList.Clear();
@@ -250,7 +249,6 @@ namespace UnityEngine
         internal static void Log(string kind, object message)
         {
             string line = kind == "Log" ? $"{message}" : $"[{kind}] {message}";
-            Logs.Add(line);
             LogWritten?.Invoke(line);
         }
         internal static void ReportException(Exception e)
@@ -288,8 +286,6 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public void Reset() { }
     }
-    public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> p; public WaitUntil(Func<bool> p) { this.p = p; } public override bool keepWaiting => !p(); }
-    public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> p; public WaitWhile(Func<bool> p) { this.p = p; } public override bool keepWaiting => p(); }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -463,12 +459,8 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) => Engine.Log("Warning", message);
         public static void LogError(object message) => Engine.Log("Error", message);
         public static void LogError(object message, Object context) => Engine.Log("Error", message);
-        public static void DrawLine(Vector3 a, Vector3 b) { }
         public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c, float d) { }
-        public static void DrawRay(Vector3 a, Vector3 dir) { }
         public static void DrawRay(Vector3 a, Vector3 dir, Color c) { }
-        public static void DrawRay(Vector3 a, Vector3 dir, Color c, float d) { }
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1; }

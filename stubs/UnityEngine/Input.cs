@@ -74,12 +74,10 @@ namespace UnityEngine
     }
 
     // ---- IMGUI ----
-    public class GUIStyle { public GUIStyle() { } public GUIStyle(GUIStyle other) { } public int fontSize { get; set; } public string name { get; set; } = ""; }
+    public class GUIStyle { }
     public sealed class GUISkin : ScriptableObject
     {
         public GUIStyle box { get; set; } = new GUIStyle();
-        public GUIStyle label { get; set; } = new GUIStyle();
-        public GUIStyle button { get; set; } = new GUIStyle();
         public GUIStyle[] customStyles { get; set; } = { new GUIStyle() };
     }
     public class GUILayoutOption { }
@@ -102,7 +100,6 @@ namespace UnityEngine
         public static void Label(string text, params GUILayoutOption[] o) => building.Add(text);
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] o) => building.Add(text);
         public static bool Button(string text, params GUILayoutOption[] o) { building.Add("[" + text + "]"); return clicks.Remove(text); }
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] o) => Button(text);
         public static void BeginArea(Rect r) { }
         public static void BeginArea(Rect r, GUIStyle style) { }
         public static void EndArea() { }

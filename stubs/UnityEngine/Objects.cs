@@ -116,7 +116,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool CompareTag(string t) => tag == t;
         public void SetActive(bool value)
         {
             if (activeSelfFlag == value || destroyed) return;
@@ -151,8 +150,7 @@ namespace UnityEngine
             Serializer.ApplyDefaults(c);
             components.Add(c);
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (rt != null && GetComponent(rt) == null) AddComponent(rt);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             Engine.ComponentAdded(c);
             return c;
         }
@@ -163,8 +161,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => transform.ChildComponent<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.ChildComponents<T>(includeInactive);
         public T GetComponentInParent<T>() => transform.ParentComponent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => transform.ParentComponents<T>(includeInactive);
-        public bool TryGetComponent<T>(out T c) { c = GetComponent<T>(); return c != null && !c.Equals(null); }
 
         public void SendMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => Messages.Send(this, method, value == null ? Array.Empty<object>() : new[] { value });
         public void SendMessage(string method, SendMessageOptions o) => Messages.Send(this, method, Array.Empty<object>());
@@ -210,15 +206,12 @@ namespace UnityEngine
         public Transform transform => owner?.transform;
         public override string name { get => owner?.name ?? ""; set { if (owner != null) owner.name = value; } }
         public string tag { get => owner.tag; set => owner.tag = value; }
-        public bool CompareTag(string t) => owner.tag == t;
         public T GetComponent<T>() => owner.GetComponent<T>();
         public Component GetComponent(Type t) => owner.GetComponent(t);
         public T[] GetComponents<T>() => owner.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => owner.GetComponentsInParent<T>(includeInactive);
-        public bool TryGetComponent<T>(out T c) => owner.TryGetComponent(out c);
         public void SendMessage(string method, object value = null) => owner.SendMessage(method, value);
         public void BroadcastMessage(string method, object value = null) => owner.BroadcastMessage(method, value);
     }
@@ -354,10 +347,6 @@ namespace UnityEngine
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public void Translate(Vector3 d) => Translate(d, Space.Self);
-        public void Translate(Vector3 d, Space space) => position += space == Space.Self ? rotation * d : d;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-        public void Translate(Vector3 d, Transform relativeTo) => position += relativeTo == null ? d : relativeTo.rotation * d;
         public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
         public void Rotate(Vector3 euler, Space space)
@@ -404,12 +393,6 @@ namespace UnityEngine
             }
             return default;
         }
-        internal T[] ParentComponents<T>(bool includeInactive)
-        {
-            var list = new List<T>();
-            for (var t = this; t != null; t = t.parentT) list.AddRange(t.go.GetComponents<T>());
-            return list.ToArray();
-        }
     }
 
     // ---- Attributes the inspector reads ----
@@ -425,10 +408,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type t) { m_Type0 = t; }
-        public RequireComponent(Type t, Type t1) { m_Type0 = t; m_Type1 = t1; }
-        public RequireComponent(Type t, Type t1, Type t2) { m_Type0 = t; m_Type1 = t1; m_Type2 = t2; }
     }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
 

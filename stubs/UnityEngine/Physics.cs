@@ -12,7 +12,6 @@ namespace UnityEngine
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
     [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
     [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
-    public enum RigidbodyInterpolation2D { None, Interpolate, Extrapolate }
     public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 
     public class Rigidbody2D : Component
@@ -34,7 +33,6 @@ namespace UnityEngine
         public RigidbodyConstraints2D constraints { get => m_Constraints; set => m_Constraints = value; }
         public bool freezeRotation { get => (m_Constraints & RigidbodyConstraints2D.FreezeRotation) != 0; set => m_Constraints = value ? m_Constraints | RigidbodyConstraints2D.FreezeRotation : m_Constraints & ~RigidbodyConstraints2D.FreezeRotation; }
         public bool fixedAngle { get => freezeRotation; set => freezeRotation = value; }
-        public RigidbodyInterpolation2D interpolation { get; set; }
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         public float rotation { get => transform.eulerAngles.z; set => transform.eulerAngles = new Vector3(0, 0, value); }
         public void AddForce(Vector2 f) => AddForce(f, ForceMode2D.Force);
@@ -67,11 +65,6 @@ namespace UnityEngine
                 return new Bounds(new Vector3(Center.x, Center.y, transform.position.z), new Vector3(ext.x * 2, ext.y * 2, 0));
             }
         }
-        public bool OverlapPoint(Vector2 p)
-        {
-            Vector2 l = Physics2D.Rotate(p - Center, -Angle), h = HalfSize;
-            return Math.Abs(l.x) <= h.x && Math.Abs(l.y) <= h.y;
-        }
     }
 
     public class BoxCollider2D : Collider2D
@@ -84,18 +77,10 @@ namespace UnityEngine
 
 
 
-    public struct ContactPoint2D { public Vector2 point; public Vector2 normal; public Collider2D collider; public Collider2D otherCollider; }
-
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
-        public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Vector2 relativeVelocity { get; internal set; }
-        public ContactPoint2D[] contacts { get; internal set; } = Array.Empty<ContactPoint2D>();
-        public bool enabled => true;
     }
 
     public struct RaycastHit2D
@@ -103,7 +88,6 @@ namespace UnityEngine
         public Vector2 point { get; set; }
         public Vector2 normal { get; set; }
         public float distance { get; set; }
-        public float fraction { get; set; }
         public Collider2D collider { get; set; }
         public Rigidbody2D rigidbody => collider?.attachedRigidbody;
         public Transform transform => collider?.transform;
@@ -113,7 +97,6 @@ namespace UnityEngine
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = ~4;
-        public const int AllLayers = ~0;
         public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
         public static bool queriesHitTriggers { get; set; } = true;
         public static bool queriesStartInColliders { get; set; } = false;
@@ -222,11 +205,8 @@ namespace UnityEngine
         static void Trigger((Collider2D a, Collider2D b) p, string msg) { Deliver(p.a, msg, p.b); Deliver(p.b, msg, p.a); }
         static void Contact((Collider2D a, Collider2D b) p, string msg)
         {
-            Vector2 rel = (p.b.attachedRigidbody?.velocity ?? Vector2.zero) - (p.a.attachedRigidbody?.velocity ?? Vector2.zero);
-            Vector2 n = (p.a.Center - p.b.Center).normalized;
-            Vector2 point = (p.a.Center + p.b.Center) * 0.5f;
-            Deliver(p.a, msg, new Collision2D { collider = p.b, otherCollider = p.a, relativeVelocity = rel, contacts = new[] { new ContactPoint2D { point = point, normal = n, collider = p.b, otherCollider = p.a } } });
-            Deliver(p.b, msg, new Collision2D { collider = p.a, otherCollider = p.b, relativeVelocity = -rel, contacts = new[] { new ContactPoint2D { point = point, normal = -n, collider = p.a, otherCollider = p.b } } });
+            Deliver(p.a, msg, new Collision2D { collider = p.b });
+            Deliver(p.b, msg, new Collision2D { collider = p.a });
         }
         internal static bool Touching(Collider2D a, Collider2D b) => a.Active && b.Active && Overlap(a, b, ContactSlop);
         static bool Overlap(Collider2D a, Collider2D b, float slop)
@@ -258,9 +238,7 @@ namespace UnityEngine
         public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask)
         {
             var d = end - start;
-            var hit = Raycast(start, d, d.magnitude, layerMask);
-            if (hit) hit = new RaycastHit2D { point = hit.point, normal = hit.normal, distance = hit.distance, fraction = d.magnitude > 0 ? hit.distance / d.magnitude : 0, collider = hit.collider };
-            return hit;
+            return Raycast(start, d, d.magnitude, layerMask);
         }
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
@@ -272,11 +250,10 @@ namespace UnityEngine
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 if (c.isTrigger && !queriesHitTriggers) continue;
                 if (RayBox(origin, dir, c, out float t, out Vector2 n) && t <= distance)
-                    list.Add(new RaycastHit2D { point = origin + dir * t, normal = n, distance = t, fraction = float.IsInfinity(distance) ? 0 : t / distance, collider = c });
+                    list.Add(new RaycastHit2D { point = origin + dir * t, normal = n, distance = t, collider = c });
             }
             return list.OrderBy(h => h.distance).ToArray();
         }
-        public static Collider2D OverlapPoint(Vector2 p, int layerMask = DefaultRaycastLayers) => Colliders().FirstOrDefault(c => (layerMask & (1 << c.gameObject.layer)) != 0 && c.OverlapPoint(p));
         static bool RayBox(Vector2 origin, Vector2 dir, Collider2D c, out float t, out Vector2 normal)
         {
             t = 0; normal = Vector2.zero;
@@ -381,7 +358,6 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~4;
-        public const int AllLayers = ~0;
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
         public static bool queriesHitTriggers { get; set; } = true;
         static HashSet<(Collider, Collider)> triggerPairs = new HashSet<(Collider, Collider)>();

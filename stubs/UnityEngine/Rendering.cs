@@ -67,7 +67,6 @@ namespace UnityEngine
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public Material material { get => m_Material ??= new Material((Shader)null); set => m_Material = value; }
         public Material sharedMaterial { get => material; set => m_Material = value; }
-        public Material[] materials { get => new[] { material }; set => m_Material = value.FirstOrDefault(); }
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
         public virtual Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
@@ -144,20 +143,10 @@ namespace UnityEngine
                 for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.black);
         }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) => ReadPixels(source, destX, destY);
-        public bool LoadImage(byte[] data)
-        {
-            try
-            {
-                var img = Png.Decode(data);
-                width = img.w; height = img.h; pixels = img.px;
-                return true;
-            }
-            catch { return false; }
-        }
         public byte[] EncodeToPNG() => Png.Encode(width, height, pixels);
     }
 
-    // A real PNG (RGBA, 8 bit, zlib), written and read here.
+    // A real PNG (RGBA, 8 bit, zlib), written here.
     internal static class Png
     {
         static readonly uint[] crcTable = Enumerable.Range(0, 256).Select(n => { uint c = (uint)n; for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1; return c; }).ToArray();
@@ -187,40 +176,8 @@ namespace UnityEngine
             Chunk("IEND", Array.Empty<byte>());
             return png.ToArray();
         }
-        internal static (int w, int h, Color[] px) Decode(byte[] data)
-        {
-            int pos = 8, w = 0, h = 0; var idat = new MemoryStream();
-            while (pos < data.Length)
-            {
-                int len = (data[pos] << 24) | (data[pos + 1] << 16) | (data[pos + 2] << 8) | data[pos + 3];
-                string type = System.Text.Encoding.ASCII.GetString(data, pos + 4, 4);
-                if (type == "IHDR") { w = (data[pos + 8] << 24) | (data[pos + 9] << 16) | (data[pos + 10] << 8) | data[pos + 11]; h = (data[pos + 12] << 24) | (data[pos + 13] << 16) | (data[pos + 14] << 8) | data[pos + 15]; if (data[pos + 16] != 8 || data[pos + 17] != 6) throw new NotSupportedException("Only 8-bit RGBA PNG"); }
-                if (type == "IDAT") idat.Write(data, pos + 8, len);
-                pos += 12 + len;
-            }
-            idat.Position = 0;
-            var raw = new MemoryStream();
-            using (var zs = new ZLibStream(idat, CompressionMode.Decompress)) zs.CopyTo(raw);
-            var r = raw.ToArray(); var px = new Color[w * h]; int stride = w * 4; var prev = new byte[stride];
-            for (int row = 0; row < h; row++)
-            {
-                int f = r[row * (stride + 1)]; var line = new byte[stride];
-                Array.Copy(r, row * (stride + 1) + 1, line, 0, stride);
-                for (int i = 0; i < stride; i++)
-                {
-                    int a = i >= 4 ? line[i - 4] : 0, b = prev[i], c = i >= 4 ? prev[i - 4] : 0;
-                    int p = a + b - c, pa = Math.Abs(p - a), pb = Math.Abs(p - b), pc = Math.Abs(p - c);
-                    int pred = f == 1 ? a : f == 2 ? b : f == 3 ? (a + b) / 2 : f == 4 ? (pa <= pb && pa <= pc ? a : pb <= pc ? b : c) : 0;
-                    line[i] = (byte)(line[i] + pred);
-                }
-                for (int x = 0; x < w; x++) px[(h - 1 - row) * w + x] = new Color(line[x * 4] / 255f, line[x * 4 + 1] / 255f, line[x * 4 + 2] / 255f, line[x * 4 + 3] / 255f);
-                prev = line;
-            }
-            return (w, h, px);
-        }
     }
 
-    public enum SpriteMeshType { FullRect, Tight }
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
@@ -232,7 +189,6 @@ namespace UnityEngine
         public static Sprite Blank(string name) => new Sprite { name = name, rect = new Rect(0, 0, 100, 100) };
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot, pixelsPerUnit);
     }
 
     // ---- animation ----
@@ -257,7 +213,6 @@ namespace UnityEngine
             m_Played.Add(animation); return true;
         }
         public bool isPlaying => m_Played.Count > 0;
-        public void Stop() { }
     }
     public class RuntimeAnimatorController : Object { }
     public class Animator : Behaviour
@@ -292,8 +247,6 @@ namespace UnityEngine
         public void Play(ulong delay) => Play();
         public void PlayOneShot(AudioClip c) => m_Played.Add(c?.name ?? "");
         public void PlayOneShot(AudioClip c, float volumeScale) => PlayOneShot(c);
-        public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
     }
 
 }

@@ -30,17 +30,13 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         public readonly List<(string method, object[] args)> Calls = new List<(string, object[])>();
-        public string ClassName { get; }
-        public AndroidJavaObject(string className, params object[] args) { ClassName = className; }
+        public AndroidJavaObject(string className, params object[] args) { }
         public void Call(string method, params object[] args) => Calls.Add((method, args));
-        public T Call<T>(string method, params object[] args) { Calls.Add((method, args)); return default; }
         public void Dispose() { }
     }
-    public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
     public class AndroidJavaProxy
     {
-        public readonly string javaInterfaceName;
-        public AndroidJavaProxy(string javaInterface) { javaInterfaceName = javaInterface; }
+        public AndroidJavaProxy(string javaInterface) { }
     }
 }
 
@@ -74,14 +70,7 @@ namespace UnityEngine.Advertisements
 namespace UnityEngine.Purchasing
 {
     public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-    public class ProductDefinition { public string id { get; } public ProductDefinition(string id) { this.id = id; } }
-    public class Product
-    {
-        public ProductDefinition definition { get; }
-        public bool hasReceipt { get; internal set; }
-        public string transactionID { get; internal set; }
-        public Product(string id) { definition = new ProductDefinition(id); }
-    }
+    public class Product { }
     [Serializable] public class PurchaseCompleteEvent : UnityEvent<Product> { }
     [Serializable] public class PurchaseFailedEvent : UnityEvent<Product, PurchaseFailureReason> { }
 
@@ -103,7 +92,7 @@ namespace UnityEngine.Purchasing
         public static void Purchase(string productId)
         {
             Requests.Add(productId);
-            var product = new Product(productId) { hasReceipt = Paid, transactionID = Paid ? Guid.NewGuid().ToString("N") : null };
+            var product = new Product();
             foreach (var b in Object.FindObjectsOfType<IAPButton>().Where(b => b.productId == productId).ToList())
             {
                 if (Paid) b.onPurchaseComplete.Invoke(product);

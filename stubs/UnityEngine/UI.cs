@@ -40,11 +40,9 @@ namespace UnityEngine
         }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
     public class Canvas : Behaviour
     {
         [SerializeField] int m_SortingOrder;
-        [SerializeField] RenderMode m_RenderMode;
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
     }
     public class CanvasGroup : Behaviour
@@ -123,7 +121,6 @@ namespace UnityEngine.Events
     {
         UnityAction calls;
         public void AddListener(UnityAction a) => calls += a;
-        public void RemoveListener(UnityAction a) => calls -= a;
         protected override void ClearRuntime() => calls = null;
         public void Invoke() { InvokePersistent(Array.Empty<object>()); var c = calls; if (c != null) Run(() => c()); }
     }
@@ -132,7 +129,6 @@ namespace UnityEngine.Events
     {
         UnityAction<T0> calls;
         public void AddListener(UnityAction<T0> a) => calls += a;
-        public void RemoveListener(UnityAction<T0> a) => calls -= a;
         protected override void ClearRuntime() => calls = null;
         public void Invoke(T0 v) { InvokePersistent(new object[] { v }); var c = calls; if (c != null) Run(() => c(v)); }
     }
@@ -141,7 +137,6 @@ namespace UnityEngine.Events
     {
         UnityAction<T0, T1> calls;
         public void AddListener(UnityAction<T0, T1> a) => calls += a;
-        public void RemoveListener(UnityAction<T0, T1> a) => calls -= a;
         protected override void ClearRuntime() => calls = null;
         public void Invoke(T0 a, T1 b) { InvokePersistent(new object[] { a, b }); var c = calls; if (c != null) Run(() => c(a, b)); }
     }
@@ -151,12 +146,10 @@ namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour { public virtual bool IsActive() => isActiveAndEnabled; }
     public class BaseEventData { }
-    public enum PointerButton { Left, Right, Middle }
     public class PointerEventData : BaseEventData
     {
         public Vector2 position { get; set; }
         public GameObject pointerPress { get; set; }
-        public PointerButton button { get; set; }
     }
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData e); }
@@ -279,9 +272,7 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         [SerializeField] string m_Text = "";
-        [SerializeField] int m_FontSize = 14;
         public string text { get => m_Text; set => m_Text = value ?? ""; }
-        public int fontSize { get => m_FontSize; set => m_FontSize = value; }
     }
 
     [Serializable]
@@ -289,12 +280,7 @@ namespace UnityEngine.UI
     {
         public Color normalColor { get; set; }
         public Color highlightedColor { get; set; }
-        public Color pressedColor { get; set; }
-        public Color selectedColor { get; set; }
-        public Color disabledColor { get; set; }
-        public float colorMultiplier { get; set; }
-        public float fadeDuration { get; set; }
-        public static ColorBlock defaultColorBlock => new ColorBlock { normalColor = Color.white, highlightedColor = new Color(0.96f, 0.96f, 0.96f), pressedColor = new Color(0.78f, 0.78f, 0.78f), selectedColor = new Color(0.96f, 0.96f, 0.96f), disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f), colorMultiplier = 1, fadeDuration = 0.1f };
+        public static ColorBlock defaultColorBlock => new ColorBlock { normalColor = Color.white, highlightedColor = new Color(0.96f, 0.96f, 0.96f) };
     }
 
     public class Selectable : UIBehaviour
@@ -322,7 +308,6 @@ namespace UnityEngine.UI
         [SerializeField] ToggleEvent m_OnValueChanged = new ToggleEvent();
         [SerializeField] bool m_IsOn;
         [SerializeField] ToggleGroup m_Group;
-        public Graphic graphic { get; set; }
         public ToggleEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public ToggleGroup group { get => m_Group; set { m_Group = value; value?.RegisterToggle(this); } }
         public bool isOn
