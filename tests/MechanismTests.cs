@@ -74,10 +74,10 @@ public class MechanismTests
         Assert.Equal(-3.5f, second.GetPosition(1).y, 1); // reflected down onto the floor, at twice the mirror's turn
         var d = (second.GetPosition(1) - second.GetPosition(0)).normalized;
         Assert.Equal(-Mathf.Cos(2 * angle * Mathf.Deg2Rad), d.x, 2);
-        slider.transform.Find("Handle").localPosition = new Vector3(4, 0, 0); // 90 degrees: the glass turns out of the light
-        p.Do("wait 0.2");
-        Assert.Single(generator.GetComponentsInChildren<LightRay>());
-        Assert.Equal(10.5f, ray.GetComponent<LineRenderer>().GetPosition(1).x, 2); // on to the wall
+        Put(new Vector3(-2, -2.9f, 0)); // onto the button: the door it raises stands in the light
+        p.Do("wait 4");
+        Assert.Single(generator.GetComponentsInChildren<LightRay>()); // no more reflection
+        Assert.Equal(-0.5f, ray.GetComponent<LineRenderer>().GetPosition(1).x, 2);
     }
 
     [Fact]
