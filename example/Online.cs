@@ -92,7 +92,7 @@ public static partial class Scenes
             entry._myRegionCode = code;
             return entry;
         }).ToArray();
-        Button("Regions", online.transform, 450, -40, 220, 60, null, Call(regions, "OnDropDownOpen", true), Call(regions, "OpenServerRegionPanel", true));
+        Button("Regions", online.transform, 450, -40, 220, 60, null, Call(regions, "OpenServerRegionPanel", true));
         Button("Connect Region", regionPanel.transform, -150, -280, 220, 60, "Connect", Call(regions, "ConnectActual"), Call(regions, "OpenServerRegionPanel", false));
         Button("Close Regions", regionPanel.transform, 150, -280, 220, 60, "Close", Call(regions, "OpenServerRegionPanel", false));
 

@@ -131,14 +131,16 @@ public class CorgiControllerMultiplayer : MonoBehaviour
 				// along the last known speed.
 				transform.position += new Vector3(_speed.x,_speed.y) * Time.deltaTime;
 
-				// Only positive components are reduced, by 0.05 each frame, and they stop at zero.
-				// For example, x = 0.12 becomes 0.07, then 0.02, then 0.
+				// Each component is brought 0.05 nearer to zero each frame, and stops at zero.
+				// For example, x = 0.12 becomes 0.07, then 0.02, then 0; x = -0.12 becomes -0.07.
 				if (_speed.x > 0) {
 					_speed.x -= slowingFactor;
 
 					if (_speed.x < 0) {
 						_speed.x = 0;
 					}
+				} else if (_speed.x < 0) {
+					_speed.x = Mathf.Min(_speed.x + slowingFactor, 0);
 				}
 
 				if (_speed.y > 0) {
@@ -148,6 +150,8 @@ public class CorgiControllerMultiplayer : MonoBehaviour
 					if (_speed.y < 0) {
 						_speed.y = 0;
 					}
+				} else if (_speed.y < 0) {
+					_speed.y = Mathf.Min(_speed.y + slowingFactor, 0);
 				}
                 
             }
@@ -164,7 +168,7 @@ public class CorgiControllerMultiplayer : MonoBehaviour
                 }
                 else
                 {
-                    gameObject.transform.Find("Head").transform.rotation = new Quaternion(0, 0, 0, 0);
+                    gameObject.transform.Find("Head").transform.rotation = Quaternion.identity;
                 }
             }
 

@@ -101,6 +101,8 @@ public class Lanterio_MultiplayerListManager : Photon.MonoBehaviour {
         isMultiplayerActive = false;
         quickConnectButton.interactable = false;
         StopCoroutine("RefreshRoomListAuto");
+        // Disabling stops a listing that was waiting too, so the next auto refresh may list again.
+        refreshingList = false;
     }
 
     public void DisconnectMultiplayerServerAndDeactivate() {
@@ -298,7 +300,7 @@ public class Lanterio_MultiplayerListManager : Photon.MonoBehaviour {
                         roomPasswordToCheck = dickVal.Value.ToString();
                     }
 
-                    if (quickConnectSelectRoom == null && dickVal.Key.ToString() == "l" && dickVal.Value.ToString() == "1")
+                    if (quickConnectSelectRoom == null && dickVal.Key.ToString() == "l" && dickVal.Value.ToString() == "1" && (room.CustomProperties["pw"] ?? "-1234").ToString() == "-1234")
                     {
                         quickConnectSelectRoom = room;
                     }

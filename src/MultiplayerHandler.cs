@@ -190,7 +190,7 @@ public class MultiplayerHandler : Photon.MonoBehaviour
 
         set
         {
-            LocalUserName = value;
+            PhotonNetwork.playerName = value;
         }
     }
 
@@ -228,6 +228,11 @@ public class MultiplayerHandler : Photon.MonoBehaviour
         {
             ResetPlayer();
         }
+    }
+
+    void OnDestroy()
+    {
+        PhotonNetwork.OnEventCall -= this.HandleActionDataReceived;
     }
 
 

@@ -15,6 +15,7 @@ public class PeerMovementController : MonoBehaviour
     protected Animator _animator;
     public Vector3 velocityTrns;
     Vector3 prevPos;
+    float prevTime;
     public float velocityMagnitude;
     public float upDotProduct;
     public float rightDotProduct;
@@ -51,9 +52,10 @@ public class PeerMovementController : MonoBehaviour
             {
                 yield break;
             }
-            // prevPos starts at the origin, so the first sample measures from there.
-            velocityTrns = (_myTrns.position - prevPos) / Time.deltaTime;  // displacement / time taken == velocity
+            // prevPos and prevTime start at zero, so the first sample measures from the origin and time 0.
+            velocityTrns = (_myTrns.position - prevPos) / (Time.time - prevTime);  // displacement / time taken == velocity
             prevPos = _myTrns.position;  //   update the position
+            prevTime = Time.time;
             velocityMagnitude = velocityTrns.magnitude;
             velocityTrns = velocityTrns.normalized;
             upDotProduct = Vector3.Dot(_myTrns.up, velocityTrns);

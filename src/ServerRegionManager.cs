@@ -25,6 +25,7 @@ public class ServerRegionManager : Photon.MonoBehaviour
         {
             regionSelectPanelGo.SetActive(true);
             OnDropDownOpen(false);
+            currentRegionConnected = PhotonNetwork.CloudRegion;
             foreach (ServerRegionEntry item in regionEntriesArr)
             {
                 item.StartEntry(currentRegionConnected);

@@ -80,6 +80,9 @@ public class OnlineTests
         using var lowest = Online();
         lowest.Do("peer open 5", "peer open 2", "click Refresh", "wait 1", "click Quick Connect", "wait 0.2");
         Assert.Equal(2, (int)PhotonNetwork.room.CustomProperties["l"]);
+        using var locked = Online();
+        locked.Do("peer open 1 Alice secret", "peer open 2", "click Refresh", "wait 1", "click Quick Connect", "wait 0.2");
+        Assert.Equal(2, (int)PhotonNetwork.room.CustomProperties["l"]); // not the locked level-one room
         using var none = Online();
         none.Do("click Refresh", "wait 1", "click Quick Connect", "wait 0.2");
         Assert.Equal(1, (int)PhotonNetwork.room.CustomProperties["l"]);
@@ -166,6 +169,8 @@ public class OnlineTests
         Assert.False(sprite.flipX);
         p.Do("peer send motion -6 -2.9 -3 0", "wait 0.3");
         Assert.True(sprite.flipX);                             // it turned round
+        p.Do("wait 3");
+        Assert.True(partner.position.x > -8.5f);               // no more messages: it slows to a stop
     }
 
     [Fact]
