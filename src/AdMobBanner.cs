@@ -89,9 +89,7 @@ public class AdMobBanner : MonoBehaviour
 
   private void OnDisable()
   {
-    // Mirrors OnEnable, which adds the handler only when the flag is absent.
-    if (PlayerPrefs.HasKey("NoAdsUpgrade"))
-      return;
+    // Removed whether or not the flag is set now: it may have been bought after OnEnable added the handler.
     Lanterio_gameEvents.OnLevelActualStarted -= new Lanterio_gameEvents.GameAction(this.GameLevelLoaded);
   }
 }

@@ -102,39 +102,42 @@ public class GameUpdater : MonoBehaviour {
             userGameData = new List<LevelData>();
             BinaryFormatter bformatter = new BinaryFormatter();
             bformatter.Binder = new LevelDataBinder();
-            userGameData = (List<LevelData>)bformatter.Deserialize(dataStream);
-            dataStream.Close();
+            try {
+                userGameData = (List<LevelData>)bformatter.Deserialize(dataStream);
+            } catch (Exception) {
+                // An unreadable save starts the progress afresh: every level is added below.
+                userGameData = new List<LevelData>();
+            } finally {
+                dataStream.Close();
+            }
 
-            if (userGameData.Count < MultiplayerHandler.instance.LevelFiles.Count) {
-                for (int i = 0; i < MultiplayerHandler.instance.LevelFiles.Count; i++) {
-                    bool isLevelInUser = false;
-                    for (int ud = 0; ud < userGameData.Count; ud++) {
-                        Debug.Log("---- MultiplayerHandler   " + (MultiplayerHandler.instance.LevelFiles[i] == null).ToString());
-                        Debug.Log("---- userGameData [ud]   " + ud.ToString() + "  " + (userGameData[ud] == null).ToString());
-                        if (userGameData[ud].levelName == MultiplayerHandler.instance.LevelFiles[i]) {
-                            isLevelInUser = true;
-                        }
-                    }
-                    if (!isLevelInUser) {
-                        userGameData.Add(new LevelData {
-                            levelName = MultiplayerHandler.instance.LevelFiles[i],
-                            isCompleted = false
-                        });
+            // Both passes run whatever the counts: a level replaced by another leaves them equal.
+            for (int i = 0; i < MultiplayerHandler.instance.LevelFiles.Count; i++) {
+                bool isLevelInUser = false;
+                for (int ud = 0; ud < userGameData.Count; ud++) {
+                    Debug.Log("---- MultiplayerHandler   " + (MultiplayerHandler.instance.LevelFiles[i] == null).ToString());
+                    Debug.Log("---- userGameData [ud]   " + ud.ToString() + "  " + (userGameData[ud] == null).ToString());
+                    if (userGameData[ud].levelName == MultiplayerHandler.instance.LevelFiles[i]) {
+                        isLevelInUser = true;
                     }
                 }
+                if (!isLevelInUser) {
+                    userGameData.Add(new LevelData {
+                        levelName = MultiplayerHandler.instance.LevelFiles[i],
+                        isCompleted = false
+                    });
+                }
             }
-            if (userGameData.Count > MultiplayerHandler.instance.LevelFiles.Count) {
-                for (int i = 0; i < userGameData.Count; i++) {
-                    bool isLevelInWorld = false;
-                    for (int ud = 0; ud < MultiplayerHandler.instance.LevelFiles.Count; ud++) {
-                        if (MultiplayerHandler.instance.LevelFiles[ud] == userGameData[i].levelName) {
-                            isLevelInWorld = true;
-                        }
+            for (int i = 0; i < userGameData.Count; i++) {
+                bool isLevelInWorld = false;
+                for (int ud = 0; ud < MultiplayerHandler.instance.LevelFiles.Count; ud++) {
+                    if (MultiplayerHandler.instance.LevelFiles[ud] == userGameData[i].levelName) {
+                        isLevelInWorld = true;
                     }
-                    if (!isLevelInWorld) {
-                        userGameData.Remove(userGameData[i]);
-                        i--;
-                    }
+                }
+                if (!isLevelInWorld) {
+                    userGameData.Remove(userGameData[i]);
+                    i--;
                 }
             }
         } else {

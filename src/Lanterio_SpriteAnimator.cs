@@ -63,8 +63,13 @@ public class Lanterio_SpriteAnimator : MonoBehaviour {
             currFrame++;
             if (currFrame >= spriteArr.Length)
             {
-
-                currFrame = 0;
+                if (isLoop)
+                {
+                    currFrame = 0;
+                }
+                else {
+                    yield break;
+                }
             }
 
             yield return new WaitForSeconds(0.03f);

@@ -46,6 +46,8 @@ public class LightRay : MonoBehaviour
         {
             originPoint = _myReflectionHit.point;
             dirVec = Vector3.Reflect(_myReflectionDirVec, _myReflectionHit.normal);
+            // Leaves from just off the mirror, so the cast does not hit the mirror it starts on.
+            originPoint += dirVec.normalized * 0.01f;
         }
 
         firstHit = Physics2D.Raycast(originPoint, dirVec, 500f, _colliderLayers);
@@ -61,6 +63,8 @@ public class LightRay : MonoBehaviour
                     _myLightRayMngr = _myLightRay.GetComponent<LightRay>();
                     _myLightRayMngr.lightRayPrefab = lightRayPrefab;
                     _myLightRayMngr.StartLightRay(false);
+                    _myLightRayMngr._myReflectionHit = firstHit;
+                    _myLightRayMngr._myReflectionDirVec = dirVec;
                 }
                 else
                 {
@@ -74,14 +78,25 @@ public class LightRay : MonoBehaviour
                 _myLightRayMngr = null;
                 _myLightRay = null;
             }
-            originPoint = new Vector3(originPoint.x, originPoint.y, -1.05f);
-            endPoint = new Vector3(endPoint.x, endPoint.y, -1.05f);
-
-            startPointShine.position = originPoint;
-            endPointShine.position = endPoint;
-            _myLineRenderer.SetPosition(0, originPoint);
-            _myLineRenderer.SetPosition(1, endPoint);
         }
+        else
+        {
+            // Nothing in the way: the ray runs its whole length and reflects nowhere.
+            endPoint = originPoint + dirVec * 500f;
+            if (_myLightRay != null)
+            {
+                Destroy(_myLightRay);
+                _myLightRayMngr = null;
+                _myLightRay = null;
+            }
+        }
+        originPoint = new Vector3(originPoint.x, originPoint.y, -1.05f);
+        endPoint = new Vector3(endPoint.x, endPoint.y, -1.05f);
+
+        startPointShine.position = originPoint;
+        endPointShine.position = endPoint;
+        _myLineRenderer.SetPosition(0, originPoint);
+        _myLineRenderer.SetPosition(1, endPoint);
     }
 
     private void OnDisable()

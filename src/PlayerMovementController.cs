@@ -56,7 +56,7 @@ public class PlayerMovementController : MonoBehaviour
     public LayerMask groundLayers;
     void Start () 
 	{
-        _myAnimator.SetBool("grounded", false);
+        _myAnimator.SetBool("Grounded", false);
 
         _myRgb2D = GetComponent<Rigidbody2D>();
         _myAnimator = GetComponent<Animator>();
@@ -160,6 +160,7 @@ public class PlayerMovementController : MonoBehaviour
                 {
                     // Reaching the cap disarms jumping until the feet report ground again.
                     canJump = false;
+                    jumpInputVal = 0f;
                     additionalJumpSpeed = 1f;
                 }
             }

@@ -14,7 +14,10 @@ public class SliderController : MonoBehaviour
     void Start()
     {
         FindThisSliderMirror();
-        startingRotAngle = rotatableMirrorTrns.eulerAngles.z;
+        if (rotatableMirrorTrns != null)
+        {
+            startingRotAngle = rotatableMirrorTrns.eulerAngles.z;
+        }
     }
 
     void Update()

@@ -45,7 +45,7 @@ public class TriggerableBlockController : MonoBehaviour
         // Door control
         if (isDoor)
         {
-            if (!isLastPositionActivated && isActivated)
+            if (!isLastPositionActivated && isActivated && !shallOpen)
             {
                 mustAnimate = true;
                 shallOpen = true;
@@ -55,7 +55,7 @@ public class TriggerableBlockController : MonoBehaviour
 
                 currMoveTime = 0;
             }
-            if (isLastPositionActivated && !isActivated)
+            if (isLastPositionActivated && !isActivated && shallOpen)
             {
                 mustAnimate = true;
                 shallOpen = false;

@@ -1,7 +1,7 @@
 /*
- * Pushes a player along this trigger's local up axis while the player stays inside it. Entering
- * colliders decide which rigidbody is remembered, any exit clears it, and each physics step inside
- * applies windForce as a continuous force.
+ * Pushes a player along this trigger's local up axis while the player stays inside it. A player
+ * entering is remembered and a player leaving clears it; other colliders change nothing. Each
+ * physics step inside applies windForce as a continuous force.
  */
 using UnityEngine;
 
@@ -21,15 +21,14 @@ public class WindController : MonoBehaviour
         {
             playerRigidbody = coll.gameObject.GetComponent<Rigidbody2D>();
         }
-        else
-        {
-            playerRigidbody = null;
-        }
     }
 
     private void OnTriggerExit2D(Collider2D coll)
     {
-        playerRigidbody = null;
+        if (coll.gameObject.tag == "Player")
+        {
+            playerRigidbody = null;
+        }
     }
 
     private void OnTriggerStay2D(Collider2D coll)

@@ -8,6 +8,6 @@ public static class bdTools
     }
     public static int Remap(this int value, int from1, int to1, int from2, int to2)
     {
-        return (value - from1) / (to1 - from1) * (to2 - from2) + from2;
+        return (value - from1) * (to2 - from2) / (to1 - from1) + from2;
     }
 }

@@ -12,6 +12,7 @@ public class HelperTests
     {
         Assert.Equal(67.5f, bdTools.Remap(3f, -6f, 6f, -135f, 135f));
         Assert.Equal(20, bdTools.Remap(4, 0, 2, 0, 10));
+        Assert.Equal(5, bdTools.Remap(1, 0, 2, 0, 10)); // inside the range: scaled, not cut to its start
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System.Linq;
 using MoreMountains.CorgiEngine;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class MechanismTests
@@ -16,9 +17,9 @@ public class MechanismTests
         var closed = door.transform.position;
         p.WalkTo(-5.4f).Do("wait 0.6");
         Assert.Equal(closed, door.transform.position); // entered from the passive side: nothing
-        p.WalkTo(-4.6f).WalkTo(-5.2f).Do("wait 4");
+        p.WalkTo(-4.6f).WalkTo(-5.2f).Do("wait 1");
         Assert.Contains("Lever_PassiveToActive", Piece("Lever_1").GetComponent<Animation>().Played);
-        Assert.Equal(2f, door.transform.position.y, 1);
+        Assert.Equal(2f, door.transform.position.y, 2); // all the way, in 0.2 s a unit
         p.WalkTo(-3.5f);
         Assert.True(Play.Player.x >= -4); // through the open doorway
         p.WalkTo(-7.2f).WalkTo(-6.5f).Do("wait 4");
@@ -46,7 +47,9 @@ public class MechanismTests
         Put(new Vector3(8.5f, -2.9f, 0));
         p.Do("wait 0.6");
         Assert.Equal(-2.9f, Play.Player.y, 1); // beside the wind
-        p.Do("press Left", "wait 0.5", "release Left", "wait 0.6");
+        p.Do("press Left", "wait 0.5", "release Left");
+        GameObject.Find("MapRoot").GetComponentInChildren<Lanterio_physicsBlocks>().transform.position = new Vector3(7, -1, 0); // a box falls into the wind too
+        p.Do("wait 0.6");
         Assert.True(Play.Player.y > -1.5f);
     }
 
@@ -58,6 +61,8 @@ public class MechanismTests
         var generator = Piece("Light_Generator");
         var ray = generator.GetComponentInChildren<LightRay>();
         Assert.Equal(-0.1f, ray.GetComponent<LineRenderer>().GetPosition(1).x, 2); // stops at the mirror
+        var back = generator.GetComponentsInChildren<LightRay>()[1].GetComponent<LineRenderer>();
+        Assert.Equal(-500f, back.GetPosition(1).x - back.GetPosition(0).x, 1); // reflected back, hitting nothing: its whole length
         Assert.Contains("mirror Light_MirrorRed turned 0", p.Show());
         Put(new Vector3(0.9f, -2.9f, 0));
         p.Do("press Right", "wait 4", "release Right", "wait 0.1");
@@ -143,6 +148,18 @@ public class MechanismTests
         Assert.Equal("f1", sr.sprite.name);
         p.Do("wait 0.5");
         Assert.Equal("f2", sr.sprite.name); // not looping: stays on the last frame
+
+        using (Engine.AssetScope())
+        {
+            prefab = new GameObject("Icon");
+            prefab.AddComponent<Image>();
+            var frames = prefab.AddComponent<Lanterio_SpriteAnimator>();
+            frames.isLoop = false;
+            frames.spriteArr = new[] { Sprite.Blank("i0"), Sprite.Blank("i1") };
+        }
+        var image = Object.Instantiate(prefab).GetComponent<Image>();
+        p.Do("wait 0.5");
+        Assert.Equal("i1", image.sprite.name); // an image stays on its last frame too
     }
 
     [Fact]

@@ -54,6 +54,12 @@ public class StartTests
         Assert.Equal(new[] { "Level 1.xml", "Level 2.xml" }, Play.Handler.UserGameData.Select(d => d.levelName));
         Assert.True(File.Exists(Path.Combine(p.Data, "user.data")));
         Assert.Equal(0, Play.Handler.playerLastLevel);
+
+        File.WriteAllText(Path.Combine(p.Data, "user.data"), "not a save");
+        using var corrupt = new Play(data: p.Data);
+        corrupt.Do("wait 2.5", "click Play Single");
+        Assert.NotNull(Play.Active("Close Levels")); // past the update screen, progress afresh
+        Assert.Equal(new[] { "Level 1.xml", "Level 2.xml" }, Play.Handler.UserGameData.Select(d => d.levelName));
     }
 
     [Fact]
@@ -71,5 +77,11 @@ public class StartTests
         Assert.Equal(new[] { "Level 1.xml", "Level 2.xml", "Level 10.xml" }, Play.Handler.UserGameData.Select(d => d.levelName));
         Assert.True(Play.Handler.UserGameData[0].isCompleted);
         Assert.Equal(1, Play.Handler.playerLastLevel);
+        // a level replaced by another: as many levels as before
+        File.Move(Path.Combine(folder, "Level 10.xml"), Path.Combine(folder, "Level 11.xml"));
+        using var replaced = new Play(data: next.Data);
+        replaced.Do("wait 2.5");
+        Assert.Equal(new[] { "Level 1.xml", "Level 2.xml", "Level 11.xml" }, Play.Handler.UserGameData.Select(d => d.levelName));
+        Assert.True(Play.Handler.UserGameData[0].isCompleted);
     }
 }

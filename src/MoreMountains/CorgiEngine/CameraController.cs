@@ -57,6 +57,8 @@ namespace MoreMountains.CorgiEngine
 		protected float _shakeDecay;
 		protected float _shakeDuration;
 		protected float _currentZoom;
+		// SmoothDamp's velocity, kept from one zoom update to the next
+		protected float _zoomRef;
 
         protected Camera _camera;
 
@@ -205,8 +207,6 @@ namespace MoreMountains.CorgiEngine
         /// </summary>
 		protected virtual void Zoom()
 		{
-			float zoomRef = 0f;
-
             // Full 3D distance between the two players drives the zoom target.
             float distance = Vector3.Distance(MultiplayerHandler.instance.ThisPlayer.gameObject.transform.position, MultiplayerHandler.instance.PeerCorgiMpCntrl.gameObject.transform.position);
 
@@ -222,7 +222,7 @@ namespace MoreMountains.CorgiEngine
 			// a horizontal gap of 10 gives (10-32)/10 = -2.2, so target 7.95.
 			_currentZoom = Mathf.SmoothDamp (_currentZoom, 
 				                            (distance + 5f) / Mathf.Abs(_levelBounds.max.x - _levelBounds.min.x)*(MaximumZoom - MinimumZoom) + MinimumZoom - xDifferenceMax,
-				                            ref zoomRef, 
+				                            ref _zoomRef, 
 				                            ZoomSpeed);
 
 			_camera.orthographicSize = _currentZoom;
