@@ -239,7 +239,6 @@ public static partial class Scenes
         ui.mapDescriptionInput = Field("Map Description", save, 0, 180, 400);
         ui.mapAuthorInput = Field("Map Author", save, 0, 110, 400);
         ui.savePreviewImage = Ui("Save Preview", save, 0, -20, 256, 144, false).AddComponent<RawImage>();
-        ui.savePreviewImage.texture = new Texture2D(256, 144) { name = "PreviewPlaceholder" };
         ui.invalidMapLabel = Label("Invalid Map", save, 0, -130, "An object is out of the grid or overlaps another", 700);
         Button("Set Preview", save, -250, -250, 200, 60, null, Call(ui, "SetMapPreviewImage"));
         ui.saveMapButton = Button("Save", save, 0, -250, 200, 60, null, Call(ui, "SaveMap"));

@@ -15,7 +15,7 @@ public class Editor2DTests
     static string[] Placed() => Sme.mapManager.GetMapRoot().transform.Cast<Transform>()
         .Where(t => t && t.gameObject != Current).Select(t => $"{t.name} {t.position.x} {t.position.y}").ToArray();
     static void SaveAs(Play p, string name) =>
-        p.Do("click Settings", "click Save Map", "type Map Name " + name, "type Map Description d", "type Map Author a", "click Save");
+        p.Do("click Settings", "click Save Map", "click Set Preview", "key Space", "wait 0.1", "type Map Name " + name, "type Map Description d", "type Map Author a", "click Save");
 
     [Fact]
     public void NewMapClampsTheSizeShowsAndResizesTheGridClearsTheMapAndBoundsTheCamera()
@@ -90,6 +90,9 @@ public class Editor2DTests
         Assert.Single(Placed());
 
         p.Do("click Edit");
+        p.Tap(1.5f, -1.5f); // an empty cell below it
+        p.Do("wait 0.1");
+        Assert.Equal(new[] { "Blocks_Stone 1.5 1.5" }, Placed()); // not picked up
         p.Tap(1.5f, 1.5f);
         p.Do("wait 0.1");
         Assert.Empty(Placed());
@@ -100,6 +103,7 @@ public class Editor2DTests
 
         p.Do("click Delete");
         p.Tap(3.5f, 0.5f); // an empty cell three rows above it
+        p.Tap(3.5f, -4.5f); // and one below
         p.Do("wait 0.1");
         Assert.Single(Placed());
         p.Tap(3.5f, -2.5f);
@@ -123,6 +127,8 @@ public class Editor2DTests
 
         p.Do("mouseup 0");
         Assert.Null(Current); // a click off the object lets it go
+        p.Tap(4.5f, -2.5f);
+        Assert.Null(Current); // nor does a click below it take it
         p.Do("key R", Play.Mouse(4.5f, 0.5f), "mousedown 0");
         Assert.Same(stone, Current);
         p.Do("mouseup 0", "mousedown 0", "mouse 1092 382");
@@ -135,6 +141,9 @@ public class Editor2DTests
         Assert.Equal(10, Camera.main.orthographicSize, 0);
 
         p.Do("key X");
+        p.Tap(4.5f, -2.5f);
+        p.Do("wait 0.1");
+        Assert.Single(Placed()); // below it: nothing deleted
         p.Tap(4.5f, 0.5f);
         p.Do("wait 0.1");
         Assert.Empty(Placed());
@@ -147,7 +156,7 @@ public class Editor2DTests
         p.Do("click Close", "click Stone");
         p.Tap(2.5f, 1.5f);
         var file = Path.Combine(Sme.GetmapDirectoryBuild(), "Mine.xml");
-        p.Do("click Settings", "click Save Map", "type Map Name Mine", "type Map Description d", "click Save");
+        p.Do("click Settings", "click Save Map", "click Set Preview", "key Space", "wait 0.1", "type Map Name Mine", "type Map Description d", "click Save");
         Assert.False(File.Exists(file));
         Assert.NotNull(Play.Active("SaveMapPanel"));
 
@@ -186,7 +195,10 @@ public class Editor2DTests
         Assert.Contains("Two.xml", Play.Active("LoadMapPanel").GetComponentsInChildren<Toggle>().Select(t => t.GetComponentInChildren<Text>().text));
         p.Do("click Two.xml");
         Assert.Equal("Two.xml", MapEditorUIManager.Instance.loadMapName.text);
-        p.Do("click Load", "wait 0.1");
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // a decimal comma
+        try { p.Do("click Load", "wait 0.1"); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         Assert.Equal(new[] { "Blocks_Stone 2.5 1.5", "Blocks_Stone -3.5 0.5" }, Placed());
         Assert.True(Grid2D.Instance.grid.activeSelf);
         Assert.Equal(24, Grid2D.Instance.GetGridSize().x); // the map's size, not the 30 before it
@@ -208,6 +220,7 @@ public class Editor2DTests
         Assert.True(p.Logged("Map Preview Image Set!"));
         Assert.Null(Play.Active("MapPreviewImagePanel"));
         Assert.NotNull(Play.Active("SaveMapPanel"));
+        Assert.Equal(256, MapEditorUIManager.Instance.savePreviewImage.texture.width); // the capture is the save's preview
     }
 
     [Fact]

@@ -113,7 +113,7 @@ public class Editor3DTests
         using var p = Editor();
         p.Do("click New Map", "slide Width Slider 12", "slide Height Slider 8", "click Create", "click Cube");
         p.Tap(1.5f, 0, -1.5f);
-        p.Do("click Settings", "click Save Map", "type Map Name Cubes", "type Map Description d", "type Map Author a", "click Save");
+        p.Do("click Settings", "click Save Map", "click Set Preview", "key Space", "wait 0.1", "type Map Name Cubes", "type Map Description d", "type Map Author a", "click Save");
         var xml = File.ReadAllText(Path.Combine(Sme.GetmapDirectoryBuild(), "Cubes.xml"));
         Assert.Contains("<Width>12</Width>", xml);
         p.Do("click Settings", "click New Map", "slide Width Slider 30", "click Create", "wait 0.1");
@@ -153,7 +153,7 @@ public class Editor3DTests
         using var e = Editor();
         e.Do("click Close");
         foreach (var name in new[] { "A", "B" })
-            e.Do("click Settings", "click Save Map", "type Map Name " + name, "type Map Description d", "type Map Author a", "click Save");
+            e.Do("click Settings", "click Save Map", "click Set Preview", "key Space", "wait 0.1", "type Map Name " + name, "type Map Description d", "type Map Author a", "click Save");
         using var p = new Play("SME_MainMenu", e.Data);
         p.Do("wait 0.1", "click Play");
         var text = GameObject.Find("MapName").GetComponent<Text>();

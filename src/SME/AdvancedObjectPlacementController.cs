@@ -90,6 +90,7 @@ namespace SME
             // If the placer is in deleting state, delete on left mouse click
             else if (this.currentState == State.deleting) {
                 Delete();
+                return;
             }
 
             if (this.currentState == State.moving) {
@@ -404,6 +405,8 @@ namespace SME
         public virtual void CreateObject(string objectName)
         {
             DeselectObject();
+            // Set before the new object is: leaving the viewing state deselects the current object
+            this.SetState(AdvancedObjectPlacementController.State.moving);
 
             string prefabGroup = PrefabGroup.GetPrefabGroupFromGameObject(objectName);
             if (prefabGroup == null) {
@@ -451,7 +454,6 @@ namespace SME
                 this.currentObject.transform.position += new Vector3(0, (this.currentObjectObstruction.GetDimensions().y) / 2, 0);
             }
 
-            this.SetState(AdvancedObjectPlacementController.State.moving);
             this.ShowMoveGizmo(true);
         }
 
@@ -500,6 +502,9 @@ namespace SME
                     this.highlightObject.transform.localScale = new Vector3(obstrution.GetDimensions().x, obstrution.GetDimensions().y, obstrution.GetDimensions().z) + new Vector3(0.1f, 0.1f, 0.1f);
                     this.highlightObject.GetComponent<Renderer>().material.color = color;
                 }
+            }
+            else {
+                HideHighlightObject();
             }
         }
 

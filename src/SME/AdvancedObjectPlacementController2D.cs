@@ -39,7 +39,7 @@ namespace SME
 
         protected override void SelectObject()
         {
-            RaycastHit2D ray = Physics2D.Raycast(new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y), Vector2.up, maxRayLength, LayerMask.GetMask(Singleton<SnappyMapEditor>.Instance.obstructionLayer));
+            RaycastHit2D ray = Physics2D.Raycast(new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y), Vector2.zero, maxRayLength, LayerMask.GetMask(Singleton<SnappyMapEditor>.Instance.obstructionLayer));
 
             if (ray.collider != null)
             {
@@ -118,6 +118,8 @@ namespace SME
         public override void CreateObject(string objectName)
         {
             DeselectObject();
+            // Set before the new object is: leaving the viewing state deselects the current object
+            SetState(State.moving);
 
             string prefabGroupName = PrefabGroup.GetPrefabGroupFromGameObject(objectName);
             if (prefabGroupName == null)
@@ -163,13 +165,12 @@ namespace SME
             }
 
             currentObject.transform.position = new Vector3(currentObject.transform.position.x, currentObject.transform.position.y, defaultZPlane);
-            SetState(State.moving);
             ShowMoveGizmo(true);
         }
 
         protected override void Delete()
         {
-            RaycastHit2D ray = Physics2D.Raycast(new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y), Vector2.up, maxRayLength, LayerMask.GetMask(Singleton<SnappyMapEditor>.Instance.obstructionLayer));
+            RaycastHit2D ray = Physics2D.Raycast(new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y), Vector2.zero, maxRayLength, LayerMask.GetMask(Singleton<SnappyMapEditor>.Instance.obstructionLayer));
 
             if (ray.collider != null)
             {
@@ -211,7 +212,7 @@ namespace SME
                 highlightObject = CreateHighlightObject();
             }
 
-            RaycastHit2D ray = Physics2D.Raycast(new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y), Vector2.up, maxRayLength, LayerMask.GetMask(Singleton<SnappyMapEditor>.Instance.obstructionLayer));
+            RaycastHit2D ray = Physics2D.Raycast(new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y), Vector2.zero, maxRayLength, LayerMask.GetMask(Singleton<SnappyMapEditor>.Instance.obstructionLayer));
 
             if (ray.collider != null)
             {
@@ -229,6 +230,10 @@ namespace SME
                     highlightObject.transform.localScale = new Vector3(obstruction.GetDimensions().x, obstruction.GetDimensions().y, 0.1f) + new Vector3(0.1f, 0.1f, 0.1f);
                     highlightObject.GetComponent<Renderer>().material.color = color;
                 }
+            }
+            else
+            {
+                HideHighlightObject();
             }
         }
     }

@@ -51,12 +51,12 @@ namespace SME
             cubeDimensions.z = Mathf.Abs(cubeDimensions.z) - collider.bounds.size.z;
 
             // Determine if the collider's center point is inside the cube's dimensions
-            if ( (collider.transform.position.x > cubeCenterPosition.x - (cubeDimensions.x / 2)) &&
-                (collider.transform.position.y > cubeCenterPosition.y - (cubeDimensions.y / 2)) &&
-                (collider.transform.position.z > cubeCenterPosition.z - (cubeDimensions.z / 2)) &&
-                (collider.transform.position.x < cubeCenterPosition.x + (cubeDimensions.x / 2)) &&
-                (collider.transform.position.y < cubeCenterPosition.y + (cubeDimensions.y / 2)) &&
-                (collider.transform.position.z < cubeCenterPosition.z + (cubeDimensions.z / 2)) )
+            if ( (collider.bounds.center.x > cubeCenterPosition.x - (cubeDimensions.x / 2)) &&
+                (collider.bounds.center.y > cubeCenterPosition.y - (cubeDimensions.y / 2)) &&
+                (collider.bounds.center.z > cubeCenterPosition.z - (cubeDimensions.z / 2)) &&
+                (collider.bounds.center.x < cubeCenterPosition.x + (cubeDimensions.x / 2)) &&
+                (collider.bounds.center.y < cubeCenterPosition.y + (cubeDimensions.y / 2)) &&
+                (collider.bounds.center.z < cubeCenterPosition.z + (cubeDimensions.z / 2)) )
             {
                 return true;
             }
@@ -73,12 +73,12 @@ namespace SME
             cubeDimensions.z = Mathf.Abs(cubeDimensions.z) - collider.bounds.size.z;
 
             // Determine if the collider's center point is inside the cube's dimensions
-            if ( (collider.transform.position.x > cubeCenterPosition.x - (cubeDimensions.x / 2)) &&
-                (collider.transform.position.y > cubeCenterPosition.y - (cubeDimensions.y / 2)) &&
-                (collider.transform.position.z > cubeCenterPosition.z - (cubeDimensions.z / 2)) &&
-                (collider.transform.position.x < cubeCenterPosition.x + (cubeDimensions.x / 2)) &&
-                (collider.transform.position.y < cubeCenterPosition.y + (cubeDimensions.y / 2)) &&
-                (collider.transform.position.z < cubeCenterPosition.z + (cubeDimensions.z / 2)) )
+            if ( (collider.bounds.center.x > cubeCenterPosition.x - (cubeDimensions.x / 2)) &&
+                (collider.bounds.center.y > cubeCenterPosition.y - (cubeDimensions.y / 2)) &&
+                (collider.bounds.center.z > cubeCenterPosition.z - (cubeDimensions.z / 2)) &&
+                (collider.bounds.center.x < cubeCenterPosition.x + (cubeDimensions.x / 2)) &&
+                (collider.bounds.center.y < cubeCenterPosition.y + (cubeDimensions.y / 2)) &&
+                (collider.bounds.center.z < cubeCenterPosition.z + (cubeDimensions.z / 2)) )
             {
                 return true;
             }

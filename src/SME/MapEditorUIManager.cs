@@ -529,9 +529,10 @@ namespace SME{
         }
 
         /// <summary>
-        /// Reopens the save panel after the capture. The texture argument is not read here.
+        /// Shows the captured texture as the save panel's preview and reopens the panel.
         /// </summary>
         protected virtual void AssignMapPreviewImage(Texture2D tex) {
+            savePreviewImage.texture = tex;
             SaveMapPanel();
             isTakingMapPreview = false;
         }

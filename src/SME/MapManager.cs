@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System;
 using System.IO;
 using System.Xml;
+using System.Globalization;
 using UnityEngine;
 using System.Collections;
 
@@ -353,7 +354,7 @@ namespace SME {
 				float posX;
 				// A parse failure with a callback reports the object's name and stops the loop,
 				// and the error flag then suppresses the success callback.
-				if (!float.TryParse(position.SelectSingleNode("X").InnerText, out posX)) {
+				if (!float.TryParse(position.SelectSingleNode("X").InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out posX)) {
 					if (mapLoadedCallback != null) {
 						mapLoadedCallback(false, "Invalid position value, " + name);
 						error = true;
@@ -362,7 +363,7 @@ namespace SME {
 				}
 
 				float posY;
-				if (!float.TryParse(position.SelectSingleNode("Y").InnerText, out posY)) {
+				if (!float.TryParse(position.SelectSingleNode("Y").InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out posY)) {
 					if (mapLoadedCallback != null) {
 						mapLoadedCallback(false, "Invalid position value, " + name);
 						error = true;
@@ -371,7 +372,7 @@ namespace SME {
 				}
 
 				float posZ = 0;
-				if (!float.TryParse(position.SelectSingleNode("Z").InnerText, out posZ)) {
+				if (!float.TryParse(position.SelectSingleNode("Z").InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out posZ)) {
 					if (mapLoadedCallback != null) {
 						mapLoadedCallback(false, "Invalid position value, " + name);
 						error = true;
@@ -381,7 +382,7 @@ namespace SME {
 
 				XmlNode rotation = prefab.SelectSingleNode("Rot");
 				float rotX;
-				if (!float.TryParse(rotation.SelectSingleNode("X").InnerText, out rotX)) {
+				if (!float.TryParse(rotation.SelectSingleNode("X").InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out rotX)) {
 					if (mapLoadedCallback != null) {
 						mapLoadedCallback(false, "Invalid rotation value, " + name);
 						error = true;
@@ -390,7 +391,7 @@ namespace SME {
 				}
 
 				float rotY;
-				if (!float.TryParse(rotation.SelectSingleNode("Y").InnerText, out rotY)) {
+				if (!float.TryParse(rotation.SelectSingleNode("Y").InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out rotY)) {
 					if (mapLoadedCallback != null) {
 						mapLoadedCallback(false, "Invalid rotation value, " + name);
 						error = true;
@@ -399,7 +400,7 @@ namespace SME {
 				}
 
 				float rotZ = 0;
-				if (!float.TryParse(rotation.SelectSingleNode("Z").InnerText, out rotZ)) {
+				if (!float.TryParse(rotation.SelectSingleNode("Z").InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out rotZ)) {
 					if (mapLoadedCallback != null) {
 						mapLoadedCallback(false, "Invalid rotation value, " + name);
 						error = true;

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 using System;
 
 namespace SME
@@ -99,7 +100,7 @@ namespace SME
                 float xPos, yPos;
                 float zPos = 0;
 
-                if (!float.TryParse(positionNode.SelectSingleNode("X").InnerText, out xPos))
+                if (!float.TryParse(positionNode.SelectSingleNode("X").InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out xPos))
                 {
                     if (mapLoadedCallback != null)
                     {
@@ -108,7 +109,7 @@ namespace SME
                         break;
                     }
                 }
-                if (!float.TryParse(positionNode.SelectSingleNode("Y").InnerText, out yPos))
+                if (!float.TryParse(positionNode.SelectSingleNode("Y").InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out yPos))
                 {
                     if (mapLoadedCallback != null)
                     {
@@ -117,7 +118,7 @@ namespace SME
                         break;
                     }
                 }
-                if (!float.TryParse(positionNode.SelectSingleNode("Z").InnerText, out zPos))
+                if (!float.TryParse(positionNode.SelectSingleNode("Z").InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out zPos))
                 {
                     if (mapLoadedCallback != null)
                     {
@@ -131,7 +132,7 @@ namespace SME
                 float xRot, yRot;
                 float zRot = 0;
 
-                if (!float.TryParse(rotationNode.SelectSingleNode("X").InnerText, out xRot))
+                if (!float.TryParse(rotationNode.SelectSingleNode("X").InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out xRot))
                 {
                     if (mapLoadedCallback != null)
                     {
@@ -140,7 +141,7 @@ namespace SME
                         break;
                     }
                 }
-                if (!float.TryParse(rotationNode.SelectSingleNode("Y").InnerText, out yRot))
+                if (!float.TryParse(rotationNode.SelectSingleNode("Y").InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out yRot))
                 {
                     if (mapLoadedCallback != null)
                     {
@@ -149,7 +150,7 @@ namespace SME
                         break;
                     }
                 }
-                if (!float.TryParse(rotationNode.SelectSingleNode("Z").InnerText, out zRot))
+                if (!float.TryParse(rotationNode.SelectSingleNode("Z").InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out zRot))
                 {
                     if (mapLoadedCallback != null)
                     {
@@ -183,6 +184,9 @@ namespace SME
             if (mapLoadedCallback != null && !error)
             {
                 mapLoadedCallback.Invoke(true, "Load time " + (Time.realtimeSinceStartup - startTime) + " seconds");
+            }
+            if (!error)
+            {
                 GetMapRoot().AddComponent<Lanterio_SmartSpriteManager>().CollectAllSmartSprites();
             }
         }

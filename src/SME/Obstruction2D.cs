@@ -56,7 +56,8 @@ namespace SME
 
                 if (x % 1 == 0)
                 {
-                    x += 0.5f;
+                    // to the nearer cell centre: 0.9 goes to 0.5, 1.2 to 1.5
+                    x += transform.position.x < x ? -0.5f : 0.5f;
                 }
             }
 
@@ -70,7 +71,7 @@ namespace SME
                 y = (float)System.Math.Round(y, System.MidpointRounding.AwayFromZero) / 2;
                 if (y % 1 == 0)
                 {
-                    y += 0.5f;
+                    y += transform.position.y < y ? -0.5f : 0.5f;
                 }
             }
 

@@ -22,6 +22,7 @@ namespace SME
 
 				if (objs.ContainsKey (pg.name)) {	
 					Debug.LogWarning ("PrefabGroup: " + pg.name + " will not be loaded since there is already a prefab group with that name");
+					continue;
 				} else {
 					objs.Add (pg.name, new Dictionary<string, GameObject> ());
 				}

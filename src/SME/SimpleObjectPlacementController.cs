@@ -251,6 +251,8 @@ namespace SME {
 					highlightObject.GetComponent<Renderer>().material.color = color;
 				}
 			}
+			else
+				HideHighlightObject();
 		}
 
 		protected virtual void HideHighlightObject () {

@@ -134,7 +134,7 @@ namespace SME
 
 		protected override void Edit()
 		{
-			RaycastHit2D hit = Physics2D.Raycast(new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y), Vector2.up, maxRayLength, LayerMask.GetMask(SnappyMapEditor.Instance.obstructionLayer));
+			RaycastHit2D hit = Physics2D.Raycast(new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y), Vector2.zero, maxRayLength, LayerMask.GetMask(SnappyMapEditor.Instance.obstructionLayer));
 			if(hit.collider != null)
 			{
 				//Ignore the grid object
@@ -157,7 +157,7 @@ namespace SME
 
 		protected override void Delete()
 		{
-			RaycastHit2D hit = Physics2D.Raycast(new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y), Vector2.up, maxRayLength, LayerMask.GetMask(SnappyMapEditor.Instance.obstructionLayer));
+			RaycastHit2D hit = Physics2D.Raycast(new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y), Vector2.zero, maxRayLength, LayerMask.GetMask(SnappyMapEditor.Instance.obstructionLayer));
 			if(hit.collider != null)
 			{
 				//Ignore the grid object
@@ -178,7 +178,7 @@ namespace SME
 				highlightObject = CreateHighlightObject();
 			}
 
-			RaycastHit2D hit = Physics2D.Raycast(new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y), Vector2.up, maxRayLength, LayerMask.GetMask(SnappyMapEditor.Instance.obstructionLayer));
+			RaycastHit2D hit = Physics2D.Raycast(new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y), Vector2.zero, maxRayLength, LayerMask.GetMask(SnappyMapEditor.Instance.obstructionLayer));
 			if(hit.collider != null)
 			{
 				//Ignore the grid object
@@ -197,6 +197,10 @@ namespace SME
 					highlightObject.transform.localScale = new Vector3(obstruction.GetDimensions().x, obstruction.GetDimensions().y, (float)0.1) + new Vector3((float)0.1, (float)0.1, (float)0.1);
 					highlightObject.GetComponent<Renderer>().material.color = color;
 				}
+			}
+			else
+			{
+				HideHighlightObject();
 			}
 		}
 

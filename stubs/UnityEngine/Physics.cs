@@ -242,9 +242,8 @@ namespace UnityEngine
         }
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            var dir = direction.normalized;
+            var dir = direction.normalized; // zero: a test of the origin point alone
             var list = new List<RaycastHit2D>();
-            if (dir == Vector2.zero) return list.ToArray();
             foreach (var c in Colliders())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
