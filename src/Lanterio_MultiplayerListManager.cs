@@ -292,15 +292,15 @@ public class Lanterio_MultiplayerListManager : Photon.MonoBehaviour {
 
                 string roomPasswordToCheck = "-1234";
 
-                foreach (DictionaryEntry dickVal in room.CustomProperties)
+                foreach (DictionaryEntry property in room.CustomProperties)
                 {
 
-                    if (dickVal.Key.ToString() == "pw")
+                    if (property.Key.ToString() == "pw")
                     {
-                        roomPasswordToCheck = dickVal.Value.ToString();
+                        roomPasswordToCheck = property.Value.ToString();
                     }
 
-                    if (quickConnectSelectRoom == null && dickVal.Key.ToString() == "l" && dickVal.Value.ToString() == "1" && (room.CustomProperties["pw"] ?? "-1234").ToString() == "-1234")
+                    if (quickConnectSelectRoom == null && property.Key.ToString() == "l" && property.Value.ToString() == "1" && (room.CustomProperties["pw"] ?? "-1234").ToString() == "-1234")
                     {
                         quickConnectSelectRoom = room;
                     }
@@ -392,12 +392,12 @@ public class Lanterio_MultiplayerListManager : Photon.MonoBehaviour {
 
         currSelectedRoom = thisRoom;
 
-        foreach (DictionaryEntry dickVal in thisRoom.CustomProperties)
+        foreach (DictionaryEntry property in thisRoom.CustomProperties)
         {
             
-            if (dickVal.Key.ToString() == "rn")
+            if (property.Key.ToString() == "rn")
             {
-                askPasswordRoomNameTxt.text = dickVal.Value.ToString();
+                askPasswordRoomNameTxt.text = property.Value.ToString();
             }
                                 
         }

@@ -37,33 +37,33 @@ public class PeerMessage {
         byte[] n = new byte[0];
         byte[] actionbyte = new byte[0];
 
-        if(messageType == 2) {
+        if(messageType == (byte)PeerMessageType.ObjectMotion) {
             length = 14;
             n = System.Text.Encoding.UTF8.GetBytes(objectMessage.Name);
             length += n.Length;
         }
 
-        if(messageType == 5) {
+        if(messageType == (byte)PeerMessageType.RotObject) {
             length = 14;
             n = System.Text.Encoding.UTF8.GetBytes(rotObjectMessage.Name);
             length += n.Length;
         }
 
-        if(messageType == 3 || messageType == 4) {
+        if(messageType == (byte)PeerMessageType.Action || messageType == (byte)PeerMessageType.Level) {
             length = 3;
         }
 
 
-        if (messageType == 3) { 
+        if (messageType == (byte)PeerMessageType.Action) { 
             actionbyte = System.Text.Encoding.UTF8.GetBytes(actionMessage.message);
             length += actionbyte.Length;
         }
         
 
-        List<byte> bytesList = new List<byte>(length); ;
+        List<byte> bytesList = new List<byte>(length);
         
         bytesList.Add(messageType);
-        if(messageType == 1) {
+        if(messageType == (byte)PeerMessageType.PlayerMotion) {
             bytesList.AddRange(System.BitConverter.GetBytes(peerPosition.x));
             bytesList.AddRange(System.BitConverter.GetBytes(peerPosition.y));
             bytesList.AddRange(System.BitConverter.GetBytes(peerSpeed.x));
@@ -72,7 +72,7 @@ public class PeerMessage {
             bytesList.AddRange(System.BitConverter.GetBytes(isPeerGrounded));
             bytesList.AddRange(System.BitConverter.GetBytes(Time));
         }
-        if(messageType == 2) {
+        if(messageType == (byte)PeerMessageType.ObjectMotion) {
             bytesList.Add((byte) n.Length);
             bytesList.AddRange(System.BitConverter.GetBytes(objectMessage.Position.x));
             bytesList.AddRange(System.BitConverter.GetBytes(objectMessage.Position.y));           
@@ -80,20 +80,20 @@ public class PeerMessage {
         }
 
 
-        if (messageType == 3) {
+        if (messageType == (byte)PeerMessageType.Action) {
             bytesList.Add((byte) actionbyte.Length);
             bytesList.Add(actionMessage.messagetype);
             bytesList.AddRange(actionbyte);
         }
 
 
-        if (messageType == 4) {
+        if (messageType == (byte)PeerMessageType.Level) {
             bytesList.Add(levelMessage.messagetype);
             bytesList.Add(levelMessage.message);            
         }
 
 
-        if (messageType == 5) {
+        if (messageType == (byte)PeerMessageType.RotObject) {
             bytesList.Add((byte)n.Length);
             bytesList.AddRange(System.BitConverter.GetBytes(rotObjectMessage.zRotation));
             bytesList.AddRange(n);
@@ -109,7 +109,7 @@ public class PeerMessage {
         }
         PeerMessage m = new PeerMessage(source[0]);
         switch (m.messageType) {
-            case 1:
+            case (byte)PeerMessageType.PlayerMotion:
                 if (source.Length == 26) {
                     m.isValid = true;
                     m.peerPosition = new Vector3(System.BitConverter.ToSingle(source, 1), System.BitConverter.ToSingle(source, 5));
@@ -119,7 +119,7 @@ public class PeerMessage {
                     m.Time = System.BitConverter.ToSingle(source, 22);
                 }
                 break;
-            case 2:
+            case (byte)PeerMessageType.ObjectMotion:
                 if(source.Length >= 10 && source.Length - 10 >= source[1]) {
                     m.isValid = true;
                     byte[] name = new byte[source[1]];
@@ -129,7 +129,7 @@ public class PeerMessage {
                         );
                 }
                 break;
-            case 3:
+            case (byte)PeerMessageType.Action:
                 if(source.Length >= 3 && source.Length - 3 >= source[1]) {
                     m.isValid = true;
                     byte[] message = new byte[source[1]];
@@ -138,14 +138,14 @@ public class PeerMessage {
                 }
                 break;
 
-            case 4:
+            case (byte)PeerMessageType.Level:
                 if(source.Length == 3) {
                     m.isValid = true;
                     m.levelMessage = new LevelMessage(source[1], source[2]);
                 }
                 break;
 
-            case 5:
+            case (byte)PeerMessageType.RotObject:
                 if(source.Length >= 6 && source.Length - 6 >= source[1]) {
                     m.isValid = true;
                     byte[] objname = new byte[source[1]];

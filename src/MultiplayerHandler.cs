@@ -781,14 +781,14 @@ public class MultiplayerHandler : Photon.MonoBehaviour
     public void ObjectMoved(GameObject go, bool SendReliable = false)
     {
         PeerMessage message = new PeerMessage((byte)PeerMessage.PeerMessageType.ObjectMotion);
-        message.objectMessage = new MovingObjectMessage((string)(go.name), go.transform.position);
+        message.objectMessage = new MovingObjectMessage(go.name, go.transform.position);
         SendData(message, SendReliable);
     }
 
     public void ObjectRotated(GameObject go, bool SendReliable = false)
     {
         PeerMessage message = new PeerMessage((byte)PeerMessage.PeerMessageType.RotObject);
-        message.rotObjectMessage = new RotatingObjectMessage((string)(go.name), go.transform.rotation.eulerAngles.z);
+        message.rotObjectMessage = new RotatingObjectMessage(go.name, go.transform.rotation.eulerAngles.z);
         SendData(message, SendReliable);
     }
 
@@ -1267,7 +1267,7 @@ public class MultiplayerHandler : Photon.MonoBehaviour
                                 break;
                             case (byte)LevelMessage.LevelMessageType.Vote:
                                 hasPeerVoted = true;
-                                peerVote = (message.levelMessage.message == 1) ? true : false;
+                                peerVote = message.levelMessage.message == 1;
                                 break;
                             case (byte)LevelMessage.LevelMessageType.Disconnected:
                                 PeerDisconnected();

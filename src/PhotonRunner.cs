@@ -66,8 +66,7 @@ public class PhotonRunner : MonoBehaviour {
 		
 		Hashtable customRoomProperties = new Hashtable();
 		customRoomProperties.Add("l", level);
-		bool joinedARoom =PhotonNetwork.JoinRandomRoom(customRoomProperties, 2);
-		return joinedARoom;
+		return PhotonNetwork.JoinRandomRoom(customRoomProperties, 2);
 		
 	}
 	
@@ -153,7 +152,7 @@ public class PhotonRunner : MonoBehaviour {
 	
 	public bool CreatePrivateRoom(string roomName, string roomPassword, LevelButton thisLevelButton)
 	{
-		string gameS = GenerateRandomWord(8);
+		string uniqueRoomName = GenerateRandomWord(8);
 		RoomOptions roomOptions = new RoomOptions { MaxPlayers = 2, IsVisible = true };
 	        roomOptions.CustomRoomProperties = new Hashtable { { "l", thisLevelButton.levelId } };
 	        roomOptions.CustomRoomProperties.Add("hostPlayerName", PhotonNetwork.playerName);
@@ -164,7 +163,7 @@ public class PhotonRunner : MonoBehaviour {
 	        
 	        MultiplayerHandler.instance.PlayFriendLevel(thisLevelButton);
 
-        	return PhotonNetwork.CreateRoom(gameS, roomOptions, TypedLobby.Default);
+        	return PhotonNetwork.CreateRoom(uniqueRoomName, roomOptions, TypedLobby.Default);
 	    
 
 	}

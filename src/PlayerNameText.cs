@@ -4,7 +4,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-#nullable disable
 public class PlayerNameText : MonoBehaviour
 {
   private Text _myText;
@@ -12,7 +11,7 @@ public class PlayerNameText : MonoBehaviour
   private void OnEnable()
   {
     // Needs a Text component on the same object.
-    this._myText = this.GetComponent<Text>();
-    this._myText.text = PhotonNetwork.playerName;
+    _myText = GetComponent<Text>();
+    _myText.text = PhotonNetwork.playerName;
   }
 }

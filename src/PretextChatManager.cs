@@ -9,7 +9,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-#nullable disable
 public class PretextChatManager : Photon.MonoBehaviour
 {
   public static PretextChatManager instance;
@@ -25,42 +24,42 @@ public class PretextChatManager : Photon.MonoBehaviour
 
   private void Awake()
   {
-    PretextChatManager.instance = this;
-    this._myCg = this.GetComponent<CanvasGroup>();
+    instance = this;
+    _myCg = GetComponent<CanvasGroup>();
   }
 
   public void StartMessagingSystem()
   {
     // The message choice grid starts hidden each time the system starts.
-    this.pretextChatMEssageGrid.SetActive(false);
-    this._myCg.alpha = 1f;
-    this._myCg.interactable = true;
-    this._myCg.blocksRaycasts = true;
-    this.localPlayerTrns = (Transform) MultiplayerHandler.instance.ThisPlayer.gameObject.transform;
-    this.remotePlayerTrns = (Transform) MultiplayerHandler.instance.PeerCorgiMpCntrl.gameObject.transform;
+    pretextChatMEssageGrid.SetActive(false);
+    _myCg.alpha = 1f;
+    _myCg.interactable = true;
+    _myCg.blocksRaycasts = true;
+    localPlayerTrns = MultiplayerHandler.instance.ThisPlayer.gameObject.transform;
+    remotePlayerTrns = MultiplayerHandler.instance.PeerCorgiMpCntrl.gameObject.transform;
   }
 
   public void StopMessagingSystem()
   {
-    this._myCg.alpha = 0.0f;
-    this._myCg.interactable = false;
-    this._myCg.blocksRaycasts = false;
-    foreach (Object messageBubble in this.messageBubbleLst)
+    _myCg.alpha = 0.0f;
+    _myCg.interactable = false;
+    _myCg.blocksRaycasts = false;
+    foreach (GameObject messageBubble in messageBubbleLst)
     {
       // Bubbles that were already destroyed elsewhere test false and are skipped.
-      if ((bool) messageBubble)
-        Object.Destroy(messageBubble, 1f);
+      if (messageBubble)
+        Destroy(messageBubble, 1f);
     }
-    this.messageBubbleLst.Clear();
+    messageBubbleLst.Clear();
   }
 
   public void SendMessage(BubbleMessageType currMessage)
   {
-    int num = (int) currMessage;
-    Debug.Log((object) ("Msg sending.. id : " + num.ToString()));
+    int messageId = (int) currMessage;
+    Debug.Log("Msg sending.. id : " + messageId.ToString());
     // AllViaServer sends the sender's own message through the server as well, so both clients show
     // bubbles in the same order.
-    this.photonView.RPC("ShowMessage", PhotonTargets.AllViaServer, (object) num);
+    photonView.RPC("ShowMessage", PhotonTargets.AllViaServer, messageId);
   }
 
   [PunRPC]
@@ -68,24 +67,24 @@ public class PretextChatManager : Photon.MonoBehaviour
   {
     // The transforms are fetched again for every message, so a bubble uses the current player
     // objects even if StartMessagingSystem has not run on this client.
-    this.localPlayerTrns = MultiplayerHandler.instance.ThisPlayer.gameObject.transform;
-    this.remotePlayerTrns = MultiplayerHandler.instance.PeerCorgiMpCntrl.gameObject.transform;
-    Debug.Log((object) ("Msg rcvd.. id : " + messageId.ToString() + "   " + msgInfo.sender.IsLocal.ToString()));
+    localPlayerTrns = MultiplayerHandler.instance.ThisPlayer.gameObject.transform;
+    remotePlayerTrns = MultiplayerHandler.instance.PeerCorgiMpCntrl.gameObject.transform;
+    Debug.Log("Msg rcvd.. id : " + messageId.ToString() + "   " + msgInfo.sender.IsLocal.ToString());
     // The sender's local flag decides the target: on the sending client the bubble follows this
     // player, and on the other client it follows the peer.
     if (msgInfo.sender.IsLocal)
-      this.followTrns = this.localPlayerTrns;
+      followTrns = localPlayerTrns;
     else
-      this.followTrns = this.remotePlayerTrns;
-    GameObject bubbleGo = Object.Instantiate<GameObject>(this.bubblePrefabGo, Vector3.zero, Quaternion.identity, this.bubbleRootTrns);
-    this.bubbleMsgEntry = bubbleGo.GetComponent<MessageTextEntry>();
+      followTrns = remotePlayerTrns;
+    GameObject bubbleGo = Instantiate(bubblePrefabGo, Vector3.zero, Quaternion.identity, bubbleRootTrns);
+    bubbleMsgEntry = bubbleGo.GetComponent<MessageTextEntry>();
     bubbleGo.SetActive(true);
     // An id with no matching member still casts, and ToString then yields the number as text.
     BubbleMessageType messageType = (BubbleMessageType) messageId;
-    this.messageBubbleLst.Add(bubbleGo);
+    messageBubbleLst.Add(bubbleGo);
     // The enum member name becomes the text, with underscores turned into spaces: a member named
     // Good_Job would read "Good Job".
     string messageText = messageType.ToString().Replace('_', ' ');
-    this.bubbleMsgEntry.StartBubbleActual(messageText, this.followTrns);
+    bubbleMsgEntry.StartBubbleActual(messageText, followTrns);
   }
 }

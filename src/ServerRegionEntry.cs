@@ -24,9 +24,9 @@ public class ServerRegionEntry : Photon.MonoBehaviour
         }
     }
 
-    public void SetMyRegionAsCurrentRegion(Toggle toggOn)
+    public void SetMyRegionAsCurrentRegion(Toggle toggle)
     {
-        if (toggOn.isOn)
+        if (toggle.isOn)
         {
             ServerRegionManager.instance.RecordNewRegionToConnect(_myRegionCode);
         }

@@ -5,13 +5,12 @@
 using System;
 using UnityEngine;
 
-#nullable disable
 public class ServerTime : MonoBehaviour
 {
   private void OnGUI()
   {
-    GUILayout.BeginArea(new Rect((float) (Screen.width / 2 - 100), 0.0f, 200f, 30f));
-    GUILayout.Label(string.Format("Time Offset: {0}", (object) (PhotonNetwork.ServerTimestamp - Environment.TickCount)));
+    GUILayout.BeginArea(new Rect(Screen.width / 2 - 100, 0.0f, 200f, 30f));
+    GUILayout.Label(string.Format("Time Offset: {0}", PhotonNetwork.ServerTimestamp - Environment.TickCount));
     if (GUILayout.Button("fetch"))
       PhotonNetwork.FetchServerTimestamp();
     GUILayout.EndArea();

@@ -5,25 +5,24 @@
  */
 using UnityEngine;
 
-#nullable disable
 public class ShowStatusWhenConnecting : MonoBehaviour
 {
   public GUISkin Skin;
 
   private void OnGUI()
   {
-    if ((Object) this.Skin != (Object) null)
-      GUI.skin = this.Skin;
-    float num1 = 400f;
-    float num2 = 100f;
-    GUILayout.BeginArea(new Rect(((float) Screen.width - num1) / 2f, ((float) Screen.height - num2) / 2f, num1, num2), GUI.skin.box);
+    if (Skin != null)
+      GUI.skin = Skin;
+    float width = 400f;
+    float height = 100f;
+    GUILayout.BeginArea(new Rect((Screen.width - width) / 2f, (Screen.height - height) / 2f, width, height), GUI.skin.box);
     // Indexes customStyles[0], so the active skin must define at least one custom style.
-    GUILayout.Label("Connecting" + this.GetConnectingDots(), GUI.skin.customStyles[0]);
-    GUILayout.Label("Status: " + (object) PhotonNetwork.connectionStateDetailed);
+    GUILayout.Label("Connecting" + GetConnectingDots(), GUI.skin.customStyles[0]);
+    GUILayout.Label("Status: " + PhotonNetwork.connectionStateDetailed);
     GUILayout.EndArea();
     if (!PhotonNetwork.inRoom)
       return;
-    this.enabled = false;
+    enabled = false;
   }
 
   private string GetConnectingDots()

@@ -5,17 +5,16 @@
  */
 using UnityEngine;
 
-#nullable disable
 public class SupportLogger : MonoBehaviour
 {
   public bool LogTrafficStats = true;
 
   public void Start()
   {
-    if ((Object) GameObject.Find("PunSupportLogger") != (Object) null)
+    if (GameObject.Find("PunSupportLogger") != null)
       return;
-    GameObject gameObject = new GameObject("PunSupportLogger");
-    Object.DontDestroyOnLoad((Object) gameObject);
-    gameObject.AddComponent<SupportLogging>().LogTrafficStats = this.LogTrafficStats;
+    GameObject loggerObject = new GameObject("PunSupportLogger");
+    DontDestroyOnLoad(loggerObject);
+    loggerObject.AddComponent<SupportLogging>().LogTrafficStats = LogTrafficStats;
   }
 }
