@@ -3,7 +3,6 @@
  */
 using MoreMountains.Tools;
 
-#nullable disable
 public class AdMobInterstitial : PersistentSingleton<AdMobInterstitial>
 {
   public static string adCode = "YOUR_ADMOB_INTERSTITIAL_AD_UNIT_ID";

@@ -11,7 +11,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.Advertisements;
 
-#nullable disable
 public class AdRewardedVideo : MonoBehaviour
 {
   public static string adUnitId = "none";
@@ -22,13 +21,13 @@ public class AdRewardedVideo : MonoBehaviour
 
   private void Awake()
   {
-    this.levelButtonAskedAd = (LevelButton) null;
+    levelButtonAskedAd = null;
     Advertisement.Initialize("YOUR_UNITY_ADS_GAME_ID");
-    Debug.Log((object) "Unity ads initializing.");
-    this.StartCoroutine(this.StartReadyVideoTimerUnity());
+    Debug.Log("Unity ads initializing.");
+    StartCoroutine(StartReadyVideoTimerUnity());
   }
 
-  public bool isRewardedVideoAdReady() => this.isInterstAdReady;
+  public bool isRewardedVideoAdReady() => isInterstAdReady;
 
   /// <summary>
   /// Asks the SDK directly, unlike isRewardedVideoAdReady, whose polled flag can lag by several
@@ -39,8 +38,8 @@ public class AdRewardedVideo : MonoBehaviour
   public void ShowRewardedVideo(LevelButton thisLevelButton)
   {
     // Must be set before the video shows, because the result callback reads it.
-    this.levelButtonAskedAd = thisLevelButton;
-    this.ShowRewardedUnityAdsVideo();
+    levelButtonAskedAd = thisLevelButton;
+    ShowRewardedUnityAdsVideo();
   }
 
   private void OnDisable()
@@ -51,10 +50,10 @@ public class AdRewardedVideo : MonoBehaviour
   {
     // Waits a random 10 to 15 s, calls LoadIntersAd, then waits another 10 to 15 s before setting
     // the ready flag.
-    yield return (object) new WaitForSeconds(Random.Range(10f, 15f));
-    this.LoadIntersAd();
-    yield return (object) new WaitForSeconds(Random.Range(10f, 15f));
-    this.isInterstAdReady = true;
+    yield return new WaitForSeconds(Random.Range(10f, 15f));
+    LoadIntersAd();
+    yield return new WaitForSeconds(Random.Range(10f, 15f));
+    isInterstAdReady = true;
   }
 
   private void LoadIntersAd()
@@ -71,7 +70,7 @@ public class AdRewardedVideo : MonoBehaviour
 
   private void HandleInterstitialOpening(object sender, System.EventArgs args)
   {
-    this.isAdOpening = true;
+    isAdOpening = true;
   }
 
   /// <summary>
@@ -84,22 +83,22 @@ public class AdRewardedVideo : MonoBehaviour
     {
       if (Advertisement.IsReady())
       {
-        this.isInterstAdReady = true;
+        isInterstAdReady = true;
       }
       else
       {
-        this.isInterstAdReady = false;
-        yield return (object) new WaitForSeconds(Random.Range(3f, 5f));
+        isInterstAdReady = false;
+        yield return new WaitForSeconds(Random.Range(3f, 5f));
       }
-      yield return (object) new WaitForSeconds(2f);
-      yield return (object) null;
+      yield return new WaitForSeconds(2f);
+      yield return null;
     }
   }
 
   private void ShowRewardedUnityAdsVideo()
   {
     ShowOptions options = new ShowOptions();
-    options.resultCallback = new System.Action<ShowResult>(this.HandleShowResultUnityAds);
+    options.resultCallback = HandleShowResultUnityAds;
     Advertisement.Show("rewardedVideo", options);
   }
 
@@ -107,13 +106,13 @@ public class AdRewardedVideo : MonoBehaviour
   {
     // Uses the "video" placement with a callback that only logs, so no reward follows.
     ShowOptions options = new ShowOptions();
-    options.resultCallback = new System.Action<ShowResult>(this.HandleShowResultNormalUnityAds);
+    options.resultCallback = HandleShowResultNormalUnityAds;
     Advertisement.Show("video", options);
   }
 
   private void HandleShowResultNormalUnityAds(ShowResult result)
   {
-    Debug.Log((object) "Unity ads normal video Showing completed ");
+    Debug.Log("Unity ads normal video Showing completed ");
   }
 
   private void HandleShowResultUnityAds(ShowResult result)
@@ -122,17 +121,17 @@ public class AdRewardedVideo : MonoBehaviour
     {
       // levelButtonAskedAd comes from ShowRewardedVideo, the only path that shows this placement;
       // a null button passed there fails here.
-      Debug.Log((object) ("Showing completed " + (object) this.levelButtonAskedAd.levelId));
-      this.levelButtonAskedAd.LevelButtonUnlocked();
+      Debug.Log("Showing completed " + levelButtonAskedAd.levelId);
+      levelButtonAskedAd.LevelButtonUnlocked();
       PersistentSingleton<LevelController>.Instance.GetFirstLockedButtonToEnableAds();
     }
     else if (result == ShowResult.Skipped)
     {
-      Debug.Log((object) "Video was skipped - Do NOT reward the player");
+      Debug.Log("Video was skipped - Do NOT reward the player");
     }
     else if (result == ShowResult.Failed)
     {
-      Debug.Log((object) "Video failed to show");
+      Debug.Log("Video failed to show");
     }
   }
 }

@@ -8,7 +8,6 @@
 using System.Collections;
 using UnityEngine;
 
-#nullable disable
 public class Diamond : MonoBehaviour
 {
   public int character;
@@ -21,26 +20,25 @@ public class Diamond : MonoBehaviour
 
   private void Start()
   {
-    this._myColl = this.GetComponent<BoxCollider2D>();
-    string str1 = "";
-    string str2 = str1;
+    _myColl = GetComponent<BoxCollider2D>();
+    string prefix = "";
     // A character value of 0 gives "R" and 1 gives "B"; any other value leaves no prefix.
-    if (this.character == 0)
-      str2 = str1 + "R";
-    else if (this.character == 1)
-      str2 = str1 + "B";
+    if (character == 0)
+      prefix = "R";
+    else if (character == 1)
+      prefix = "B";
     // Appends the first character of the formatted absolute x and y: at (12.34, -5.6) those are
     // "12.34" and "5.60", so the name becomes "R15".
-    this.gameObject.name = str2 + Mathf.Abs(this.gameObject.transform.position.x).ToString("0.00").Substring(0, 1) + Mathf.Abs(this.gameObject.transform.position.y).ToString("0.00").Substring(0, 1);
-    this.source = this.gameObject.GetComponent<AudioSource>();
+    gameObject.name = prefix + Mathf.Abs(gameObject.transform.position.x).ToString("0.00").Substring(0, 1) + Mathf.Abs(gameObject.transform.position.y).ToString("0.00").Substring(0, 1);
+    source = gameObject.GetComponent<AudioSource>();
   }
 
   private void OnTriggerEnter2D(Collider2D other)
   {
-    Lanterio_characterType component = other.gameObject.GetComponent<Lanterio_characterType>();
-    if (!((Object) component != (Object) null) || this._myCharPickerType != component.thisCharacterType)
+    Lanterio_characterType characterType = other.gameObject.GetComponent<Lanterio_characterType>();
+    if (characterType == null || _myCharPickerType != characterType.thisCharacterType)
       return;
-    this.CollectDiamond();
+    CollectDiamond();
   }
 
   /// <summary>
@@ -49,29 +47,29 @@ public class Diamond : MonoBehaviour
   /// </summary>
   public void CollectDiamond(int Score = 100)
   {
-    this._myColl.enabled = false;
-    this.score = Score;
-    this.isPlaying = true;
-    this.source.Play();
-    this.StartCoroutine(this.PlayVfx());
-    foreach (SpriteRenderer componentsInChild in this.GetComponentsInChildren<SpriteRenderer>())
-      Object.Destroy((Object) componentsInChild);
-    this.Collected();
+    _myColl.enabled = false;
+    score = Score;
+    isPlaying = true;
+    source.Play();
+    StartCoroutine(PlayVfx());
+    foreach (SpriteRenderer spriteRenderer in GetComponentsInChildren<SpriteRenderer>())
+      Destroy(spriteRenderer);
+    Collected();
   }
 
   private void Collected()
   {
-    MultiplayerHandler.instance.currentScore += this.score;
-    Object.Destroy((Object) this.gameObject, 3f);
+    MultiplayerHandler.instance.currentScore += score;
+    Destroy(gameObject, 3f);
   }
 
   private IEnumerator PlayVfx()
   {
-    Debug.Log((object) "playVfx Triggered ");
-    GameObject gameObject = Object.Instantiate<GameObject>(this.explosionPrefab, this.transform.position, Quaternion.identity);
-    gameObject.transform.parent = (Transform) null;
-    gameObject.SetActive(true);
-    Object.Destroy((Object) gameObject, 2f);
+    Debug.Log("playVfx Triggered ");
+    GameObject explosion = Instantiate(explosionPrefab, transform.position, Quaternion.identity);
+    explosion.transform.parent = null;
+    explosion.SetActive(true);
+    Destroy(explosion, 2f);
     yield break;
   }
 }

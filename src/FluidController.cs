@@ -5,7 +5,6 @@
  */
 using UnityEngine;
 
-#nullable disable
 public class FluidController : MonoBehaviour
 {
   public int fluidType;
@@ -21,13 +20,12 @@ public class FluidController : MonoBehaviour
 
   private void OnTriggerEnter2D(Collider2D other)
   {
-    Lanterio_characterType component = other.gameObject.GetComponent<Lanterio_characterType>();
-    if (!((Object) component != (Object) null))
+    Lanterio_characterType characterType = other.gameObject.GetComponent<Lanterio_characterType>();
+    if (characterType == null)
       return;
-    if (component.thisCharacterType == CharacterType.FireBoy && this.fluidType != 0)
+    if (characterType.thisCharacterType == CharacterType.FireBoy && fluidType != 0)
       MultiplayerHandler.instance.IAmDead();
-    if (!(component.thisCharacterType == CharacterType.WaterGirl & this.fluidType != 1))
-      return;
-    MultiplayerHandler.instance.IAmDead();
+    if (characterType.thisCharacterType == CharacterType.WaterGirl && fluidType != 1)
+      MultiplayerHandler.instance.IAmDead();
   }
 }

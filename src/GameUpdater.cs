@@ -44,8 +44,8 @@ public class GameUpdater : MonoBehaviour {
     IEnumerator StartActualAndroid() {
         if(!PlayerPrefs.HasKey(Application.version.ToString() + "MAP")) {            
             foreach(string file in BetterStreamingAssets.GetFiles(Path.DirectorySeparatorChar.ToString() + Path.DirectorySeparatorChar)) {
-                string file_r = file.Replace(Application.streamingAssetsPath, "");
-                string fullPath = Path.Combine(LevelsFolder, file_r);
+                string relativePath = file.Replace(Application.streamingAssetsPath, "");
+                string fullPath = Path.Combine(LevelsFolder, relativePath);
                 byte[] fileData = BetterStreamingAssets.ReadAllBytes(file);
                 File.WriteAllBytes(fullPath, fileData);
             }

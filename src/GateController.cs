@@ -8,14 +8,13 @@ using MoreMountains.CorgiEngine;
 using MoreMountains.Tools;
 using UnityEngine;
 
-#nullable disable
 public class GateController : MonoBehaviour
 {
   public int characterType;
   private Animation basicAnimation;
   public CharacterType thisGatesCharacterType;
 
-  private void Start() => this.basicAnimation = this.gameObject.GetComponent<Animation>();
+  private void Start() => basicAnimation = gameObject.GetComponent<Animation>();
 
   private void Update()
   {
@@ -25,31 +24,31 @@ public class GateController : MonoBehaviour
   {
     // Only a character whose type matches thisGatesCharacterType affects the gate; other colliders
     // are ignored.
-    if (!((Object) other.gameObject.GetComponent<Lanterio_characterType>() != (Object) null) || this.thisGatesCharacterType != other.gameObject.GetComponent<Lanterio_characterType>().thisCharacterType)
+    if (other.gameObject.GetComponent<Lanterio_characterType>() == null || thisGatesCharacterType != other.gameObject.GetComponent<Lanterio_characterType>().thisCharacterType)
       return;
-    this.GateOpened();
+    GateOpened();
   }
 
   private void OnTriggerExit2D(Collider2D other)
   {
-    if (!((Object) other.gameObject.GetComponent<Lanterio_characterType>() != (Object) null) || this.thisGatesCharacterType != other.gameObject.GetComponent<Lanterio_characterType>().thisCharacterType)
+    if (other.gameObject.GetComponent<Lanterio_characterType>() == null || thisGatesCharacterType != other.gameObject.GetComponent<Lanterio_characterType>().thisCharacterType)
       return;
-    this.GateClosed();
+    GateClosed();
   }
 
   public void GateOpened(bool send = true)
   {
-    this.basicAnimation.clip = this.basicAnimation.GetClip("Open");
+    basicAnimation.clip = basicAnimation.GetClip("Open");
     // StopAll halts any clip already running, so leaving during the opening animation switches
     // straight to closing.
-    this.basicAnimation.Play(PlayMode.StopAll);
-    PersistentSingleton<GameManager>.Instance.GateOpened(this.gameObject.name, send);
+    basicAnimation.Play(PlayMode.StopAll);
+    PersistentSingleton<GameManager>.Instance.GateOpened(gameObject.name, send);
   }
 
   public void GateClosed(bool send = true)
   {
-    this.basicAnimation.clip = this.basicAnimation.GetClip("Close");
-    this.basicAnimation.Play(PlayMode.StopAll);
-    PersistentSingleton<GameManager>.Instance.GateClosed(this.gameObject.name, send);
+    basicAnimation.clip = basicAnimation.GetClip("Close");
+    basicAnimation.Play(PlayMode.StopAll);
+    PersistentSingleton<GameManager>.Instance.GateClosed(gameObject.name, send);
   }
 }

@@ -275,17 +275,17 @@ public class LevelController : PersistentSingleton<LevelController>
             GameObject newItem = Instantiate(ButtonPrefab, LevelContainer.transform) as GameObject;
 
             currentLevelButton = newItem.GetComponent<LevelButton>();
-            string nameL = string.Join("", (_myLevelDataLst[i].levelName.Where(c => char.IsDigit(c)).Select(c => c.ToString()).ToArray()));
-            currentLevelButton.SetText(nameL, _myLevelDataLst[i].score.ToString());
+            string levelNumberText = string.Join("", (_myLevelDataLst[i].levelName.Where(c => char.IsDigit(c)).Select(c => c.ToString()).ToArray()));
+            currentLevelButton.SetText(levelNumberText, _myLevelDataLst[i].score.ToString());
 
 
             //parse the levek id: it's in the name
-            int levelIdi;
+            int levelNumber;
 
-            if (!int.TryParse(nameL, out levelIdi))
-                levelIdi = 1;
+            if (!int.TryParse(levelNumberText, out levelNumber))
+                levelNumber = 1;
 
-            currentLevelButton.levelId = levelIdi;
+            currentLevelButton.levelId = levelNumber;
             currentLevelButton._myLevelData = _myLevelDataLst[i];
 
 

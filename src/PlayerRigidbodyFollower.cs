@@ -4,7 +4,6 @@
  */
 using UnityEngine;
 
-#nullable disable
 public class PlayerRigidbodyFollower : MonoBehaviour
 {
   public Transform playerToFollow;

@@ -5,14 +5,13 @@
  */
 using UnityEngine;
 
-#nullable disable
 public class PrefabSkinEntry : MonoBehaviour
 {
   public CharacterSkinClass _myCharacterSkinClassData;
   public CharacterType thisCharacterType;
   public SpriteRenderer[] _myRenderers;
 
-  private void OnEnable() => this.ChangeMySkinVisuals();
+  private void OnEnable() => ChangeMySkinVisuals();
 
   public void ChangeMySkinVisuals()
   {
@@ -20,16 +19,15 @@ public class PrefabSkinEntry : MonoBehaviour
     if (CharacterSkinManager.instance.currentBoySkinClass == null || CharacterSkinManager.instance.currentGirlSkinClass == null)
       CharacterSkinManager.instance.LoadDefaultSkinClass();
     // Any character type other than FireBoy takes the girl skin.
-    if (this.thisCharacterType == CharacterType.FireBoy)
-      this._myCharacterSkinClassData = CharacterSkinManager.instance.currentBoySkinClass;
+    if (thisCharacterType == CharacterType.FireBoy)
+      _myCharacterSkinClassData = CharacterSkinManager.instance.currentBoySkinClass;
     else
-      this._myCharacterSkinClassData = CharacterSkinManager.instance.currentGirlSkinClass;
-    foreach (SpriteRenderer myRenderer in this._myRenderers)
+      _myCharacterSkinClassData = CharacterSkinManager.instance.currentGirlSkinClass;
+    foreach (SpriteRenderer myRenderer in _myRenderers)
     {
       // Only RGB comes from the skin; each renderer keeps its own alpha, so partly transparent
       // parts stay that way.
-      Color color = new Color(this._myCharacterSkinClassData.characterMainColor.r, this._myCharacterSkinClassData.characterMainColor.g, this._myCharacterSkinClassData.characterMainColor.b, myRenderer.color.a);
-      myRenderer.color = color;
+      myRenderer.color = new Color(_myCharacterSkinClassData.characterMainColor.r, _myCharacterSkinClassData.characterMainColor.g, _myCharacterSkinClassData.characterMainColor.b, myRenderer.color.a);
     }
   }
 

@@ -5,19 +5,18 @@
 using System.Collections;
 using UnityEngine;
 
-#nullable disable
 public class PrivacyPolicyPopupManager : MonoBehaviour
 {
   public GameObject policyPopupPanelGo;
 
   private IEnumerator Start()
   {
-    yield return (object) new WaitForSeconds(3f);
+    yield return new WaitForSeconds(3f);
     // Only the key's presence is checked; the stored value is never read.
     if (PlayerPrefs.HasKey("PolicyAgreed"))
-      this.policyPopupPanelGo.SetActive(false);
+      policyPopupPanelGo.SetActive(false);
     else
-      this.policyPopupPanelGo.SetActive(true);
+      policyPopupPanelGo.SetActive(true);
     PlayerPrefs.Save();
   }
 
@@ -27,11 +26,11 @@ public class PrivacyPolicyPopupManager : MonoBehaviour
     PlayerPrefs.Save();
   }
 
-  public void DoNotAgreeButtonClicked() => this.StartCoroutine(this.disagreeAct());
+  public void DoNotAgreeButtonClicked() => StartCoroutine(disagreeAct());
 
   private IEnumerator disagreeAct()
   {
-    yield return (object) new WaitForSeconds(2f);
+    yield return new WaitForSeconds(2f);
     Application.Quit();
   }
 }

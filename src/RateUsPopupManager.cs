@@ -1,6 +1,5 @@
 using UnityEngine;
 
-#nullable disable
 /// <summary>
 /// Holds references to the rating and more-games popups plus run-count fields. Start,
 /// ShowRateUsPopup and every button handler have empty bodies.
